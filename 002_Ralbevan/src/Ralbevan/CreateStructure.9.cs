@@ -1,0 +1,124 @@
+using System;
+using System.Data.OleDb;
+using System.Windows.Forms;
+using System.IO;
+
+
+namespace Ralbevan
+  {
+  /// <summary>
+  /// This class creates base data structures for use in the Ralbevan Field Data Collector application suite.<br />
+  /// The structures are built using data passed in multiple XML files that define the data formats required to run the system.
+  /// </summary>
+  public partial class CreateStructure  : Form
+    {
+#region "Structures"
+    public struct RDXMLObservationTemplateElement
+      {
+      public string Name;
+      public string Type;
+      public string Maxlen;
+      public string OptID;
+      public string Value;
+      public string Description;
+      }
+    public struct RDXMLTemplateElement
+      {
+      public string Name;
+      public string Type;
+      public string Maxlen;
+      public string Value;
+      public string Description;
+      }
+
+    public enum XMLFileType
+      {
+      Company,
+      Client,
+      Site,
+      Survey,
+      Observation,
+      Freetext,
+      }
+
+    private enum MoveDirection
+      {
+      Standard,
+      Alternate,
+      }
+
+    #endregion
+
+    private void OnGridCellClick2(object sender, System.Windows.Forms.DataGridViewCellEventArgs e)
+      {
+      // Clicks on the column header row report a negative row index and must be ignored.
+      if (e.RowIndex < 0)
+        {
+        return;
+        }
+      // Row indexes below zero come from header clicks; the row header's value is read as text, so
+      // a row without header text would throw here.
+      UpdateCreateButton(dataGrid.Rows[e.RowIndex].HeaderCell.Value.ToString());
+      }
+
+    private void ConfirmAndResetData(object sender, EventArgs e)
+      {
+      string message = string.Format(Support.EmbeddedStrings.ReadPackedString(11462), CompanyName, ItemName);
+      // The dialog defaults to No, so pressing Enter never deletes the files; anything but Yes
+      // leaves the data untouched.
+      if (MessageBox.Show(message, DialogTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+        {
+        return;
+        }
+
+      xmlUtilities = new XMLutilities();
+      int[] fileKeys = { 31037, 2515, 77368, 31207, 31255, 31292, 103747, 77329 };
+      foreach (int fileKey in fileKeys)
+        {
+        string filePath = DataFolder + Support.EmbeddedStrings.ReadPackedString(fileKey);
+        // Each structure file is deleted only if present, so a partial set on disk is reset
+        // without error.
+        if (File.Exists(filePath))
+          {
+          File.Delete(filePath);
+          }
+        }
+
+      // The lists and controls are reset before the company data is rebuilt, so no stale rows or
+      // options remain visible.
+      InitializeTemplateLists();
+      OptionsGroupBox.Visible = false;
+      RefreshButton.Enabled = false;
+      ImportButton.Enabled = false;
+      RemoveButton.Enabled = false;
+      StructureComboBox.ResetText();
+      dataGrid.Rows.Clear();
+      UpdateCompanyData(DataFolder + Support.EmbeddedStrings.ReadPackedString(31037),
+        CaldeRexHost.MyDocumentsFolder + Support.EmbeddedStrings.ReadPackedString(27) + Application.ProductName + Support.EmbeddedStrings.ReadPackedString(31064));
+      }
+
+    private void OnExportKeyDown(object sender, KeyEventArgs e)
+      {
+      // Any failure while exporting is swallowed, so the key press never shows an error.
+      try
+        {
+        string appFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + Support.EmbeddedStrings.ReadPackedString(27) + Application.ProductName;
+        // The export runs only when the marker file exists in the application folder and the key
+        // pressed is Ctrl+Shift+Q.
+        if (File.Exists(appFolder + Support.EmbeddedStrings.ReadPackedString(1719)) && e.KeyCode == Keys.Q)
+          {
+          if (e.Modifiers == (Keys.Shift | Keys.Control))
+            {
+            Support.DataExporter exporter = new Support.DataExporter();
+            exporter.Export(appFolder, Support.EmbeddedStrings.ReadPackedString(1758), CaldeRexHost.CurrentLanguage.ToString(), Support.EmbeddedStrings.ReadPackedString(77178));
+            e.Handled = true;
+            ApplyLocalization();
+            }
+          }
+        }
+      catch
+        {
+        }
+      }
+    }
+  }
