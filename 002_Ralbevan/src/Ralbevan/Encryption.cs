@@ -88,5 +88,27 @@ namespace Ralbevan
 
             return false;
         }
+
+        /// <summary>
+        /// One-way form of a password: the SHA-256 hash of its UTF-8 bytes as 64 hex digits,
+        /// the same for the same password on every machine.
+        /// </summary>
+        public static bool EncryptPassword(
+            string szinString,
+            ref string szoutstring)
+        {
+            if (string.IsNullOrEmpty(szinString))
+            {
+                return false;
+            }
+
+            using (System.Security.Cryptography.SHA256 sha = System.Security.Cryptography.SHA256.Create())
+            {
+                byte[] hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(szinString));
+                szoutstring = BitConverter.ToString(hash).Replace("-", string.Empty);
+            }
+
+            return true;
+        }
     }
 }

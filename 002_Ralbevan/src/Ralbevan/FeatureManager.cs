@@ -2,6 +2,7 @@ using System;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using Support;
+using MelvoLin.FSMRegistry;
 
 namespace Ralbevan
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
-using MelvoLin.VALBEVIKRegistry;
+using MelvoLin.FSMRegistry;
 
 namespace MelvoLin.ExceptionLog
 {
@@ -39,7 +39,7 @@ namespace MelvoLin.ExceptionLog
         private ExceptionLog()
         {
             mszFile = string.Empty;
-            VALBEVIKRegistry.VALBEVIKRegistry.Instance.GetDataFolder(ref mszFile);
+            FSMRegistry.FSMRegistry.Instance.GetDataFolder(ref mszFile);
             if (!Directory.Exists(mszFile))
             {
                 try

@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Win32;
 using MelvoLin.ExceptionLog;
-using MelvoLin.Encryption;
+using Encryption = Ralbevan;
 using System.IO;
 
 namespace MelvoLin.FSMRegistry

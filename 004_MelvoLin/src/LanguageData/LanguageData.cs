@@ -7,7 +7,7 @@ using System.Xml;
 using System.IO;
 using System.Xml.XPath;
 using System.Windows.Forms;
-using MelvoLin.VALBEVIKRegistry;
+using MelvoLin.FSMRegistry;
 
 namespace MelvoLin.LanguageData
 {
@@ -460,7 +460,7 @@ namespace MelvoLin.LanguageData
                 mszLevel2FilterList.Clear();
 
                 string szDataFolder = string.Empty;
-                VALBEVIKRegistry.VALBEVIKRegistry.Instance.GetDataFolder(ref szDataFolder);
+                FSMRegistry.FSMRegistry.Instance.GetDataFolder(ref szDataFolder);
                 szDataFolder += @"\Languages";
                 ControlXml control = new ControlXml();
                 string szControlFile = szDataFolder + @"\Control.xml";
@@ -610,7 +610,7 @@ namespace MelvoLin.LanguageData
             try
             {
                 string szDataFolder = string.Empty;
-                VALBEVIKRegistry.VALBEVIKRegistry.Instance.GetDataFolder(ref szDataFolder);
+                FSMRegistry.FSMRegistry.Instance.GetDataFolder(ref szDataFolder);
                 szDataFolder += @"\Languages";
                 ControlXml control = new ControlXml();
                 control.Current = mszCurrentLanguage;
@@ -812,7 +812,7 @@ namespace MelvoLin.LanguageData
                 bool bLevel2TextIsAll = string.IsNullOrEmpty(szFilterItem) || String.Compare(szFilterItem, "ALL", true) == 0;
 
                 string szDataFolder = string.Empty;
-                VALBEVIKRegistry.VALBEVIKRegistry.Instance.GetDataFolder(ref szDataFolder);
+                FSMRegistry.FSMRegistry.Instance.GetDataFolder(ref szDataFolder);
                 szDataFolder += @"\Languages";
 
                 string[] szLanguageFiles;

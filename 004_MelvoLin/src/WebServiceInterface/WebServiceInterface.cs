@@ -6,7 +6,7 @@ using System.Net;
 using MelvoLin.FSMWebService;
 using MelvoLin.ExceptionLog;
 using MelvoLin.DataValidation;
-using MelvoLin.Encryption;
+using Encryption = Ralbevan;
 using MelvoLin.FSMRegistry;
 
 namespace MelvoLin.WebServiceInterface
@@ -1448,16 +1448,16 @@ namespace MelvoLin.WebServiceInterface
                                                   ref szEncryptedCountryRegion,
                                                   ref szEncryptedTelephoneNumber,
                                                   ref szEncryptedMobileNumber);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedRealName, ref szRealName);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedAccess, ref szAccess);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedCompany, ref szCompany);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedAddressLine1, ref szAddressLine1);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedAddressLine2, ref szAddressLine2);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedPostCode, ref szPostCode);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedCountyState, ref szCountyState);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedCountryRegion, ref szCountryRegion);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedTelephoneNumber, ref szTelephoneNumber);
-                MelvoLin.Encryption.Encryption.Decrypt(szEncryptedMobileNumber, ref szMobileNumber);
+                Ralbevan.Encryption.Decrypt(szEncryptedRealName, ref szRealName);
+                Ralbevan.Encryption.Decrypt(szEncryptedAccess, ref szAccess);
+                Ralbevan.Encryption.Decrypt(szEncryptedCompany, ref szCompany);
+                Ralbevan.Encryption.Decrypt(szEncryptedAddressLine1, ref szAddressLine1);
+                Ralbevan.Encryption.Decrypt(szEncryptedAddressLine2, ref szAddressLine2);
+                Ralbevan.Encryption.Decrypt(szEncryptedPostCode, ref szPostCode);
+                Ralbevan.Encryption.Decrypt(szEncryptedCountyState, ref szCountyState);
+                Ralbevan.Encryption.Decrypt(szEncryptedCountryRegion, ref szCountryRegion);
+                Ralbevan.Encryption.Decrypt(szEncryptedTelephoneNumber, ref szTelephoneNumber);
+                Ralbevan.Encryption.Decrypt(szEncryptedMobileNumber, ref szMobileNumber);
             }
             catch (Exception ex)
             {
@@ -1482,7 +1482,7 @@ namespace MelvoLin.WebServiceInterface
                 foreach (DataRow dr in dt.Rows)
                 {
                     szEmail = "";
-                    MelvoLin.Encryption.Encryption.Decrypt(dr[1].ToString(),ref szEmail);
+                    Ralbevan.Encryption.Decrypt(dr[1].ToString(),ref szEmail);
                     if (string.Compare(szUserName, szEmail) == 0)
                     {
                         key = dr[2].ToString();
@@ -1517,7 +1517,7 @@ namespace MelvoLin.WebServiceInterface
                     {
                         szValue = string.Empty;
                         if (i != 2)
-                            MelvoLin.Encryption.Encryption.Decrypt(dr[i].ToString(), ref szValue);
+                            Ralbevan.Encryption.Decrypt(dr[i].ToString(), ref szValue);
                         else
                             szValue = dr[i].ToString();
                         dr[i] = szValue;
@@ -1618,7 +1618,7 @@ namespace MelvoLin.WebServiceInterface
                 foreach (DataRow dr in dt.Rows)
                 {
                     szEmail = "";
-                    MelvoLin.Encryption.Encryption.Decrypt(dr[1].ToString(),ref szEmail);
+                    Ralbevan.Encryption.Decrypt(dr[1].ToString(),ref szEmail);
                     if (string.Compare(szUserName, szEmail, true) == 0)
                     {
                         bExists = true;
