@@ -8,8 +8,6 @@ using Support;
 
 namespace Ralbevan
 {
-    public delegate void DelegateAddString(string str);
-    public delegate void DelegateThreadFinished();
 
 
    /// <summary>

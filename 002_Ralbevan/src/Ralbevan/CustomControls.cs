@@ -42,13 +42,6 @@ namespace Ralbevan
     /*! \class ComboBoxArray CustomControls.cs "CustomControls.cs"
         \% This class holds an array/list of comboboxes and handles adding and removing them from a parent form.        
     */
-    public delegate void ComboBoxArrayHandler(object sender, ComboBoxEventArgs e);
-
-    public class ComboBoxEventArgs : EventArgs
-    {
-        public string m_id;
-    }
-
     public class ComboBoxArray : CollectionBase
     {
         public event ComboBoxArrayHandler Event;

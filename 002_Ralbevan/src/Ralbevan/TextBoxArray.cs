@@ -4,11 +4,6 @@ using System.Windows.Forms;
 
 namespace Ralbevan
 {
-  public class TextBoxEventArgs : EventArgs
-  {
-    public string m_id;
-  }
-
   /// <summary>
   /// The TextBoxArray class handles a dynamic array of controls.
   /// The object is constructed with a form as an argument
