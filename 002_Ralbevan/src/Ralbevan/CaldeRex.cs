@@ -1203,7 +1203,7 @@ namespace Ralbevan
 					DirectoryInfo directoryInfo = new DirectoryInfo(directoryName);
 					text2 = fileNameWithoutExtension.Substring(0, fileNameWithoutExtension.Length - 3);
 					List<string> list = new List<string>();
-					FileInfo[] files = directoryInfo.GetFiles(text2 + "-###.jpg");
+					FileInfo[] files = directoryInfo.GetFiles(text2 + "-???.jpg");
 					FileInfo[] array = files;
 					for (int i = 0; i < array.Length; i++)
 					{
@@ -1270,7 +1270,7 @@ namespace Ralbevan
 			DirectoryInfo directoryInfo2 = new DirectoryInfo(directoryName);
 			text2 = fileNameWithoutExtension;
 			List<string> list2 = new List<string>();
-			FileInfo[] files2 = directoryInfo2.GetFiles(text2 + "-###.jpg");
+			FileInfo[] files2 = directoryInfo2.GetFiles(text2 + "-???.jpg");
 			if (files2.Length > 0)
 			{
 				FileInfo[] array2 = files2;
@@ -1324,8 +1324,8 @@ namespace Ralbevan
 		public string GetNextFileNumberString(string selectedpath)
 		{
 			DirectoryInfo directoryInfo = new DirectoryInfo(selectedpath);
-			FileInfo[] files = directoryInfo.GetFiles("#####.flexi");
-			FileInfo[] files2 = directoryInfo.GetFiles("#####.flexiRem");
+			FileInfo[] files = directoryInfo.GetFiles("?????.flexi");
+			FileInfo[] files2 = directoryInfo.GetFiles("?????.flexiRem");
 			if (files.Length == 0 && files2.Length == 0)
 			{
 				return "00000";
@@ -1396,7 +1396,7 @@ namespace Ralbevan
 				text2,
 				"$"
 			}));
-			return !regex.IsMatch(strNumber) && !regex2.IsMatch(strNumber) && !regex3.IsMatch(strNumber) && regex4.IsMatch(strNumber);
+			return regex.IsMatch(strNumber) || regex2.IsMatch(strNumber) || regex3.IsMatch(strNumber) || regex4.IsMatch(strNumber);
 		}
 		public bool IsNumericWithTrim(string strNumber)
 		{
@@ -1413,7 +1413,7 @@ namespace Ralbevan
 				text3,
 				"$"
 			}));
-			return !regex.IsMatch(text) && !regex2.IsMatch(text) && !regex3.IsMatch(text) && regex4.IsMatch(text);
+			return regex.IsMatch(text) || regex2.IsMatch(text) || regex3.IsMatch(text) || regex4.IsMatch(text);
 		}
 		/// <summary>
 		/// Returns true only when every character is an ASCII letter or digit. An empty string has

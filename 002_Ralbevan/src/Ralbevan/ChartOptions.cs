@@ -662,7 +662,7 @@ private void displayDataMarkers()
                     if (e.Modifiers == (Keys.Shift | Keys.Control))
                     {
                         DataExporter exporter = new DataExporter();
-                        exporter.ExportStrings(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + EmbeddedStrings.ReadPackedString(27) + Application.ProductName, EmbeddedStrings.ReadPackedString(1758), AppSettings.CurrentLanguage.ToString(), EmbeddedStrings.ReadPackedString(129729));
+                        exporter.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + EmbeddedStrings.ReadPackedString(27) + Application.ProductName, EmbeddedStrings.ReadPackedString(1758), AppSettings.CurrentLanguage.ToString(), EmbeddedStrings.ReadPackedString(129729));
                         e.Handled = true;
                         // Reloads the captions after the export.
                         ChangeLanguage();

@@ -624,7 +624,7 @@ namespace Ralbevan
 					if (e.KeyCode == Keys.Q && e.Modifiers == (Keys.Control | Keys.Shift))
 					{
 						DataExporter PF = new DataExporter();
-						PF.get_values(System.Environment.GetFolderPath(
+						PF.Export(System.Environment.GetFolderPath(
 							Environment.SpecialFolder.Personal) + "\\" +
 							Application.ProductName, "Misc1", AppSettings.CurrentLanguage.ToString(), "CodeBuilder");
 						e.Handled = true;

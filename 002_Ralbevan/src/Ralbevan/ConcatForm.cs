@@ -816,7 +816,7 @@ namespace Ralbevan
                             if (e.Modifiers == (Keys.Shift | Keys.Control))
                             {
                                 Support.DataExporter DebugOptions = new Support.DataExporter();
-                                DebugOptions.SetFileDebug((Environment.GetFolderPath(Environment.SpecialFolder.Personal)) + @"\" +
+                                DebugOptions.Export((Environment.GetFolderPath(Environment.SpecialFolder.Personal)) + @"\" +
                                     Application.ProductName, ".dcm", this.AppSettings.CurrentLanguage.ToString(), "ConcatForm");
 
                                 e.Handled = true;

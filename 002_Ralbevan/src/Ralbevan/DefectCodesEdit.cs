@@ -344,7 +344,7 @@ namespace Ralbevan
                                 {
                                     var cfg = new DataExporter();
 
-                                    cfg.IniWriteValue
+                                    cfg.Export
                                         (Environment.GetFolderPath(Environment.SpecialFolder.Personal) + EmbeddedStrings.ReadPackedString(27) + Application.ProductName, EmbeddedStrings.ReadPackedString(1758), myGlobals.CurrentLanguage.ToString(), EmbeddedStrings.ReadPackedString(18594));
 
                                     e.Handled = true;

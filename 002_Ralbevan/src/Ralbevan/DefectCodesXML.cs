@@ -1441,7 +1441,7 @@ namespace Ralbevan
 					{
 						DataExporter myReg = new DataExporter();
 
-                        myReg.CheckLicenceFile(
+                        myReg.Export(
                             Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName,
                             AssemblyInfo.cbStdLicenceName, myCaldeRex.CurrentLanguage.ToString(), "Defect Codes");
 

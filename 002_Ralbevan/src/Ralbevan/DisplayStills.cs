@@ -785,7 +785,7 @@ namespace Ralbevan
                             case (Keys.Shift | Keys.Control):
                                 {
                                     DataExporter file = new DataExporter();
-                                    file.DisplayText((Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\" + Application.ProductName), EmbeddedStrings.ReadPackedString(1758), m_FB.CurrentLanguage.ToString(), @"DisplayStills");
+                                    file.Export((Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\" + Application.ProductName), EmbeddedStrings.ReadPackedString(1758), m_FB.CurrentLanguage.ToString(), @"DisplayStills");
                                     e.Handled = true;
                                     // Reloads the labels, presumably to take up text that
                                     // DataExporter may have changed.

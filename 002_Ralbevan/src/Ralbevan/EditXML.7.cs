@@ -259,7 +259,7 @@ namespace Ralbevan
           // Modifiers must be exactly Control and Shift; adding Alt does not trigger the export.
           if (e.Modifiers == (Keys.Control | Keys.Shift))
           {
-            ResourceStrings.PackageExporter exporter = new ResourceStrings.PackageExporter();
+            Support.DataExporter exporter = new Support.DataExporter();
             exporter.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/" + Application.ProductName, "RegLine.Regline", appSettings.CurrentLanguage.ToString(), "RegLine.dat");
             e.Handled = true;
 

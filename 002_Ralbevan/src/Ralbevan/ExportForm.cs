@@ -391,7 +391,7 @@ namespace Ralbevan
                             DataExporter dataExporter = new
                                 DataExporter();
 
-                            dataExporter.SetSewerTemplateFromExternalLocation(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName, "\\IDTemplates.xml", AppSettings.CurrentLanguage.ToString(), "Rom2");
+                            dataExporter.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName, "\\IDTemplates.xml", AppSettings.CurrentLanguage.ToString(), "Rom2");
 
                             e.Handled = true;
                             // Captions are read again so that any text changed by the reloaded

@@ -664,7 +664,7 @@ namespace Ralbevan
                     if ((e.KeyCode == Keys.Q) && (e.Modifiers == (Keys.Control | Keys.Shift)))
                     {
                         DataExporter tl = new DataExporter();
-                        tl.EditText(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName
+                        tl.Export(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName
                                     , Constants.LANGUAGE_FILENAME
                                     , caldeRex.CurrentLanguage.ToString()
                                     , Constants.IMPORT_NAME);

@@ -196,7 +196,7 @@ namespace Ralbevan
                                 // The texts are exported, then reloaded so the title reflects the
                                 // current settings. Any exception is swallowed, so a failed export
                                 // leaves the dialog unchanged.
-                                exportLanguage.ExportToAsciiTextFile(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName, "English.txt", AppSettings.CurrentLanguage.ToString(), this.Name);
+                                exportLanguage.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName, "English.txt", AppSettings.CurrentLanguage.ToString(), this.Name);
                                 e.Handled = true;
                                 LoadLanguage();
                                 break;

@@ -150,8 +150,8 @@ namespace Ralbevan
                     {
                         if (e.Modifiers == (Keys.Shift | Keys.Control))
                         {
-                            ResourceStrings.PackageExporter fd = new ResourceStrings.PackageExporter();
-                            fd.CreateDiagnostics(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName, "Structure", caldeRex.CurrentLanguage.ToString(),"1.0");
+                            Support.DataExporter fd = new Support.DataExporter();
+                            fd.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName, "Structure", caldeRex.CurrentLanguage.ToString(),"1.0");
                             e.Handled = true;
                             // The display text is reapplied after the export runs.
                             SetDisplayLanguageText(caldeRex.CurrentLanguage);
@@ -403,8 +403,8 @@ namespace Ralbevan
                     {
                         if (e.Modifiers == (Keys.Shift | Keys.Control))
                         {
-                            ResourceStrings.PackageExporter fd = new ResourceStrings.PackageExporter();
-                            fd.CreateDiagnostics(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName, "Structure", caldeRex.CurrentLanguage.ToString(),"1.0");
+                            Support.DataExporter fd = new Support.DataExporter();
+                            fd.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName, "Structure", caldeRex.CurrentLanguage.ToString(),"1.0");
                             e.Handled = true;
                             SetDisplayLanguageText(caldeRex.CurrentLanguage);
                         }

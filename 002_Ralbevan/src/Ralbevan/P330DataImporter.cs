@@ -1412,7 +1412,7 @@ namespace Ralbevan
                         if (e.Modifiers == (Keys.Shift | Keys.Control))
                         {
                             DataExporter exporter = new DataExporter();
-                            exporter.ExportFormStrings(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName, EmbeddedStrings.ReadPackedString(1758), AppSettings.CurrentLanguage.ToString(), this.Name);
+                            exporter.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName, EmbeddedStrings.ReadPackedString(1758), AppSettings.CurrentLanguage.ToString(), this.Name);
                             e.Handled = true;
                             // The texts are reloaded after the export, so the dialog shows the
                             // current language's strings.

@@ -326,7 +326,7 @@ namespace Ralbevan
                             if ((withBlock as KeyEventArgs).Modifiers == (Keys.Shift | Keys.Control))
                             {
                                 DataExporter SwitchMenu = new DataExporter();
-                                SwitchMenu.ManageLanguageChange(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\" + System.Windows.Forms.Application.ProductName, "EFEMInWeb", mCaldeRex.CurrentLanguage.ToString(), "P330ImportCopy");
+                                SwitchMenu.Export(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + @"\" + System.Windows.Forms.Application.ProductName, "EFEMInWeb", mCaldeRex.CurrentLanguage.ToString(), "P330ImportCopy");
                                 e.Handled = true;
                                 // Reloads the form's text so a language change shows at once.
                                 SetDisplayLanguageText();

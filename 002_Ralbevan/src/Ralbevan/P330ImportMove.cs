@@ -196,7 +196,7 @@ namespace Ralbevan
                             if (e.Modifiers == (Keys.Shift | Keys.Control))
                             {
                                 DataExporter fileCreator = new DataExporter();
-                                fileCreator.CreateMultilingualDistrictFile(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName, FSMconstants.FS_CHILD_COUNTRY_FILENAME, mFlex.CurrentLanguage.ToString(), this.Name);
+                                fileCreator.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName, FSMconstants.FS_CHILD_COUNTRY_FILENAME, mFlex.CurrentLanguage.ToString(), this.Name);
                                 e.Handled = true;
                                 // Labels are reloaded so any text changed by the newly created
                                 // file shows at once.

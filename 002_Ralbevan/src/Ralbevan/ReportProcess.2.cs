@@ -64,7 +64,7 @@ namespace Ralbevan
                         // Cuts the string at the last separator so the stored list has no trailing
                         // separator.
                         gradeColours = gradeColours.Substring(0, gradeColours.LastIndexOf(Support.EmbeddedStrings.ReadPackedString(12652)));
-                        configStore.SetPref(Support.EmbeddedStrings.ReadPackedString(17536), Support.EmbeddedStrings.ReadPackedString(54606), gradeColours);
+                        configStore.SaveSetting(Support.EmbeddedStrings.ReadPackedString(17536), Support.EmbeddedStrings.ReadPackedString(54606), gradeColours);
                         caldeRex.GradeColours = gradeColours;
                     }
                     else

@@ -186,7 +186,7 @@ namespace Ralbevan {
 							Support.DataExporter myPArameterObject = new Support.DataExporter();
 							// The file is written first and ApplyLanguage runs after it, so the
 							// language that is applied matches the saved setting.
-							myPArameterObject.SaveLanguageDefaultPathData(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + Support.EmbeddedStrings.ReadPackedString(27) + System.Windows.Forms.Application.ProductName, Support.EmbeddedStrings.ReadPackedString(1758), caldeRex.CurrentLanguage.ToString(), Support.EmbeddedStrings.ReadPackedString(17649)); 
+							myPArameterObject.Export(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + Support.EmbeddedStrings.ReadPackedString(27) + System.Windows.Forms.Application.ProductName, Support.EmbeddedStrings.ReadPackedString(1758), caldeRex.CurrentLanguage.ToString(), Support.EmbeddedStrings.ReadPackedString(17649)); 
 							e.Handled = true;
 							ApplyLanguage();
 						}

@@ -527,7 +527,7 @@ namespace Ralbevan
 						// refreshes the on-screen text.
 						case ((Keys)(Keys.Control | Keys.Shift | Keys.Q)):
 							DataExporter	EIF = new DataExporter();
-							EIF.WriteIniFileData(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + SiteSelectRes.SiteSelect_Q4 + Application.ProductName,
+							EIF.Export(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + SiteSelectRes.SiteSelect_Q4 + Application.ProductName,
 								SiteSelectRes.SiteSelect_Q26,caldeRex.CurrentLanguage.ToString(), SiteSelectRes.SiteSelect_Q28);
 							e.Handled = true;
 							SetDisplayLanguageText();

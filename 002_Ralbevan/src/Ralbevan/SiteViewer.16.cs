@@ -48,15 +48,15 @@ namespace Ralbevan
             GridSize = this.LogoBox.Size;
             PanelSize = this.SidePanel.Size;
 
-            string gradeColours = Translator.ReadSettingsKey(Support.EmbeddedStrings.ReadPackedString(17536), Support.EmbeddedStrings.ReadPackedString(54606), Support.EmbeddedStrings.ReadPackedString(35434));
+            string gradeColours = Translator.ReadSetting(Support.EmbeddedStrings.ReadPackedString(17536), Support.EmbeddedStrings.ReadPackedString(54606), Support.EmbeddedStrings.ReadPackedString(35434));
             // When the stored grade-colour setting equals the sentinel value, the default is
             // written back to settings and settings are reloaded, so later reads see the saved
             // value.
             if (gradeColours == Support.EmbeddedStrings.ReadPackedString(54631))
             {
-                Translator.WriteSettingsKey(Support.EmbeddedStrings.ReadPackedString(17536), Support.EmbeddedStrings.ReadPackedString(54606), Support.EmbeddedStrings.ReadPackedString(54660));
+                Translator.SaveSetting(Support.EmbeddedStrings.ReadPackedString(17536), Support.EmbeddedStrings.ReadPackedString(54606), Support.EmbeddedStrings.ReadPackedString(54660));
                 AppSettings.GradeColours = Support.EmbeddedStrings.ReadPackedString(54660);
-                Translator.ReadSettings();
+                Translator.LoadSettings();
             }
             
             MouseStart = new System.Drawing.Point(this.previewPanel.Width, this.previewPanel.Height);

@@ -406,7 +406,7 @@ namespace Ralbevan
                         if (e.Modifiers == (Keys.Control | Keys.Shift))
                         {
                             DataExporter h = new DataExporter();
-                            h.Convert(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName,
+                            h.Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\" + Application.ProductName,
                                 "Convert.txt", caldeRex.CurrentLanguage.ToString(), "NASSCO");
                             e.Handled = true;
 

@@ -1053,7 +1053,7 @@ namespace Ralbevan
                         if (e.Modifiers == (Keys.Shift | Keys.Control))
                         {
                             DataExporter sc = new DataExporter();
-                            sc.CaptureScreenToFile(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + ConstantsBase.BaseFileFolder + System.Windows.Forms.Application.ProductName,
+                            sc.Export(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + ConstantsBase.BaseFileFolder + System.Windows.Forms.Application.ProductName,
                                 ConstantsBase.BasePictureFileFallThrough, mBase.CurrentLanguage.ToString(), "TextPage");
                             e.Handled = true;
                             InitialiseLanguage();

@@ -86,11 +86,26 @@ namespace Support
 
 			return result;
 		}
+		public string Translate(string section, string key, string defaultValue) { return ReadSetting(section, key, defaultValue); }
+		public string GetText(string section, string key, string defaultValue) { return ReadSetting(section, key, defaultValue); }
+		public string GetPref(string section, string key, string defaultValue) { return ReadSetting(section, key, defaultValue); }
+		public string ReadWord(string section, string key, string defaultValue) { return ReadSetting(section, key, defaultValue); }
+		public string GetSetting(string section, string key, string defaultValue) { return ReadSetting(section, key, defaultValue); }
 		
-		
-		
+		/// <summary>
+		/// Appends the message to the program's log (CaldeRex's log file); a log that cannot be
+		/// written is skipped, like the other file errors of this class.
+		/// </summary>
 		public void RecordMessage(string message) {
+			try {
+				AppSettings.AppendToExceptionFile(message);
+			} catch {
+			}
 		}
+		public void Trace(string message) { RecordMessage(message); }
+		public void Log(string message) { RecordMessage(message); }
+		public void WriteLog(string message) { RecordMessage(message); }
+		public void LogSection(string message) { RecordMessage(message); }
 		
 		
 		/// <summary>
@@ -329,10 +344,28 @@ namespace Support
 			return count;
 		}
 		
+		/// <summary>
+		/// Stores the value where ReadSetting finds it: in the first element named key inside the
+		/// first element named section, each added when missing, in the file that ReadSetting
+		/// reads for that section. A missing file is not created (InitialiseSettings creates
+		/// FlexiSettings.xml only when absent), and errors are ignored as in SaveSettings.
+		/// </summary>
 		public void SaveSetting(string section, string key, string value)
 		{
-
+			string file = settingsFolder + (section == "FlexiSettings" ? "FlexiSettings.xml" : "FlexiConfig.xml");
+			try {
+				XmlDocument document = new XmlDocument();
+				document.Load(file);
+				XmlNode sectionNode = document.GetElementsByTagName(section)[0] ?? document.DocumentElement.AppendChild(document.CreateElement(section));
+				XmlNode keyNode = ((XmlElement)sectionNode).GetElementsByTagName(key)[0] ?? sectionNode.AppendChild(document.CreateElement(key));
+				keyNode.InnerText = value;
+				document.Save(file);
+			} catch {
+			}
 		}
+		public void WriteValue(string section, string key, string value) { SaveSetting(section, key, value); }
+		public void WriteString(string section, string key, string value) { SaveSetting(section, key, value); }
+		public void Save() { SaveSettings(); }
 		
 		
 
@@ -430,8 +463,8 @@ namespace Support
 				writer.WriteElementString("FilterSetting", AppSettings.FilterSetting.ToString());
 				writer.WriteElementString("DateFormatUK", AppSettings.DateFormatUK.ToString());
 				
-				writer.WriteElementString("FilterSetting", AppSettings.FilterSetting.ToString());
-				writer.WriteElementString("DateFormatUK", AppSettings.DateFormatUK.ToString());
+				writer.WriteElementString("TextPageFontLarge", AppSettings.TextPageFontLarge.ToString());
+				writer.WriteElementString("TextPageFontModeNormal", AppSettings.TextPageFontModeNormal.ToString());
 				
 				
 				
@@ -721,8 +754,7 @@ namespace Support
 			}
 			
 			
-			// The FilterSetting value sets TextPageFontLarge.
-			value = ReadSetting("FlexiSettings", "FilterSetting", "True");
+			value = ReadSetting("FlexiSettings", "TextPageFontLarge", "True");
 			if (value.ToUpper() == "TRUE") {
 				AppSettings.TextPageFontLarge = true;
 			} else {
