@@ -14,7 +14,7 @@ if [ -n "$missing" ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
 fi
 
-for project in 003_Remove/Remove.csproj 002_Ralbevan/Ralbevan.csproj tests/Tests.csproj; do
+for project in 003_Remove/Remove.csproj 002_Ralbevan/Ralbevan.csproj 001_LordeVik/LordeVik.csproj tests/Tests.csproj; do
     dotnet build -nologo -v q "$project"
 done
 

@@ -5,13 +5,12 @@ using System.Threading;
 
 using MelvoLin.LanguageData;
 using MelvoLin.CommonData;
-using MelvoLin.FormatData;
 using MelvoLin.ExceptionLog;
-using MelvoLin.VALBEVIKRegistry;
+using MelvoLin.FSMRegistry;
 using MelvoLin.WebServiceInterface;
 
 using LordeVik.Event;
-using MelvoLin.FeatureManager;
+using FeatureManager = Ralbevan.FeatureManager;
 using LordeVik.ConnectionManager;
 using LordeVik.DataGridView;
 
@@ -380,6 +379,36 @@ namespace LordeVik
             }
         }
 
+        /// <summary>
+        /// One row per feature of the user: its name (with its id as Tag), whether it is enabled
+        /// on this PC, its credits, and the button that spends a credit, which is disabled when
+        /// there is no credit or the feature is already on.
+        /// </summary>
+        private void CreateFeatureTable(User user)
+        {
+            try
+            {
+                DestroyFeatureTable();
+
+                string clickToEnable = LanguageData.Instance.GetTagFromName("LordeVik.MainForm.FeatureDataGridView.ClickToEnable", "Click To Enable");
+                foreach (UserFeature feature in user.Feature)
+                {
+                    bool enabled = FeatureManager.Instance.Enabled(feature.Name);
+                    int row = mFeatureDataGridView.Rows.Add(feature.Name, enabled, feature.Count, clickToEnable);
+                    mFeatureDataGridView[mFeatureGridNameColumn, row].Tag = feature.FeatureID;
+
+                    DataGridViewDisableButtonCell button = (DataGridViewDisableButtonCell)mFeatureDataGridView[mFeatureGridButtonColumn, row];
+                    button.Enabled = feature.Count > 0 && !enabled;
+                    button.Tag = button.Enabled ? clickToEnable : string.Empty;
+                }
+            }
+
+            catch (Exception ex)
+            {
+                ExceptionLog.Instance.Write("MainForm.CreateFeatureTable", ex);
+            }
+        }
+
         private void mFeatureDataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             try
@@ -527,7 +556,7 @@ namespace LordeVik
                     mLoginToolStripButton.ToolTipText = LanguageData.Instance.GetTagFromName("LordeVik.MainForm.LoginToolStripButton.ToolTipText.SignIn", "Sign In to your Online Account");
                     // When the web service is not online, the saved password is blanked, so the
                     // next sign-in cannot reuse it.
-                    VALBEVIKRegistry.Instance.SetPassword(string.Empty);
+                    FSMRegistry.Instance.SetPassword(string.Empty);
 
                     mUserToolStripLabel.Text = "...";
                     mRealNameValueLabel.Text = "...";

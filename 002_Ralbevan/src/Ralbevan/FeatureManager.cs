@@ -208,6 +208,12 @@ namespace Ralbevan
 
         #region Getters
 
+        /// <summary>The unique-ID warning for the user; empty when there is none.</summary>
+        public string GetUniqueIDStatus()
+        {
+            return sdk.UniqueIDStatusMessage ?? string.Empty;
+        }
+
         public bool DiskSignature
         {
             get
