@@ -6,7 +6,7 @@ using System.IO;
 
 using Ralbevan;
 using Support;
-using XMLutilities;
+using static Ralbevan.XMLutilities;
 
 //version 2.0
 

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using Support;
-using Sewer;
+using static Ralbevan.Sewer;
 
 #endregion
 
@@ -237,7 +237,7 @@ namespace Ralbevan
         {
             // The directory is read on every call, so the list always matches the files on disk
             // after a delete or an edit.
-            var tempSewer = new Sewer.Sewer(myGlobals.DefectCodeTemplate);
+            var tempSewer = new Sewer(myGlobals.DefectCodeTemplate);
             var templatesDirectory = new DirectoryInfo(myGlobals.MyDocumentsFolder + EmbeddedStrings.ReadPackedString(27) + Application.ProductName + EmbeddedStrings.ReadPackedString(30));
             var templatesFileInfo = templatesDirectory.GetFiles();
 

@@ -4,7 +4,7 @@ using System.Data;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using Sewer;
+using static Ralbevan.Sewer;
 using Support;
 
 namespace Ralbevan

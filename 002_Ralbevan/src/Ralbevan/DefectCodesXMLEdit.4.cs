@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Collections.Generic;
 using System.Security.Permissions;
-using Sewer;
+using static Ralbevan.Sewer;
 
 namespace Ralbevan
 {

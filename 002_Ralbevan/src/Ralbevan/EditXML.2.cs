@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using CreateStructure;
-using XMLutilities;
+using static Ralbevan.CreateStructure;
+using static Ralbevan.XMLutilities;
 using System.IO;
 
 namespace Ralbevan

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 using System.IO;
 
-using XMLutilities;
+using static Ralbevan.XMLutilities;
 using DirectShowLib;
 
 namespace Ralbevan

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using Automation;
 using Word;
-using Sewer;
+using static Ralbevan.Sewer;
 using Common;
 
 namespace Ralbevan

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using XMLutilities;
-using Sewer;
+using static Ralbevan.XMLutilities;
+using static Ralbevan.Sewer;
 using System.Windows.Forms;
 using MSXML2;
 using System.Globalization;

@@ -9,9 +9,9 @@ using System.Reflection;
 using System.Drawing;
 
 using MSXML2;
-using XMLutilities;
+using static Ralbevan.XMLutilities;
 using ReportUpdate;
-using Sewer;
+using static Ralbevan.Sewer;
 using FSMenuDefinition;
 
 
@@ -47,7 +47,7 @@ namespace Ralbevan
         private string reportSetting;
         private int currentIndex;
         private ReportData reportData;
-        private XMLutilities.XMLutilities xmlUtilities;
+        private XMLutilities xmlUtilities;
         public ReportUpdateEvent Event1;
         private CaldeRex caldeRex;
         private SettingsManager configStore;
@@ -115,7 +115,7 @@ namespace Ralbevan
             caldeRex = CaldeRex.Instance;
 
             utilities = new MelvoLin.Utilities();
-            xmlUtilities = new XMLutilities.XMLutilities();
+            xmlUtilities = new XMLutilities();
             logEntries = new List<string>();
             Event1 = new ReportUpdateEvent();
             observations2 = new List<ReportObservation>();

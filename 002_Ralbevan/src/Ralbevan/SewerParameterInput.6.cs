@@ -1,7 +1,7 @@
 using CWrapper;
 using FSManager;
 using FSManager.Classes;
-using Sewer;
+using static Ralbevan.Sewer;
 using Support;
 using System;
 using System.Collections.Generic;

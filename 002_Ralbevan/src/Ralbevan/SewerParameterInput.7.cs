@@ -4,8 +4,8 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 
 using Ralbevan;
-using Sewer;
-using XMLutilities;
+using static Ralbevan.Sewer;
+using static Ralbevan.XMLutilities;
 
 namespace Ralbevan {
 	public partial class SewerParameterInput : System.Windows.Forms.Form {

@@ -1,33 +1,12 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using XMLutilities;
+using static Ralbevan.XMLutilities;
 
 namespace Ralbevan
 {
     public partial class SewerParameterInput : Form
     {
-        #region Sewer Codes Structures
-        /// <summary>
-        /// Both fields are null in a default instance, so code that reads them must handle null.
-        /// </summary>
-        public struct DefectCode
-        {
-            public string Code;
-            public string Description;
-        }
-        /// <summary>
-        /// All four members are strings. A default instance holds nulls, and comparisons against it
-        /// return false rather than throwing.
-        /// </summary>
-        public struct ObservationIDStruct
-        {
-            public string Name;
-            public string Type;
-            public string OptID;
-            public string Value;
-        }
-        #endregion
         #region Static Code Functions
         /// <summary>
         /// Checks an element name by ordinal, case-sensitive string equality. A null emt throws on

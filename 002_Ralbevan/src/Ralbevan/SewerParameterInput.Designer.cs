@@ -2,8 +2,8 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using XMLutilities;
-using Sewer;
+using static Ralbevan.XMLutilities;
+using static Ralbevan.Sewer;
 using Support;
 
 namespace Ralbevan

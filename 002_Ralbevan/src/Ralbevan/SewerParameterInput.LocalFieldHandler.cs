@@ -4,7 +4,7 @@ namespace Ralbevan {
   using System.Drawing;
   using System.Windows.Forms;
   using System.Xml;
-  using Sewer;
+  using static Ralbevan.Sewer;
   public partial class SewerParameterInput
   {
     private void LoadFieldsFromXml()

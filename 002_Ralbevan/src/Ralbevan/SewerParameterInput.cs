@@ -5,8 +5,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Support;
-using Sewer;
-using XMLutilities;
+using static Ralbevan.Sewer;
+using static Ralbevan.XMLutilities;
 
 namespace Ralbevan {
   public partial class SewerParameterInput : Form {

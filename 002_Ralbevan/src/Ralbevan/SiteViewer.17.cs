@@ -4,8 +4,8 @@ using System.Drawing;
 using System.IO;
 using System.Timers;
 using System.Windows.Forms;
-using Sewer;
-using XMLutilities;
+using static Ralbevan.Sewer;
+using static Ralbevan.XMLutilities;
 
 namespace Ralbevan
 {

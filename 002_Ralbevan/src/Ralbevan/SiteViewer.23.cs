@@ -5,11 +5,11 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using System.Collections.Generic;
 using System.Globalization;
-using XMLutilities;
+using static Ralbevan.XMLutilities;
 using System.DirectoryServices;
 using System.Management;
 using SSSConfig;
-using Sewer;
+using static Ralbevan.Sewer;
 using Support;
 
 namespace Ralbevan

@@ -115,5 +115,45 @@ namespace Ralbevan
         internal static string ComparisonSeriesName {
             get { return EmbeddedStrings.ReadPackedString(51995); }
         }
+
+        /// <summary>
+        /// The position units of an observation: UnitsCode marks feet and MetersCode metres, the
+        /// same markers the report's position parsing and conversions use.
+        /// </summary>
+        internal static string UnitsCode {
+            get { return EmbeddedStrings.ReadPackedString(5341); }
+        }
+
+        internal static string MetersCode {
+            get { return EmbeddedStrings.ReadPackedString(5349); }
+        }
+
+        /// <summary>
+        /// Child element names of an observation in an .obs file. Their packed-string offsets stand
+        /// nowhere in the tree, so each reads as every packed string reads from the blank store.
+        /// </summary>
+        internal static string StorageTableNomNorthingZ {
+            get { return string.Empty; }
+        }
+
+        internal static string StorageTableNomEastingZ {
+            get { return string.Empty; }
+        }
+
+        internal static string StorageTableActNorthingZ {
+            get { return string.Empty; }
+        }
+
+        internal static string StorageTableActEastingZ {
+            get { return string.Empty; }
+        }
+
+        internal static string StorageTableDipAngle {
+            get { return string.Empty; }
+        }
+
+        internal static string StorageTableAzAngle {
+            get { return string.Empty; }
+        }
     }
 }

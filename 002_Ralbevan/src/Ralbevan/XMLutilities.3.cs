@@ -5,7 +5,7 @@ using System.Text;
 using System.IO;
 using System.Xml;
 using System.Xml.Schema;
-using CreateStructure;
+using static Ralbevan.CreateStructure;
 
 namespace Ralbevan
 {

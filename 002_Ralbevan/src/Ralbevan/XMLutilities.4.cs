@@ -44,14 +44,13 @@ namespace Ralbevan
       }
       xmlDocument1.Load(outFilepath + ".obs");
       XmlDocument xmlDocument3 = new XmlDocument();
-      // Copies made from the loaded output. Only xmlDocument3 is written. Its root is emptied, so
-      // sorted observations become direct children of observations_file and observations_List is
-      // not rebuilt.
+      // Copies made from the loaded output. Only xmlDocument3 is written. Its observations_List is
+      // emptied and refilled with the sorted observations.
       xmlDocument3.LoadXml(xmlDocument1.OuterXml);
       XmlDocument xmlDocument4 = new XmlDocument();
       xmlDocument4.LoadXml(xmlDocument1.OuterXml);
       XmlNode xmlNode1 = xmlDocument3.SelectSingleNode("/observations_file");
-      xmlDocument3.SelectSingleNode("/observations_file").RemoveAll();
+      xmlDocument3.SelectSingleNode("/observations_file/observations_List").RemoveAll();
       XmlNode xmlNode2 = xmlDocument1.SelectSingleNode("/observations_file");
       XmlNodeList xmlNodeList3 = xmlDocument1.SelectNodes("/observations_file/observations_List/observations");
       List<XmlNode> xmlNodeList4 = new List<XmlNode>();
@@ -100,7 +99,7 @@ namespace Ralbevan
         {
           XmlNode xmlNode3 = enumerator3.Current;
           XmlNode node = xmlDocument3.ImportNode(xmlNode3, true);
-          xmlDocument3.SelectSingleNode("/observations_file").AppendChild(node);
+          xmlDocument3.SelectSingleNode("/observations_file/observations_List").AppendChild(node);
         }
       }
       xmlDocument1 = null;
@@ -143,9 +142,9 @@ namespace Ralbevan
     }
 
     /// <summary>
-    /// Rewrites the file with observations in comparer order. Like the merge, it empties the root
-    /// and appends records directly under it. All errors are silently ignored, and the file is left
-    /// untouched if loading fails.
+    /// Rewrites the file with observations in comparer order. Like the merge, it empties
+    /// observations_List and appends the records to it again. All errors are silently ignored, and
+    /// the file is left untouched if loading fails.
     /// </summary>
     public void SortObservations(string m_Filepath)
     {
@@ -161,7 +160,7 @@ namespace Ralbevan
         xmlDocument2.LoadXml(xmlDocument1.OuterXml);
         XmlDocument xmlDocument3 = new XmlDocument();
         xmlDocument3.LoadXml(xmlDocument1.OuterXml);
-        xmlDocument2.SelectSingleNode("/observations_file").RemoveAll();
+        xmlDocument2.SelectSingleNode("/observations_file/observations_List").RemoveAll();
         XmlNode xmlNode = xmlDocument1.SelectSingleNode("/observations_file");
         XmlNodeList xmlNodeList1 = xmlDocument1.SelectNodes("/observations_file/observations_List/observations");
         List<XmlNode> xmlNodeList2 = new List<XmlNode>();
@@ -187,7 +186,7 @@ namespace Ralbevan
           {
             XmlNode xmlNode1 = enumerator2.Current;
             XmlNode node = xmlDocument2.ImportNode(xmlNode1, true);
-            xmlDocument2.SelectSingleNode("/observations_file").AppendChild(node);
+            xmlDocument2.SelectSingleNode("/observations_file/observations_List").AppendChild(node);
           }
         }
         xmlDocument1 = null;
@@ -236,37 +235,20 @@ namespace Ralbevan
     }
 
     /// <summary>
-    /// Changes the include element in the list read with the observations_List path and writes
-    /// survey.srv back through WriteFile. The lookup index is used unchecked, so no include element
-    /// means an out-of-range failure. Errors propagate to the caller.
+    /// Sets the include element that GetSurveyInclude reads to "True" or "False" and saves
+    /// survey.srv. A file without it throws. Errors propagate to the caller.
     /// </summary>
     public void SetSurveyInclude(string FilePath, bool Value)
     {
       XmlDocument xmlDocument = new XmlDocument();
       xmlDocument.XmlResolver = null;
       xmlDocument.Load(FilePath + "\\survey.srv");
-      XmlNode xmlNode = xmlDocument.SelectSingleNode("/survey/include");
-      XMLutilities xmlUtilities = new XMLutilities();
-      List<XMLutilities.RDXMLElement> RDXMLElements1 = new List<XMLutilities.RDXMLElement>();
-      List<XMLutilities.RDXMLElement> RDXMLElements2 = new List<XMLutilities.RDXMLElement>();
-      List<XMLutilities.RDXMLElement> RDXMLElements3 = new List<XMLutilities.RDXMLElement>();
-      xmlUtilities.ReadFile(FilePath + "\\survey.srv", "schema", ref RDXMLElements1);
-      xmlUtilities.ReadFile(FilePath + "\\survey.srv", "survey", ref RDXMLElements2);
-      xmlUtilities.ReadFile(FilePath + "\\survey.srv", "/observations_file/observations_List", ref RDXMLElements3);
-      List<XMLutilities.RDXMLElement> rdxmlElementList = RDXMLElements3;
-      // The static filter is cached on first use and shared by every instance.
-      if (XMLutilities.ElementFilter1 == null)
-        XMLutilities.ElementFilter1 = new Predicate<XMLutilities.RDXMLElement>(IsIncludeElement);
-      Predicate<XMLutilities.RDXMLElement> match = XMLutilities.ElementFilter1;
-      int index = rdxmlElementList.FindIndex(match);
-      XMLutilities.RDXMLElement rdxmlElement = RDXMLElements3[index];
+      XmlNode xmlNode = xmlDocument.SelectSingleNode("/survey_file/include");
       if (Value)
-        rdxmlElement.Value = "True";
+        xmlNode.InnerText = "True";
       else
-        rdxmlElement.Value = "False";
-      RDXMLElements3.RemoveAt(index);
-      RDXMLElements3.Insert(index, rdxmlElement);
-      xmlUtilities.WriteFile(FilePath + "\\survey.srv", CreateStructure.XMLFileType.Survey, "surveys_List", RDXMLElements2, RDXMLElements3, xmlNode.InnerText.ToString());
+        xmlNode.InnerText = "False";
+      xmlDocument.Save(FilePath + "\\survey.srv");
     }
 
     /// <summary>

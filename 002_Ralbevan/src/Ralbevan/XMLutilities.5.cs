@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Windows.Forms;
-using MakeSchedule;
+using static Ralbevan.MakeSchedule;
 
 namespace Ralbevan
 {

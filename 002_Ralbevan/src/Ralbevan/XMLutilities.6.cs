@@ -100,6 +100,7 @@ namespace Ralbevan
                         {
                             thepredicate = a => a.Name == MyXMLElement.Name;
                             ele = StandardTemplate.Find(thepredicate);
+                            index = StandardTemplate.FindIndex(thepredicate);
                         }
 
                         // Type and Maxlen always come from the template, never from the job file.

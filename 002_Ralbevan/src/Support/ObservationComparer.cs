@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Globalization;
 using System.Xml;
+using Ralbevan;
 
 namespace Support
 {

@@ -20,7 +20,7 @@ namespace Support
             string sPosOb1;
             if (Observation1.RDK_ObsPosition.IndexOf("-") != -1)
             {
-                sPosOb1 = Observation1.RDK_ObsPosition.Substring(0, Observation1.RDK_ObsPosition.IndexOf(""));
+                sPosOb1 = Observation1.RDK_ObsPosition.Substring(0, Observation1.RDK_ObsPosition.IndexOf("-"));
             }
             else if (Observation1.RDK_ObsPosition == string.Empty)
             {
@@ -41,7 +41,7 @@ namespace Support
             string sPosOb2;
             if (Observation2.RDK_ObsPosition.IndexOf("-") != -1)
             {
-                sPosOb2 = Observation2.RDK_ObsPosition.Substring(0, Observation2.RDK_ObsPosition.IndexOf(""));
+                sPosOb2 = Observation2.RDK_ObsPosition.Substring(0, Observation2.RDK_ObsPosition.IndexOf("-"));
             }
             else if (Observation2.RDK_ObsPosition == string.Empty)
             {

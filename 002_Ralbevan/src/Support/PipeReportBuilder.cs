@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace Support
 {
-	internal class PipeReportBuilder
+	internal partial class PipeReportBuilder
 	{
 		public Ralbevan.ReportUpdate.ReportUpdateEvent ProgressNotifier;
 		private Ralbevan.CaldeRex appBase;
@@ -2515,15 +2515,6 @@ namespace Support
 		{
 			public string Picture;
 			public string Caption;
-		}
-
-		public struct ObservationItem
-		{
-			public string ItemName;
-			public string Description;
-			public string Notes;
-			public string SecondaryText;
-			public string PictureFile;
 		}
 
 		/// <summary>
