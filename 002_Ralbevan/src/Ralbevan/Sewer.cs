@@ -295,7 +295,7 @@ namespace Ralbevan
         #region XML Object
         /// <summary>
         /// Clears the target list first, so a repeat call replaces the list rather than adding to
-        /// it. The path is taken from the document node, so it must include the root element name.
+        /// it. The path is taken from the root element, as in the other readers of the code set.
         /// </summary>
         private void ReadDefinitionXMLCodes(string selectedXMLParamFile, string path, ref List<SewerDefinition> SewerDefinitionList)
         {
@@ -307,7 +307,7 @@ namespace Ralbevan
                 XmlElement root = XMLdoc.DocumentElement;
                 // SelectSingleNode returns null when the path is missing. The null access on the
                 // next line then shows the "no coding" message and leaves the list empty.
-                XmlNode node = XMLdoc.SelectSingleNode(path);
+                XmlNode node = root.SelectSingleNode(path);
                 XmlNodeList childnodes = node.ChildNodes;
                 for (int i = 0; i < childnodes.Count; i++)
                 {
