@@ -2,21 +2,27 @@
  * gdi32, winmm, wininet): the host system, not rebuilt. Mapped to this library with
  * <dllmap> in the assemblies' .config files. It does the plain work the callers need:
  * CreateProcess starts the command line through /bin/sh (backslashes read as slashes, a
- * program ending in .exe run by mono) and WaitForSingleObject waits for it; GetShortPathName
- * returns the path unchanged; the wave-out volume is kept in memory; the gdi32 drawing calls
+ * program ending in .exe run by mono, a lone & separating commands as in a command prompt, and
+ * the folder of the calling program searched first, as Windows does) and WaitForSingleObject
+ * waits for it; GetShortPathName gives a path with spaces a short alias (a link) without them;
+ * the wave-out volume is kept in memory; the gdi32 drawing calls
  * draw nothing and succeed; InternetGetConnectedState reports no connection. */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 #include <sys/types.h>
+#include <sys/stat.h>
 #include <sys/wait.h>
 #include <time.h>
 #include <errno.h>
 
 typedef struct { int hProcess, hThread, dwProcessId, dwThreadId; } PROCESS_INFORMATION;
 
-/* Rewrites a Windows command line for sh: backslashes become slashes, and a first word
- * naming a .exe is run by mono. */
+/* Rewrites a Windows command line for sh: backslashes become slashes, a first word naming a
+ * .exe is run by mono, and a lone & (the prompt's separator) runs the next command after it. */
 static char *shell_command(const char *app, const char *cmd)
 {
     const char *src = (cmd && *cmd) ? cmd : app;
@@ -37,7 +43,12 @@ static char *shell_command(const char *app, const char *cmd)
         p += 5;
     }
     for (; *src; src++)
-        *p++ = (*src == '\\') ? '/' : *src;
+    {
+        if (*src == '&' && src[1] != '&' && (p == out || p[-1] != '&'))
+            *p++ = ';';
+        else
+            *p++ = (*src == '\\') ? '/' : *src;
+    }
     *p = 0;
     return out;
 }
@@ -54,6 +65,19 @@ int CreateProcess(const char *app, const char *cmd, void *pa, void *ta, int inhe
     pid = fork();
     if (pid == 0)
     {
+        Dl_info self;
+        if (dladdr((void *)CreateProcess, &self) && self.dli_fname)
+        {
+            /* The program folder (where this library sits, beside the exe) goes first on PATH. */
+            char *folder = strdup(self.dli_fname), *slash = strrchr(folder, '/');
+            const char *path = getenv("PATH");
+            char *newPath;
+            if (slash)
+                *slash = 0;
+            newPath = malloc(strlen(folder) + strlen(path ? path : "") + 2);
+            sprintf(newPath, "%s:%s", folder, path ? path : "");
+            setenv("PATH", newPath, 1);
+        }
         if (dir && *dir)
         {
             char *d = strdup(dir), *c;
@@ -98,14 +122,36 @@ int WaitForSingleObject(int handle, int milliseconds)
 
 int CloseHandle(void *handle) { return 1; }
 
+/* Windows gives a path with spaces a short alias without them (its 8.3 name), which callers
+ * put in command lines unquoted; here the alias is a symbolic link to the path, named by a hash
+ * of it, in /tmp/winstub-short. A path without spaces is its own short form. */
 int GetShortPathName(const char *path, char *shortPath, int length)
 {
+    char alias[64];
+    const char *result = path;
     int n;
     if (!path)
         return 0;
-    n = (int)strlen(path);
+    if (strchr(path, ' '))
+    {
+        char *target = strdup(path), *c;
+        unsigned long hash = 5381;
+        for (c = target; *c; c++)
+        {
+            if (*c == '\\')
+                *c = '/';
+            hash = hash * 33 + (unsigned char)*c;
+        }
+        mkdir("/tmp/winstub-short", 0777);
+        snprintf(alias, sizeof alias, "/tmp/winstub-short/%lx", hash);
+        unlink(alias);
+        if (symlink(target, alias) == 0)
+            result = alias;
+        free(target);
+    }
+    n = (int)strlen(result);
     if (shortPath && length > n)
-        strcpy(shortPath, path);
+        strcpy(shortPath, result);
     return n;
 }
 

@@ -181,6 +181,7 @@ namespace Ralbevan
 			this.btnFXI.TabIndex = 19;
 			this.btnFXI.Text = "www.us-office.example";
 			this.btnFXI.UseVisualStyleBackColor = true;
+			this.btnFXI.Click += new System.EventHandler(this.btnFXI_Click);
 			// 
 			// btnIFPO
 			// 
@@ -298,10 +299,6 @@ namespace Ralbevan
 			catch { }
 		}
 
-		/// <summary>
-		/// This handler is not attached to btnFXI.Click in InitializeComponent, so the button does
-		/// nothing.
-		/// </summary>
 		private void btnFXI_Click(object sender, EventArgs e)
 		{
 			try
