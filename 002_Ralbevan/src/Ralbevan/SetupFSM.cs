@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Text;
 using Support;
+using MelvoLin.FSMRegistry;
 
 namespace Ralbevan
 {
@@ -707,7 +708,7 @@ namespace Ralbevan
 						// Folders inside the program's own area under My Documents are refused.
 						// The dialog reopens at the current base folder until the user picks
 						// another folder or cancels.
-						if (dialog.SelectedPath.IndexOf(FSM.MyDocumentsFolder+@"\"+Application.ProductName) == 0) 
+						if (dialog.SelectedPath.IndexOf(Path.Combine(FSM.MyDocumentsFolder, Application.ProductName)) == 0) 
 						{
 							DialogResult res = MessageBox.Show( this.bxTilError + " " + FSM.MyDocumentsFolder +@"\"+ Application.ProductName,
 								                                this.titleBoxNobodyName,
