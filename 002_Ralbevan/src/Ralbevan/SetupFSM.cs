@@ -1214,9 +1214,7 @@ namespace Ralbevan
 	        	string featurePath = string.Empty;
 	        	FSMRegistry.Instance.Create();        	
 				bool ok = FSMRegistry.Instance.GetProgramFolder(ref featurePath);
-				// The verbatim string puts two backslashes between folder and file name, and
-				// Windows treats them as one.
-				string cliPath = featurePath + @"\\inspect2D.exe";
+				string cliPath = Path.Combine(featurePath, "inspect2D.exe");
 	        	Process proc = new Process();
 	        	proc.StartInfo.UseShellExecute = false;
 	        	proc.StartInfo.FileName = cliPath;
