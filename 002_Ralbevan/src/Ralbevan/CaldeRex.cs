@@ -1458,5 +1458,16 @@ namespace Ralbevan
 			}
 			return result;
 		}
+
+		public const string COURIER_NEW = "Courier New";
+
+		/// <summary>
+		/// A text of the program's resource table by its id ("MsgId0007", ...). That table is not
+		/// in the source, so every id reads as the empty string, as the packed strings do.
+		/// </summary>
+		public static string ResourceString(string id)
+		{
+			return string.Empty;
+		}
 	}
 }

@@ -223,6 +223,7 @@ namespace Ralbevan
 			m_Fault_Code.Definition = m_Stringbuild;
 			m_Fault_Code.Rule1 = m_ST.Rule1.ToString();
 			m_Fault_Code.Rule2 = m_ST.Rule2.ToString();
+			m_Fault_Code.Rule3 = m_ST.Rule3;
 
 			Hide();
 		}

@@ -9,35 +9,8 @@ using Support;
 
 namespace Ralbevan
 {
-	public class DefectCodesXMLEdit : Form
+	public partial class DefectCodesXMLEdit : Form
 	{
-		private DataGridView defectGrid;
-		private TextBox nameTextBox;
-		private string codeThirteenText;
-		private string emptyNameMessage;
-		private string promptTitle;
-		private string promptText;
-		private string duplicateSchemaName;
-		private SewerSchema currentSchema;
-		private List<SewerCode> sewerCodes;
-		private List<SewerDefinition> errorDefinitions;
-		private List<SewerDefinition> bands;
-		private List<SewerDefinition> infoDefinitions;
-		private List<SewerDefinition> flowDirections;
-		private List<SewerDefinition> joints;
-		private List<SewerDefinition> grades;
-		private List<SewerDefinition> fieldDefinitions;
-		private List<SewerDefinition> clocks;
-		private List<SewerDefinition> levelDefinitions;
-		private List<SewerDefinition> denaryDefinitions;
-		private List<SewerDefinition> elevenDefinitions;
-		private List<SewerDefinition> classDefinitions;
-		private List<SewerSchema> schemas;
-		private XmlDocument codeXmlDocument;
-		private CaldeRex caldeRex;
-		private string errorTitle;
-		private string codePrefix;
-
 		/// <summary>
 		/// Reads every file with an .xml extension, in any letter case, from the "my schemas"
 		/// folder under the user's documents and product name. Other files are ignored. GetFiles

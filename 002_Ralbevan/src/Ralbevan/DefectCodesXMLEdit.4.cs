@@ -407,5 +407,236 @@ private void EditSelectedRow(object sender, EventArgs e)
 			defectGrid.CurrentCell = defectGrid[0, defectGrid.Rows.Count - 1];
 
 		}
+        // The six remaining lists, as DefectCodesXML's PU, US, GR, JO, PE and WE buttons.
+        private void OnSecondaryChecked(object sender, EventArgs e) { ShowDefinitions(radioEight, clocks, EditMode2.Level3); }
+        private void OnTertiaryChecked(object sender, EventArgs e) { ShowDefinitions(radioNine, flowDirections, EditMode2.Level7); }
+        private void OnNonaryChecked(object sender, EventArgs e) { ShowDefinitions(radioThirteen, levelDefinitions, EditMode2.Level9); }
+        private void OnDenaryChecked(object sender, EventArgs e) { ShowDefinitions(radioTwelve, denaryDefinitions, EditMode2.Level10); }
+        private void OnUndecimalChecked(object sender, EventArgs e) { ShowDefinitions(radioEleven, elevenDefinitions, EditMode2.Level11); }
+        private void OnDuodecimalChecked(object sender, EventArgs e) { ShowDefinitions(radioTen, classDefinitions, EditMode2.Level12); }
+
+        private void ShowDefinitions(RadioButton button, List<SewerDefinition> definitions, EditMode2 kind)
+        {
+            if (button.Checked)
+            {
+                FillDefinitions(ref defectTable, definitions);
+                this.Text = codeSetName + Support.EmbeddedStrings.ReadPackedString(416) + button.Text;
+                codeKind = kind;
+                SetModeButtonsEnabled(true);
+            }
+        }
+
+        /// <summary>
+        /// Adds an entry to the list on show; a defect code is named, based on a template and
+        /// built in CodeBuilder, as in DefectCodesXML.
+        /// </summary>
+        private void OnSaveClick(object sender, EventArgs e)
+        {
+            switch (codeKind)
+            {
+                case EditMode2.Level5:
+                    string code = string.Empty;
+                    if (SewerCodeBox(codeSetTitle, codeSetNote, ref code, sewerCodes) == DialogResult.OK)
+                    {
+                        SewerCodesTemplate templates = new SewerCodesTemplate(sewerCodeTemplates);
+                        if (templates.ShowDialog() == DialogResult.OK)
+                        {
+                            int index = templates.Index;
+                            templates.Dispose();
+                            CodeBuilder cb = new CodeBuilder(sewerCodeTemplates[index], code);
+                            cb.ShowDialog();
+                            if (cb.DialogResult == DialogResult.OK)
+                                AddCodeRow(sewerCodes, cb.FaultCode);
+                        }
+                    }
+                    break;
+                case EditMode2.Level6: AddDefinition(codeSetDescription, locationText, bands); break;
+                case EditMode2.Level3: AddDefinition(defectCodeText, distanceText, clocks); break;
+                case EditMode2.Level7: AddDefinition(defectNameText, inspectorText, flowDirections); break;
+                case EditMode2.Level4: AddDefinition(defectGroupText, remarksText, grades); break;
+                case EditMode2.Level2: AddDefinition(sewerTypeText, photoPathText, joints); break;
+                case EditMode2.Level0: AddDefinition(pipeSizeText, videoPathText, errorDefinitions); break;
+                case EditMode2.Level1: AddDefinition(pipeMaterialText, codeOneText, fieldDefinitions); break;
+                case EditMode2.Level8: AddDefinition(severityText, codeTwoText, infoDefinitions); break;
+                case EditMode2.Level9: AddDefinition(codeFiveText, codeNineText, levelDefinitions); break;
+                case EditMode2.Level10: AddDefinition(codeSixText, codeTenText, denaryDefinitions); break;
+                case EditMode2.Level11: AddDefinition(codeSevenText, codeElevenText, elevenDefinitions); break;
+                case EditMode2.Level12: AddDefinition(codeEightText, codeTwelveText, classDefinitions); break;
+            }
+        }
+
+        private void AddDefinition(string title, string prompt, List<SewerDefinition> definitions)
+        {
+            SewerDefinition NewCode = new SewerDefinition();
+            if (SewerDefinitionBox(title, prompt, ref NewCode, definitions) == DialogResult.OK)
+                AddDefinitionRow(definitions, NewCode);
+        }
+
+        private void OnGridCellClick(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex >= 0)
+            {
+                defectGrid.Rows[e.RowIndex].Selected = true;
+                selectedRow = e.RowIndex;
+            }
+        }
+
+        private void OnPlaceholderEvent(object sender, EventArgs e)
+        {
+        }
+
+        private void OnGridSelectionChanged(object sender, EventArgs e)
+        {
+            if (defectGrid.CurrentRow != null)
+            {
+                selectedRow = defectGrid.CurrentRow.Index;
+            }
+        }
+
+        /// <summary>The set's name heads the title the list buttons set.</summary>
+        private void OnNameTextChanged(object sender, EventArgs e)
+        {
+            codeSetName = nameTextBox.Text;
+        }
+
+        /// <summary>
+        /// Shift+Ctrl+Q behind the per-machine marker file, as in DefectCodesXML.
+        /// </summary>
+        private void OnFormKeyDown(object sender, KeyEventArgs e)
+        {
+            try
+            {
+                if (System.IO.File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName + "_" + AssemblyInfo.cbMachineKey + ".txt")
+                    && e.KeyCode == Keys.Q && e.Modifiers == (Keys.Shift | Keys.Control))
+                {
+                    new Support.DataExporter().Export(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + Application.ProductName,
+                        AssemblyInfo.cbStdLicenceName, caldeRex.CurrentLanguage.ToString(), "Defect Codes");
+                    e.Handled = true;
+                    InitializeLocalizedText();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Modal box for a code and its definition, as DefectCodesXML's: the code is upper-cased
+        /// and trimmed; a code already in the list (other than the one edited) or an empty one
+        /// shows the box again; one that is not alphanumeric or underscore is refused.
+        /// </summary>
+        private DialogResult SewerDefinitionBox(string title, string promptText, ref SewerDefinition value, List<SewerDefinition> defectList)
+        {
+            SewerDefinition def = value;
+            Form form = new Form();
+            Label label = new Label { Text = promptText, AutoSize = true };
+            Label definitionCode = new Label { Text = codeColumnHeader };
+            Label definition = new Label { Text = nameColumnHeader };
+            TextBox textBoxCode = new TextBox { Text = value.Code };
+            TextBox textBox = new TextBox { Text = value.Definition };
+            Button buttonOk = new Button { Text = codeThreeText, DialogResult = DialogResult.OK };
+            Button buttonCancel = new Button { Text = codeFourText, DialogResult = DialogResult.Cancel };
+            label.SetBounds(2, 180, 372, 13);
+            definitionCode.SetBounds(12, 17, 200, 13);
+            textBoxCode.SetBounds(15, 33, 70, 20);
+            definition.SetBounds(12, 68, 200, 13);
+            textBox.SetBounds(15, 86, 383, 20);
+            buttonOk.SetBounds(31, 134, 122, 30);
+            buttonCancel.SetBounds(232, 134, 122, 30);
+            form.Text = title;
+            form.ClientSize = new System.Drawing.Size(420, 200);
+            form.Controls.AddRange(new Control[] { label, definitionCode, textBoxCode, definition, textBox, buttonOk, buttonCancel });
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.MinimizeBox = false;
+            form.MaximizeBox = false;
+            form.AcceptButton = buttonOk;
+            form.CancelButton = buttonCancel;
+
+            DialogResult dialogResult = form.ShowDialog();
+            bool done = dialogResult == DialogResult.Cancel;
+            textBoxCode.Text = textBoxCode.Text.ToUpper();
+            while (!done)
+            {
+                if (textBoxCode.Text != def.Code || textBoxCode.Text == string.Empty)
+                {
+                    textBoxCode.Text = textBoxCode.Text.Trim();
+                    if (defectList.FindIndex(d => d.Code == textBoxCode.Text) >= 0)
+                    {
+                        MessageBox.Show("Code '" + textBoxCode.Text + "' already exists. " + codeSetLabel, errorTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        dialogResult = form.ShowDialog();
+                        done = dialogResult == DialogResult.Cancel;
+                        continue;
+                    }
+                    if (textBoxCode.Text == string.Empty && form.ShowDialog() == DialogResult.Cancel)
+                        return DialogResult.Cancel;
+                    if (!caldeRex.IsAlphaNumericUnderscore(textBoxCode.Text))
+                    {
+                        MessageBox.Show(string.Format("{0}: '{1}'", errorMessage, textBoxCode.Text));
+                        return DialogResult.Cancel;
+                    }
+                }
+                done = true;
+            }
+            value.Code = textBoxCode.Text;
+            value.Definition = textBox.Text;
+            return dialogResult;
+        }
+
+        /// <summary>
+        /// Modal box for a new defect code's name; a name already in the list, in any case, asks
+        /// again, as in DefectCodesXML.
+        /// </summary>
+        private DialogResult SewerCodeBox(string title, string promptText, ref string value, List<SewerCode> defectList)
+        {
+            string def = value;
+            Form form = new Form();
+            Label label = new Label { Text = promptText, AutoSize = true };
+            TextBox textBoxCode = new TextBox { Text = value };
+            Button buttonOk = new Button { Text = codeFourteenText, DialogResult = DialogResult.OK };
+            Button buttonCancel = new Button { Text = codeFifteenText, DialogResult = DialogResult.Cancel };
+            label.SetBounds(9, 20, 372, 13);
+            textBoxCode.SetBounds(12, 36, 372, 20);
+            buttonOk.SetBounds(228, 72, 75, 23);
+            buttonCancel.SetBounds(309, 72, 75, 23);
+            form.Text = title;
+            form.ClientSize = new System.Drawing.Size(396, 107);
+            form.Controls.AddRange(new Control[] { label, textBoxCode, buttonOk, buttonCancel });
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.StartPosition = FormStartPosition.CenterParent;
+            form.MinimizeBox = false;
+            form.MaximizeBox = false;
+            form.AcceptButton = buttonOk;
+            form.CancelButton = buttonCancel;
+
+            DialogResult dialogResult = form.ShowDialog();
+            if (dialogResult == DialogResult.Cancel)
+                return DialogResult.Cancel;
+            bool done = false;
+            while (!done)
+            {
+                if (textBoxCode.Text != def || textBoxCode.Text == string.Empty)
+                {
+                    textBoxCode.Text = textBoxCode.Text.Trim();
+                    if (defectList.FindIndex(c => c.Code.ToUpper() == textBoxCode.Text.ToUpper()) >= 0)
+                    {
+                        MessageBox.Show("Code '" + textBoxCode.Text + "' already exists. " + codeSetLabel, errorTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        dialogResult = form.ShowDialog();
+                        done = dialogResult == DialogResult.Cancel;
+                        continue;
+                    }
+                    if (textBoxCode.Text == string.Empty && form.ShowDialog() == DialogResult.Cancel)
+                        return DialogResult.Cancel;
+                    if (!caldeRex.IsAlphaNumericUnderscore(textBoxCode.Text))
+                    {
+                        MessageBox.Show(string.Format("{0}: '{1}'", errorMessage, textBoxCode.Text));
+                        return DialogResult.Cancel;
+                    }
+                }
+                done = true;
+            }
+            value = textBoxCode.Text;
+            return dialogResult;
+        }
 	}
 }

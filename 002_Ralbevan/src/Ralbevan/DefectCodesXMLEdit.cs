@@ -8,33 +8,6 @@ namespace Ralbevan
 {
     public partial class DefectCodesXMLEdit : Form
     {
-        private IContainer components;
-        private DataGridView defectGrid;
-        private Button editButton;
-        private Button closeButton;
-        private TextBox searchBox;
-        private ToolTip hintToolTip;
-        private Button saveButton;
-        private RadioButton codeRadioButton;
-        private RadioButton radioTwo;
-        private RadioButton radioThree;
-        private RadioButton radioFour;
-        private RadioButton radioFive;
-        private RadioButton radioSix;
-        private GroupBox radioGroup;
-        private RadioButton radioSeven;
-        private Button deleteButton;
-        private RadioButton radioEight;
-        private RadioButton radioNine;
-        private RadioButton radioTen;
-        private RadioButton radioEleven;
-        private RadioButton radioTwelve;
-        private RadioButton radioThirteen;
-        private TextBox nameTextBox;
-        private Label descriptionLabel;
-        private GroupBox optionsGroup;
-        private Button exportButton;
-
         private string codeSetName;
         private string codeSetDescription;
         private string defectCodeText;
@@ -101,6 +74,9 @@ namespace Ralbevan
 
         private XmlDocument codeXmlDocument;
         private CaldeRex caldeRex;
+        // The names InitializeLocalizedText reads the settings and the texts under.
+        private CaldeRex AppSettings { get { return caldeRex; } }
+        private Support.SettingsManager Translator = new Support.SettingsManager();
         private ResourceStrings.CodeSetHelper codeSetHelper;
         private DataTable defectTable;
         private int selectedRow;

@@ -3,6 +3,9 @@
 namespace ResourceStrings
 {
     internal class StringTable : Support.EmbeddedStrings { }
+
+    // Created by DefectCodesXMLEdit and never used.
+    internal class CodeSetHelper { }
 }
 
 namespace StringTable
