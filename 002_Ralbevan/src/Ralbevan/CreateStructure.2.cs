@@ -10,32 +10,6 @@ namespace Ralbevan
 {
     public partial class CreateStructure : Form
     {
-        #region global data
-        private XMLutilities xmlUtilities;
-        private CaldeRex CaldeRexHost;
-
-        private List<RDXMLTemplateElement> companyTemplates;
-        private List<RDXMLTemplateElement> clientTemplates;
-        private List<RDXMLTemplateElement> siteTemplates;
-        private List<RDXMLTemplateElement> surveyTemplates;
-        private List<RDXMLTemplateElement> observationTemplates;
-        private List<RDXMLTemplateElement> freetextTemplates;
-        private List<XMLutilities.RDXMLElement> companyElements;
-        private List<XMLutilities.RDXMLElement> clientElements;
-        private List<XMLutilities.RDXMLElement> siteElements;
-        private List<XMLutilities.RDXMLElement> surveyElements;
-        private List<XMLutilities.RDXMLElement> observationElements;
-        private List<XMLutilities.RDXMLElement> freetextElements;
-        private List<XMLutilities.RDXMLElement> companyFormat;
-        private List<XMLutilities.RDXMLElement> clientFormat;
-        private List<XMLutilities.RDXMLElement> siteFormat;
-        private List<XMLutilities.RDXMLElement> attributeElements;
-        private List<XMLutilities.RDXMLElement> nodeElements;
-        private List<XMLutilities.RDXMLElement> freetextFormat;
-
-        private string DataFolder;
-        #endregion
-
         #region supporting methods
         /// <summary>
         /// Writes one section of the readable template: one indented line per field in the format

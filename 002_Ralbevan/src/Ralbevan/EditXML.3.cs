@@ -12,7 +12,7 @@ namespace Ralbevan
         /// Builds the grid from the file's header, one row per data element. Row i takes its label
         /// from formatElements[i], so both filtered lists must line up index for index.
         /// </summary>
-        public void EditNoHeader(string Filename, string FileType)
+        public EditXML(string Filename, string FileType)
         {
             this.InitializeComponent();
             this.appSettings = CaldeRex.Instance;

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using Microsoft.Office.Interop.Word;
 
 namespace Ralbevan
 {
@@ -43,11 +42,11 @@ namespace Ralbevan
 
         /// <summary>
         /// The three rows are added in a fixed order: value in row 0, maximum length in row 1,
-        /// description in row 2. The header assignments depend on that order. The call blocks until
-        /// the dialog closes.
+        /// description in row 2. The header assignments depend on that order.
         /// </summary>
-        public void EditTemplate(ref CreateStructure.RDXMLTemplateElement XMLTemplateData)
+        public EditXML(CreateStructure.RDXMLTemplateElement XMLTemplateData) : this()
         {
+            templateElement = XMLTemplateData;
             editMode = EditMode2.Third;
 
             dataGrid.RowCount = 0;
@@ -57,8 +56,6 @@ namespace Ralbevan
             dataGrid.Rows[1].HeaderCell.Value = maxlenHeader;
             insertrowindex = dataGrid.Rows.Add(XMLTemplateData.Description);
             dataGrid.Rows[2].HeaderCell.Value = descriptionHeader;
-            DialogResult result = this.ShowDialog();
-            return;
         }
 
         /// <summary>

@@ -35,6 +35,7 @@ namespace Ralbevan {
             int fileNameIndex;
             int i;
             switch (editMode) {
+                case EditMode2.NoHeader:
                 case EditMode2.First:
                     startIndex = formatElements.FindIndex(ElementNameIs16);
                     finishIndex = formatElements.FindIndex(ElementNameIs17);

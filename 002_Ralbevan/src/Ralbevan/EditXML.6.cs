@@ -133,7 +133,7 @@ namespace Ralbevan
         /// </summary>
         private void OnFormLoad(object sender, EventArgs e)
         {
-            State = new SettingsManager();
+            Translator = new SettingsManager();
             KeyPreview = true;
             ApplyLocalizedText();
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.IO;
 
 using XMLutilities;
-using DirectShowLib;
 
 namespace Ralbevan
 {

@@ -8,14 +8,13 @@ using System.Drawing.Imaging;
 using System.Security.Principal;
 using System.Resources;
 using System.Net.Mail;
-using System.DirectoryServices;
 namespace Ralbevan
 {
 public
     partial class EditXML : Form
     {
         /// <summary>
-        /// Members take the implicit values 0 to 3 in declaration order, so reordering them changes
+        /// Members take the implicit values 0 to 4 in declaration order, so reordering them changes
         /// any stored or compared numeric value.
         /// </summary>
         private enum EditMode2
@@ -23,7 +22,8 @@ public
             First,
             Second,
             Third,
-            Fourth
+            Fourth,
+            NoHeader
         }
         /// <summary>
         /// Off is 0, so an unassigned RowMode field defaults to Off.

@@ -135,10 +135,10 @@ namespace Ralbevan
 				int index = FlowDirections.FindIndex(DefinitionMatchesSearch);
 				if (index >= 0)
 				{
-					dataGrid.Rows[FlowRowIndex].Cells[0].Value = FlowDirections[index].Code;
+					dataGrid.Rows[flowRowIndex].Cells[0].Value = FlowDirections[index].Code;
 					return;
 				}
-				dataGrid.Rows[FlowRowIndex].Cells[0].Value = string.Empty;
+				dataGrid.Rows[flowRowIndex].Cells[0].Value = string.Empty;
 			}
 		}
 		
@@ -278,7 +278,7 @@ namespace Ralbevan
 		
 		private void CopyTextIntoCell(object sender, EventArgs e)
 		{
-			dataGrid.Rows[FileNameRowIndex].Cells[0].Value = fileNameBox.Text;
+			dataGrid.Rows[templateRowIndex].Cells[0].Value = fileNameBox.Text;
 		}
 	}
 }

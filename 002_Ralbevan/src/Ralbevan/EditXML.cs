@@ -9,6 +9,41 @@ namespace Ralbevan
     {
         #region Constructor
 
+        /// <summary>
+        /// The bare editor with its single value column; the template editor builds on it.
+        /// </summary>
+        public EditXML()
+        {
+            InitializeComponent();
+            appSettings = CaldeRex.Instance;
+            dataGrid.Columns.Add("", "");
+            dataGrid.RowHeadersWidth = 150;
+            dataGrid.Columns[0].Width = dataGrid.Width - dataGrid.RowHeadersWidth - 2;
+            dataGrid.ColumnHeadersVisible = false;
+            dataGrid.AllowUserToAddRows = false;
+        }
+
+        /// <summary>
+        /// Edits every field of a form file under the given window title (mode First), the
+        /// instruction line shown above the grid when asked.
+        /// </summary>
+        public EditXML(string Filename, string FileType, string Title, bool ShowInstruction) : this(Filename, FileType, null, null)
+        {
+            Text = Title;
+            instructionLabel.Visible = ShowInstruction;
+        }
+
+        /// <summary>
+        /// Adds a new observation: the file's observations are loaded with one blank row after
+        /// them, which is the one edited and saved.
+        /// </summary>
+        public EditXML(string Filename, string FileType, int ObservationCount) : this(Filename, FileType, null, null, ObservationCount, ObservationCount)
+        {
+            rowMode = RowMode.On;
+            xmlUtilities.GetFileObservationData(Filename, formatElements, ref observationData, true);
+            observationIndex = observationData.GetUpperBound(0);
+        }
+
         #region One Observation
 
         /// <summary>
@@ -72,13 +107,13 @@ namespace Ralbevan
             rdkDataElements = new List<XMLutilities.RDXMLElement>();
             rdkFormatElements = new List<XMLutilities.RDXMLElement>();
 
-            xmlUtilities.ReadFileRDK(Filename, "f", ref rdkFormatElements);
+            xmlUtilities.ReadFileRDK(Filename, "RDFormatInformation", ref rdkFormatElements);
             // Only elements accepted by ElementTypeDiffers3 and ElementTypeDiffers4 become rows;
             // row i pairs format element i (label) with data element i (value), so both filtered
             // lists must line up.
             formatElements = rdkFormatElements.FindAll(ElementTypeDiffers3);
 
-            xmlUtilities.ReadFileRDK(Filename, "fd", ref rdkDataElements);
+            xmlUtilities.ReadFileRDK(Filename, "RDFormData", ref rdkDataElements);
             dataElements = rdkDataElements.FindAll(ElementTypeDiffers4);
 
             for (int i = 0; i < dataElements.Count; i++)
