@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using System.Drawing;
 
 using System.Runtime.CompilerServices;
-using Shell32;
 
 namespace Ralbevan
 {

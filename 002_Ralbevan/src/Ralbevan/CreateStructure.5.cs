@@ -180,7 +180,7 @@ namespace Ralbevan {
             // list order and tree child order stay the same.
             if (ee.Name == null) {  // The attribute doesn't exist - so add it
                 listElement.Add(nn);
-                RefreshConfigTreeViewRCOnNodeType(StructureComboBox.SelectedIndex, listTemplate, nn);
+                treeMenuAdd(StructureComboBox.SelectedIndex, listTemplate, nn);
             }
             else {
                 // Find the correct node number in the list

@@ -6,7 +6,6 @@ using System.Drawing;
 using Support;
 using System.Security.Cryptography;
 using System.Linq;
-using System.DirectoryServices;
 
 namespace Ralbevan
 {

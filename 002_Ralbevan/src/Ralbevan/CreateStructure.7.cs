@@ -227,7 +227,7 @@ namespace Ralbevan
 			this.Cursor = Cursors.WaitCursor;
 			// When the mandatory-field check returns true, nothing is merged or saved and the form
 			// is only hidden.
-			if (!HaveValuesBeenSuppliedForAllMandatoryFields(ref errors))
+			if (!createPandWFiles(ref errors))
 			{
 				this.Cursor = Cursors.WaitCursor;
 				String txtFileNameMessage = String.Format(ResourceStrings.StringTable.ReadPackedString(79345), this.closeLabelText, this.clientName, this.ItemName);

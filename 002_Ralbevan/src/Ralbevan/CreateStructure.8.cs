@@ -9,7 +9,7 @@ namespace Ralbevan
 		/// defaultIndex the text used when no translation is found, so both must point at valid
 		/// entries in that table.
 		/// </summary>
-		private static string parseLine( string language, int keyIndex, int defaultIndex )
+		private string parseLine( string language, int keyIndex, int defaultIndex )
 		{
 			// The default is read and passed on every call even when a translation exists, so an
 			// invalid defaultIndex will surface here no matter which language is active.
@@ -32,7 +32,7 @@ namespace Ralbevan
 			// The language argument is a fixed prefix followed by the current language setting;
 			// the same string is passed to every lookup below, so changing the setting only takes
 			// effect when this method runs again.
-			l = StringTable.EmbeddedStrings.ReadPackedString( 137 ) + AppSettings.CurrentLanguage.ToString();
+			l = StringTable.EmbeddedStrings.ReadPackedString( 137 ) + CaldeRexHost.CurrentLanguage.ToString();
 
 			Text = parseLine( l, 79438, 79479 );
 

@@ -29,6 +29,9 @@ namespace Ralbevan
       public string Maxlen;
       public string Value;
       public string Description;
+      // No reader fills a separate key: elements are matched by their Name.
+      public string DBFieldName { get { return Name; } }
+      public string Id { get { return Name; } }
       }
 
     public enum XMLFileType
@@ -39,6 +42,7 @@ namespace Ralbevan
       Survey,
       Observation,
       Freetext,
+      Header,
       }
 
     private enum MoveDirection

@@ -30,7 +30,7 @@ namespace Ralbevan
         private XMLutilities xmlUtilities;
         private char[] invalidNameChars;
         private CaldeRex CaldeRexHost;
-        private Support.SettingsManager stateHolder;
+        private Support.SettingsManager Translator;
         private string companyLabel;
         private string clientLabel;
         private string descriptionText;
@@ -272,7 +272,7 @@ namespace Ralbevan
         /// </summary>
         public CreateStructure()
         {
-            this.stateHolder = new Support.SettingsManager();
+            this.Translator = new Support.SettingsManager();
             this.CaldeRexHost = CaldeRex.Instance;
             // Folder path is the documents folder, then Ralbevan, then the product name, then
             // Templates, then the current language. For example, a documents folder of

@@ -13,6 +13,9 @@ namespace Ralbevan
             public string Type;
             public string Maxlen;
             public string Value;
+            // No reader fills a separate key: elements are matched by their Name.
+            public string Id { get { return Name; } }
+            public string Tag { get { return Name; } }
         }
 
         /// <summary>

@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Ralbevan;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Program")]
+    public class XmlEditingTests
+    {
+        const string FormFile = @"<?xml version=""1.0""?>
+<Survey>
+    <RDFileSchema>
+        <RDFileSchema>old</RDFileSchema>
+    </RDFileSchema>
+    <RDFormatInformation>
+        <fitvxName Type=""Text"" Maxlen=""10"">Name</fitvxName>
+        <fitvxCrew Type=""Text"" Maxlen=""5"">Crew</fitvxCrew>
+        <Other Type=""Text"" Maxlen=""5"">Other</Other>
+    </RDFormatInformation>
+    <RDFormData>
+        <fitvxName Type=""Text"" Maxlen=""10"">North</fitvxName>
+        <fitvxCrew Type=""Text"" Maxlen=""5"">A</fitvxCrew>
+        <Other Type=""Text"" Maxlen=""5"">keep</Other>
+    </RDFormData>
+</Survey>";
+
+        const string ObservationFile = @"<?xml version=""1.0""?>
+<Observations>
+    <RDFormatInformation>
+        <fitvxCode Type=""Text"" Maxlen=""5"">Code</fitvxCode>
+        <fitvxNote Type=""Text"" Maxlen=""20"">Note</fitvxNote>
+    </RDFormatInformation>
+    <RDK_Video>
+        <Observation><fitvxCode type=""Text"" maxlen=""5"">AB</fitvxCode><fitvxNote type=""Text"" maxlen=""20"">first</fitvxNote></Observation>
+        <Observation><fitvxCode type=""Text"" maxlen=""5"">CD</fitvxCode><fitvxNote type=""Text"" maxlen=""20"">second</fitvxNote></Observation>
+    </RDK_Video>
+</Observations>";
+
+        /// <summary>
+        /// The settings the editors read, the defect-code parameter file Sewer copies, and a form
+        /// file written into a new folder.
+        /// </summary>
+        static string Setup(string name, string content)
+        {
+            CaldeRex.Instance.MyDocumentsFolder = Ui.MyDocuments;
+            CaldeRex.Instance.CurrentLanguage = 0;
+            Directory.CreateDirectory(Path.Combine(Ui.MyDocuments, Application.ProductName));
+            File.WriteAllText(Path.Combine(Ui.MyDocuments, Application.ProductName, "s_SewersParamXML.xml"), "<root/>");
+            // The template-file folder and the data schema file: the parts of their names that
+            // are hidden strings read blank, so they stand beside My Documents.
+            Directory.CreateDirectory(Ui.MyDocuments + Application.ProductName);
+            File.WriteAllText(Ui.MyDocuments + Application.ProductName + "0", "<Root><schema><s>S1</s></schema></Root>");
+            string file = Path.Combine(Ui.NewFolder(), name);
+            File.WriteAllText(file, content);
+            return file;
+        }
+
+        static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        static void Click(Form form, string button)
+        {
+            Field<Button>(form, button).PerformClick();
+        }
+
+        /// <summary>
+        /// Shows the dialog; once it appears, act runs on it (posted, so the message boxes it
+        /// raises are answered meanwhile). Message boxes are answered with OK or Yes and their
+        /// captions collected; a failure inside act hides the dialog and is thrown after.
+        /// </summary>
+        static DialogResult Show(Form dialog, Action act, List<string> captions = null)
+        {
+            bool started = false;
+            Exception error = null;
+            DialogResult result = DialogResult.None;
+            Ui.Answer(f =>
+            {
+                if (Ui.IsMessageBox(f))
+                {
+                    captions?.Add(f.Text);
+                    Ui.Press(f, Ui.All(f).OfType<Button>().Any(b => b.DialogResult == DialogResult.Yes) ? DialogResult.Yes : DialogResult.OK);
+                    return true;
+                }
+                if (f != dialog || started)
+                {
+                    return false;
+                }
+                started = true;
+                dialog.BeginInvoke((Action)(() =>
+                {
+                    try { act(); }
+                    catch (Exception e) { error = e; dialog.Hide(); }
+                }));
+                return true;
+            }, () => result = dialog.ShowDialog());
+            if (error != null)
+            {
+                throw new Exception("While the dialog was shown", error);
+            }
+            return result;
+        }
+
+        static List<XMLutilities.RDXMLElement> Data(string file)
+        {
+            var data = new List<XMLutilities.RDXMLElement>();
+            new XMLutilities().GetFileDataInfo(file, ref data);
+            return data;
+        }
+
+        [Fact]
+        public void FormFileEditorSavesOnOkAndLeavesTheFileOnCancel()
+        {
+            string file = Setup("Survey.info", FormFile);
+            var editor = new EditXML(file, "Survey", "Survey details", true);
+            var grid = Field<DataGridView>(editor, "dataGrid");
+            Assert.Equal(new[] { "Name=North", "Crew=A" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.HeaderCell.Value + "=" + r.Cells[0].Value));
+            Assert.Equal("Survey details", editor.Text);
+
+            Assert.Equal(DialogResult.Cancel, Show(editor, () =>
+            {
+                grid.Rows[0].Cells[0].Value = "South";
+                Click(editor, "CancelButton");
+            }));
+            Assert.Equal(FormFile, File.ReadAllText(file));
+
+            editor = new EditXML(file, "Survey", "Survey details", true);
+            grid = Field<DataGridView>(editor, "dataGrid");
+            Assert.Equal(DialogResult.OK, Show(editor, () =>
+            {
+                grid.Rows[0].Cells[0].Value = "South";
+                grid.Rows[1].Cells[0].Value = "B";
+                Click(editor, "OkButton");
+            }));
+            Assert.Equal(new[] { "fitvxName=South", "fitvxCrew=B", "Other=keep" }, Data(file).Select(e => e.Name + "=" + e.Value));
+            var format = new List<XMLutilities.RDXMLElement>();
+            new XMLutilities().GetFileFormatInfo(file, ref format);
+            Assert.Equal(new[] { "Name", "Crew", "Other" }, format.Select(e => e.Value));
+            Assert.Equal("S1", System.Xml.Linq.XDocument.Load(file).Root.Element("RDFileSchema").Value);
+        }
+        [Fact]
+        public void ObservationEditorSavesTheEditedObservation()
+        {
+            string file = Setup("Observations.xml", ObservationFile);
+            var editor = new EditXML(file, "Observation", "fitvxCode", "CD", 2, 1);
+            var grid = Field<DataGridView>(editor, "dataGrid");
+            Assert.Equal(DialogResult.OK, Show(editor, () =>
+            {
+                Assert.Equal(new[] { "Code=CD", "Note=second" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.HeaderCell.Value + "=" + r.Cells[0].Value));
+                grid.Rows[1].Cells[0].Value = "changed";
+                Click(editor, "OkButton");
+            }));
+            string saved = File.ReadAllText(file);
+            Assert.Equal(new[] { "AB", "first", "CD", "changed" }, new[] { "AB", "first", "CD", "changed" }.Where(saved.Contains));
+            Assert.DoesNotContain("second", saved);
+
+            // A new observation: the editor shows a blank row after the file's observations.
+            file = Setup("Observations.xml", ObservationFile);
+            editor = new EditXML(file, "Observation", 2);
+            grid = Field<DataGridView>(editor, "dataGrid");
+            Assert.Equal(DialogResult.OK, Show(editor, () =>
+            {
+                Assert.Equal(new[] { "", "" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+                grid.Rows[0].Cells[0].Value = "EF";
+                Click(editor, "OkButton");
+            }));
+            saved = File.ReadAllText(file);
+            Assert.True(saved.IndexOf("CD") < saved.IndexOf("EF"));
+        }
+
+        [Fact]
+        public void TemplateEditorReturnsTheEditedElementOnlyOnOk()
+        {
+            Setup("unused", "");
+            var element = new CreateStructure.RDXMLTemplateElement { Name = "SVS_Town", Type = "Text", Maxlen = "20", Value = "Town", Description = "d" };
+            var editor = new EditXML(element);
+            var grid = Field<DataGridView>(editor, "dataGrid");
+            Assert.Equal(new[] { "Town", "20", "d" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+            Assert.Equal(DialogResult.Cancel, Show(editor, () =>
+            {
+                grid.Rows[0].Cells[0].Value = "City";
+                Click(editor, "CancelButton");
+            }));
+            Assert.False(editor.EditResult);
+            Assert.Equal("Town", editor.TemplateData.Value);
+
+            editor = new EditXML(element);
+            grid = Field<DataGridView>(editor, "dataGrid");
+            Assert.Equal(DialogResult.OK, Show(editor, () =>
+            {
+                grid.Rows[0].Cells[0].Value = "City";
+                grid.Rows[1].Cells[0].Value = "30";
+                grid.Rows[2].Cells[0].Value = null;
+                Click(editor, "OkButton");
+            }));
+            Assert.True(editor.EditResult);
+            var data = editor.TemplateData;
+            Assert.Equal(new[] { "SVS_Town", "Text", "City", "30", "" }, new[] { data.Name, data.Type, data.Value, data.Maxlen, data.Description });
+        }
+        [Fact]
+        public void AValueLongerThanItsFieldIsRefusedWhenTypedAndOnOk()
+        {
+            string file = Setup("Survey.info", FormFile);
+            var editor = new EditXML(file, "Survey", "Survey details", true);
+            var grid = Field<DataGridView>(editor, "dataGrid");
+            var captions = new List<string>();
+            Assert.Equal(DialogResult.OK, Show(editor, () =>
+            {
+                grid.Rows[1].Cells[0].Value = "ABCDEF";
+                Assert.Equal(new[] { "Crew" }, captions);
+                Assert.Equal(System.Drawing.Color.Red, grid.Rows[1].Cells[0].Style.BackColor);
+                Click(editor, "OkButton");
+                Assert.Equal(new[] { "Crew", "Crew" }, captions);
+                Assert.True(editor.Visible);
+                grid.Rows[1].Cells[0].Value = "ABCDE";
+                Assert.Equal(System.Drawing.Color.White, grid.Rows[1].Cells[0].Style.BackColor);
+                Click(editor, "OkButton");
+            }, captions));
+            Assert.Equal("ABCDE", Data(file)[1].Value);
+        }
+
+        [Fact]
+        public void TemplateEditorTakesOnlyAPositiveWholeMaximumLengthAndAValue()
+        {
+            Setup("unused", "");
+            var editor = new EditXML(new CreateStructure.RDXMLTemplateElement { Name = "X-Town", Type = "dx_type", Maxlen = "dx_maxlen" });
+            var grid = Field<DataGridView>(editor, "dataGrid");
+            var captions = new List<string>();
+            Func<string, int> type = text =>
+            {
+                grid.CurrentCell = grid.Rows[1].Cells[0];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = text;
+                grid.CurrentCell = grid.Rows[2].Cells[0];
+                return grid.CurrentCell.RowIndex;
+            };
+            Assert.Equal(DialogResult.OK, Show(editor, () =>
+            {
+                Assert.Equal(1, type("0"));
+                Assert.Equal(1, type("abc"));
+                Assert.Equal(2, captions.Count);
+                Assert.Equal(2, type("12"));
+                Click(editor, "OkButton");
+                Assert.Equal(3, captions.Count);
+                Assert.True(editor.Visible);
+                grid.Rows[0].Cells[0].Value = "Town";
+                Click(editor, "OkButton");
+            }, captions));
+            Assert.Equal(new[] { "Town", "12" }, new[] { editor.TemplateData.Value, editor.TemplateData.Maxlen });
+        }
+    }
+}
