@@ -10,7 +10,8 @@ namespace Tests
     /// <summary>
     /// Drives the program's windows as a user does: while the body runs (and shows its modal
     /// dialogs and message boxes), a timer on the same thread hands each newly shown form to
-    /// the handler, which answers it and returns true once it has.
+    /// the handler, which answers it and returns true once it has. A form hidden and shown
+    /// again (a file dialog asking anew) counts as newly shown.
     /// </summary>
     static class Ui
     {
@@ -20,6 +21,7 @@ namespace Tests
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
+                done.RemoveWhere(form => !form.Visible);
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
                     if (form.Visible && !done.Contains(form) && handler(form))

@@ -1433,7 +1433,8 @@ namespace Ralbevan
 			return !regex.IsMatch(strToCheck);
 		}
 		/// <summary>
-		/// Loads the image from the file. If that fails, it falls back to the bundled
+		/// Loads the image from the file (read through the file system, so that paths written with
+		/// backslashes resolve where the system maps them). If that fails, it falls back to the bundled
 		/// "images\Flexi.ico" under the startup folder. If that also fails, the error is logged and
 		/// null is returned, so callers must handle null.
 		/// </summary>
@@ -1442,7 +1443,7 @@ namespace Ralbevan
 			Image result;
 			try
 			{
-				result = Image.FromFile(Filename);
+				result = Image.FromStream(new MemoryStream(File.ReadAllBytes(Filename)));
 			}
 			catch
 			{

@@ -1670,7 +1670,10 @@ namespace Ralbevan
 					File.Delete(mFileName);
 				}
 
-				mWorkImage.Save (mFileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+				// Written through a file stream, so that a path given with backslashes resolves as
+				// in the other file calls.
+				using (FileStream thisStream = new FileStream(mFileName, FileMode.Create))
+					mWorkImage.Save (thisStream, System.Drawing.Imaging.ImageFormat.Jpeg);
 				saveOptions();
 			}
 
@@ -1721,9 +1724,8 @@ namespace Ralbevan
 						// file is deleted first.
 						mWorkImage.Save(thisSaveDialog.FileName, System.Drawing.Imaging.ImageFormat.Jpeg);
 
-						// The folder is taken from the last backslash and remembered for the next
-						// save.
-						string thisFolder = thisSaveDialog.FileName.Substring(0, thisSaveDialog.FileName.LastIndexOf("\\"));
+						// The file's folder is remembered for the next save.
+						string thisFolder = Path.GetDirectoryName(thisSaveDialog.FileName);
 						Translator.SaveSetting("DrawPicture", EmbeddedStrings.ReadPackedString(35178), thisFolder);
 						AppSettings.EditFormSaveFolder = thisFolder;
 
