@@ -232,7 +232,9 @@ namespace Ralbevan
 		
 		private void btnOK_Click(object sender, System.EventArgs e)
 		{
-			// Disposing closes the form; ControlBox is false, so this button is the way out.
+			// Disposing closes the form; ControlBox is false, so this button is the way out. The
+			// dialog result ends the dialog first, which gives the owner its input back under Mono.
+			DialogResult = DialogResult.OK;
 			Dispose();
 		}
 

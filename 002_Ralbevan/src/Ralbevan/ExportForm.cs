@@ -321,7 +321,10 @@ namespace Ralbevan
 
                 x.deleteDirectory(desktop);              //Clean up. Delete copy folder.
                 // Dispose is called directly instead of Close, which tears the form down after a
-                // successful export. If the folder dialog is cancelled, the form stays open.
+                // successful export. If the folder dialog is cancelled, the form stays open. The
+                // dialog result ends the dialog first, which gives the owner its input back under
+                // Mono.
+                DialogResult = DialogResult.OK;
                 base.Dispose();
             }
         }
@@ -348,6 +351,7 @@ namespace Ralbevan
 
         private void btnClose_Click(object sender, EventArgs e)
         {
+            DialogResult = DialogResult.Cancel;
             base.Dispose();
         }
 

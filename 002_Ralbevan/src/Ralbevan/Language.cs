@@ -150,6 +150,9 @@ namespace Ralbevan
             // "Settings"/"Language" straight away, but only persisted by SaveSettings.
             AppSettings.CurrentLanguage = Convert.ToInt16(e.m_id) - 1;
             Translator.SaveSetting("Settings", "Language", AppSettings.CurrentLanguage.ToString());
+            // Ends the dialog as a dialog result does, which gives the owner its input back; the
+            // button array's Hide alone leaves the owner disabled under Mono.
+            DialogResult = DialogResult.OK;
         }   
 
         private void pbConfirmation_Click(object sender, EventArgs e)

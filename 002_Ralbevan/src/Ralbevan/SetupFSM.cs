@@ -688,7 +688,9 @@ namespace Ralbevan
 			else 
 			{
 				// Calling base.Dispose closes and releases the form directly rather than through
-				// Close.
+				// Close; the dialog result ends the dialog first, which gives the owner its input
+				// back under Mono.
+				DialogResult = DialogResult.OK;
 				base.Dispose();
 			}
 		}
