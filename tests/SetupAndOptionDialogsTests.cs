@@ -124,9 +124,9 @@ namespace Tests
         static void Fail(Exception e)
         {
             failure = failure ?? e;
-            foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+            foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
             {
-                open.Dispose();
+                open.DialogResult = DialogResult.Cancel;
             }
         }
 
