@@ -194,33 +194,32 @@ namespace Ralbevan
         {
             DriveInfo dInfo = new DriveInfo(sourcePath);
             // The files below TM-Data are only taken from removable drives, and each one
-            // overwrites the copy in BaseFolder. BaseFolder is joined without a separator, so it
-            // must end with one.
+            // overwrites the copy in BaseFolder.
             if (dInfo.DriveType == DriveType.Removable)
             {
                 // Get the Bluetooth PIN
                 if (System.IO.File.Exists(dInfo.RootDirectory.ToString() + @"TM-Data\BTPIN.txt"))
                 {
-                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\BTPIN.txt", m_Calderex.BaseFolder + @"BTPIN.txt", true);
+                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\BTPIN.txt", m_Calderex.BaseFolder + @"\BTPIN.txt", true);
                 }
 
                 // Get the Log in password
                 if (System.IO.File.Exists(dInfo.RootDirectory.ToString() + @"TM-Data\LIPASS.txt"))
                 {
-                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\LIPASS.txt", m_Calderex.BaseFolder + @"LIPASS.txt", true);
+                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\LIPASS.txt", m_Calderex.BaseFolder + @"\LIPASS.txt", true);
                 }
 
                 // Get the Technician File and overwrite the existing file if present
                 if (System.IO.File.Exists(dInfo.RootDirectory.ToString() + @"TM-Data\TechnicianFlexi.ser"))
                 {
-                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\TechnicianFlexi.ser", m_Calderex.BaseFolder + @"TechnicianFlexi.ser", true);
+                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\TechnicianFlexi.ser", m_Calderex.BaseFolder + @"\TechnicianFlexi.ser", true);
                 }
             }
             // Get the Technician File if it is not present yet
-            if (!System.IO.File.Exists(m_Calderex.BaseFolder + @"TechnicianFlexi.ser"))
+            if (!System.IO.File.Exists(m_Calderex.BaseFolder + @"\TechnicianFlexi.ser"))
             {
                 System.IO.File.Copy(m_Calderex.MyDocumentsFolder + "\\" + Application.ProductName + @"\TechnicianFlexi.ser",
-                    m_Calderex.BaseFolder + @"TechnicianFlexi.ser", true);
+                    m_Calderex.BaseFolder + @"\TechnicianFlexi.ser", true);
             }
             if (CheckDrive(sourcePath, m_baseFolder))
             {
@@ -323,7 +322,7 @@ namespace Ralbevan
             DirectoryInfo ParentInfo = TempInfo.Parent;
             DirectoryInfo Parent2Info = ParentInfo.Parent;
             // Copy the site and client info files
-            if (!System.IO.File.Exists(Parent2Info.FullName + @"\Client.info"))
+            if (System.IO.File.Exists(Parent2Info.FullName + @"\Client.info"))
             {
                 // A failed copy is ignored, so the survey is still reported.
                 try
@@ -334,7 +333,7 @@ namespace Ralbevan
                 {
                 }
             }
-            if (!System.IO.File.Exists(ParentInfo.FullName + @"\Site.info"))
+            if (System.IO.File.Exists(ParentInfo.FullName + @"\Site.info"))
             {
                 try
                 {

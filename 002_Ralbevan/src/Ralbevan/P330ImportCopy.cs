@@ -226,7 +226,13 @@ namespace Ralbevan
 
         private void ThreadFinished()
         {
-            this.DialogResult = DialogResult.OK;
+            // The worker is done, or waits for this call, so closing need not wait for it. Mono
+            // raises the close events as DialogResult is set, so it is set once.
+            mThread = null;
+            if (this.DialogResult != DialogResult.OK)
+            {
+                this.DialogResult = DialogResult.OK;
+            }
         }
 
         /// <summary>

@@ -433,60 +433,7 @@ namespace Support
                 default:
                     return;
                 case ImportProcess.ImportType.P330SURVEY:
-                    CopySurveyFiles(sourcePath);
-                    reportBuilder.LoadReportDefinition(sourcePath, ref reportHeader);
-                    // The survey file must be processed first. Its date dialog sets
-                    // reportHeader.Site and surveyTime, which the date split below and the site
-                    // and client header fields both use.
-                    string surveyName = CreateSurveyFile();
-                    // Site now holds the date picked in the dialog. At least three dash-separated
-                    // parts are required, and the first must have at least two characters. Only
-                    // the characters from index 2 onward of the first part are kept, so "1234"
-                    // becomes "34".
-                    string[] dateParts = reportHeader.Site.Split(new char[] { '-' });
-                    string surveyDate = string.Format(EmbeddedStrings.ReadPackedString(36688), dateParts[0].Substring(2), dateParts[1], dateParts[2]);
-                    // The survey folder name is built from the survey file's name with its
-                    // separator replaced, then the short date and the time with one character
-                    // removed. For example, name "A", date parts "34","05","06" and time "1030"
-                    // would yield A, the date and 1030 joined by the separator.
-                    surveyName = surveyName.Replace(EmbeddedStrings.ReadPackedString(2501), EmbeddedStrings.ReadPackedString(36707))
-                        + EmbeddedStrings.ReadPackedString(36707)
-                        + surveyDate
-                        + EmbeddedStrings.ReadPackedString(36707)
-                        + surveyTime.Replace(EmbeddedStrings.ReadPackedString(36685), string.Empty);
-                    // Site and client files are processed after the survey, so they receive the
-                    // date and time that were chosen.
-                    string siteName = CreateSiteFile();
-                    string clientName = CreateClientFile();
-                    ImportFreetext();
-                    ImportObservations();
-                    string separator = EmbeddedStrings.ReadPackedString(27);
-                    string clientFolder = workFolder + separator + clientName;
-                    string siteFolder = clientFolder + separator + siteName;
-                    string surveyFolder = siteFolder + separator + surveyName;
-                    // An existing client folder of the same name is removed before copying, so the
-                    // new import replaces it rather than merging.
-                    if (Directory.Exists(clientFolder))
-                    {
-                        JobFileHelper.delDir(clientFolder);
-                    }
-                    // Client, site and survey folders are nested client, then site, then survey.
-                    // Each copy needs its parent already created by the copy before it.
-                    JobFileHelper.copyDirectory(workFolder + EmbeddedStrings.ReadPackedString(156408), clientFolder, false);
-                    JobFileHelper.copyDirectory(workFolder + EmbeddedStrings.ReadPackedString(156417), siteFolder, false);
-                    JobFileHelper.copyDirectory(workFolder + EmbeddedStrings.ReadPackedString(156434), surveyFolder, false);
-                    // The source client folder is removed after copying so that it does not remain
-                    // beside the named folder.
-                    if (Directory.Exists(workFolder + EmbeddedStrings.ReadPackedString(156408)))
-                    {
-                        JobFileHelper.delDir(workFolder + EmbeddedStrings.ReadPackedString(156408));
-                    }
-                    // The survey folder gets its own copies of the client and site files,
-                    // overwriting any already there.
-                    File.Copy(clientFolder + EmbeddedStrings.ReadPackedString(31144), surveyFolder + EmbeddedStrings.ReadPackedString(31144), true);
-                    File.Copy(siteFolder + EmbeddedStrings.ReadPackedString(31188), surveyFolder + EmbeddedStrings.ReadPackedString(31188), true);
-                    // The whole source folder is copied beneath the survey folder as well.
-                    JobFileHelper.copyDirectory(sourcePath, surveyFolder + EmbeddedStrings.ReadPackedString(2962));
+                    ImportSurvey(sourcePath);
                     return;
                 case ImportProcess.ImportType.P330JOB:
                     ImportJob(sourcePath);
@@ -520,7 +467,7 @@ namespace Support
             // Both tables have one column per format element, in format order, so a column index
             // means the same field in every table.
             XMLutilities.RDXMLElement[,] observationData = new XMLutilities.RDXMLElement[observations.Count, format.Count];
-            XMLutilities.RDXMLElement[,] photoData = new XMLutilities.RDXMLElement[observations.Count, format.Count];
+            XMLutilities.RDXMLElement[,] photoData = new XMLutilities.RDXMLElement[photos.Count, format.Count];
             JobFileHelper.GetP330FilePhotoData(workFolder + EmbeddedStrings.ReadPackedString(156547), format, ref photoData, false);
             JobFileHelper.GetP330FileObservationData(workFolder + EmbeddedStrings.ReadPackedString(156594), format, ref observationData, false);
             // The format file is copied to a temporary name, and WriteObservationFile then fills
@@ -654,8 +601,78 @@ namespace Support
             }
         }
 
+        /// <summary>
+        /// A P330 job folder holds one folder a survey. Each is converted as ImportSurvey converts
+        /// a single survey, one after another into the same work folder.
+        /// </summary>
         private void ImportJob(string sourceFolder)
         {
+            foreach (DirectoryInfo survey in new DirectoryInfo(sourceFolder).GetDirectories())
+            {
+                ImportSurvey(survey.FullName);
+            }
+        }
+
+        /// <summary>
+        /// Converts one P330 survey folder into client, site and survey folders under the work
+        /// folder.
+        /// </summary>
+        private void ImportSurvey(string sourceFolder)
+        {
+            CopySurveyFiles(sourceFolder);
+            reportBuilder.LoadReportDefinition(sourceFolder, ref reportHeader);
+            // The survey file must be processed first. Its date dialog sets
+            // reportHeader.Site and surveyTime, which the date split below and the site
+            // and client header fields both use.
+            string surveyName = CreateSurveyFile();
+            // Site now holds the date picked in the dialog. At least three dash-separated
+            // parts are required, and the first must have at least two characters. Only
+            // the characters from index 2 onward of the first part are kept, so "1234"
+            // becomes "34".
+            string[] dateParts = reportHeader.Site.Split(new char[] { '-' });
+            string surveyDate = string.Format(EmbeddedStrings.ReadPackedString(36688), dateParts[0].Substring(2), dateParts[1], dateParts[2]);
+            // The survey folder name is built from the survey file's name with its
+            // separator replaced, then the short date and the time with one character
+            // removed. For example, name "A", date parts "34","05","06" and time "1030"
+            // would yield A, the date and 1030 joined by the separator.
+            surveyName = surveyName.Replace(EmbeddedStrings.ReadPackedString(2501), EmbeddedStrings.ReadPackedString(36707))
+                + EmbeddedStrings.ReadPackedString(36707)
+                + surveyDate
+                + EmbeddedStrings.ReadPackedString(36707)
+                + surveyTime.Replace(EmbeddedStrings.ReadPackedString(36685), string.Empty);
+            // Site and client files are processed after the survey, so they receive the
+            // date and time that were chosen.
+            string siteName = CreateSiteFile();
+            string clientName = CreateClientFile();
+            ImportFreetext();
+            ImportObservations();
+            string separator = EmbeddedStrings.ReadPackedString(27);
+            string clientFolder = workFolder + separator + clientName;
+            string siteFolder = clientFolder + separator + siteName;
+            string surveyFolder = siteFolder + separator + surveyName;
+            // An existing client folder of the same name is removed before copying, so the
+            // new import replaces it rather than merging; the surveys of one job share theirs.
+            if (importType == ImportProcess.ImportType.P330SURVEY && Directory.Exists(clientFolder))
+            {
+                JobFileHelper.delDir(clientFolder);
+            }
+            // Client, site and survey folders are nested client, then site, then survey.
+            // Each copy needs its parent already created by the copy before it.
+            JobFileHelper.copyDirectory(workFolder + EmbeddedStrings.ReadPackedString(156408), clientFolder, false);
+            JobFileHelper.copyDirectory(workFolder + EmbeddedStrings.ReadPackedString(156417), siteFolder, false);
+            JobFileHelper.copyDirectory(workFolder + EmbeddedStrings.ReadPackedString(156434), surveyFolder, false);
+            // The source client folder is removed after copying so that it does not remain
+            // beside the named folder.
+            if (Directory.Exists(workFolder + EmbeddedStrings.ReadPackedString(156408)))
+            {
+                JobFileHelper.delDir(workFolder + EmbeddedStrings.ReadPackedString(156408));
+            }
+            // The survey folder gets its own copies of the client and site files,
+            // overwriting any already there.
+            File.Copy(clientFolder + EmbeddedStrings.ReadPackedString(31144), surveyFolder + EmbeddedStrings.ReadPackedString(31144), true);
+            File.Copy(siteFolder + EmbeddedStrings.ReadPackedString(31188), surveyFolder + EmbeddedStrings.ReadPackedString(31188), true);
+            // The whole source folder is copied beneath the survey folder as well.
+            JobFileHelper.copyDirectory(sourceFolder, surveyFolder + EmbeddedStrings.ReadPackedString(2962));
         }
 
         /// <summary>
