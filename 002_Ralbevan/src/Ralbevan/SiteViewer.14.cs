@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Xml;
 
-using Ralbevan.ReportProcess;
+using static Ralbevan.ReportProcess;
 
 namespace Ralbevan
 {
@@ -365,7 +365,7 @@ namespace Ralbevan
             }
             else if (val == 2)
             {
-                radioBtnUpStreamVS.Checked = true;
+                FilterRadioAll.Checked = true;
                 TotalItems = 2;
             }
             else

@@ -1,7 +1,7 @@
 #region Using Directives
 
 using MelvoLin;
-using Sewer;
+using static Ralbevan.Sewer;
 using Support;
 using System;
 using System.Collections.Generic;
@@ -308,7 +308,7 @@ namespace Ralbevan
 		{
 			this.sewerCodes = new List<Sewer.SewerCode>();
 
-			this.SewerSource = new Sewer.Sewer(this.currentLabelText);
+			this.SewerSource = new Sewer(this.currentLabelText);
 
 			this.sewerCodes = this.SewerSource.SewerCodes;
 		}

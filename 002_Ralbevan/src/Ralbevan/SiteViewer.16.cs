@@ -211,7 +211,7 @@ namespace Ralbevan
             {
                  // The translator is built from whatever label the survey rows left in
                  // currentLabelText, so it has to be created after PopulateSurveyRows.
-                 ReportSettings = new Support.SewerCodeTranslator(currentLabelText);
+                 DefectCodeLookup = new Support.SewerCodeTranslator(currentLabelText);
                 
             }
             catch (Exception ex)

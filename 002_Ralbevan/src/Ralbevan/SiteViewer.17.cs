@@ -4,8 +4,8 @@ using System.Drawing;
 using System.IO;
 using System.Timers;
 using System.Windows.Forms;
-using Sewer;
-using XMLutilities;
+using static Ralbevan.Sewer;
+using static Ralbevan.XMLutilities;
 
 namespace Ralbevan
 {
@@ -567,7 +567,7 @@ namespace Ralbevan
         /// </summary>
         private void OnFormClosing2(object sender, FormClosingEventArgs e)
         {
-            ApplicationShutdown.CleanUpandExit();
+            MainWindow.CleanUpandExit();
             ShutdownBackgroundWork();
         }
 
@@ -642,7 +642,7 @@ namespace Ralbevan
 
         private void UpdateProgressDisplay(double DataTime)
         {
-            StatusLabelRight.Text = ToTimeString(currentPosition);
+            StatusLabelRight.Text = ConvertSecondsToTimeString(currentPosition);
             if (IsLoaded)
             {
                 string currentLogFile = Path.GetFileName(ConnectionString);
@@ -674,7 +674,7 @@ namespace Ralbevan
 
         private void OnRecheckClick(object sender, EventArgs e)
         {
-            ResetPosition();
+            RewindToStart();
         }
     }
 }

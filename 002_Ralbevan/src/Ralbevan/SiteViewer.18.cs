@@ -6,8 +6,8 @@ using System.Globalization;
 using System.Collections.Generic;
 using System.Drawing;
 
-using Sewer;
-using XMLutilities;
+using static Ralbevan.Sewer;
+using static Ralbevan.XMLutilities;
 
 namespace Ralbevan
 {

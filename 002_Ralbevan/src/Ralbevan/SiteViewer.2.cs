@@ -8,7 +8,7 @@ using System.Data.SqlClient;
 using System.Management;
 using System.Windows.Forms.DataVisualization.Charting;
 using DirectShowLib;
-using ReportProcess;
+using static Ralbevan.ReportProcess;
 
 namespace Ralbevan
 {
@@ -58,7 +58,7 @@ namespace Ralbevan
                     ConnectionString = Filename;
                     // The folder recorded from Path.GetDirectoryName above is replaced here once
                     // the file is known to be a survey file.
-                    currentSurveyPath = GetParentPath(ConnectionString);
+                    currentSurveyPath = MainForm.GetParentFolder(ConnectionString);
                     // The connection is reset before connecting so the new site file is what
                     // ConnectToSite opens.
                     ResetConnection();
@@ -89,7 +89,7 @@ namespace Ralbevan
                 {
                     caldeRex.ActiveVideo = Filename;
                     ConnectionString = Filename;
-                    currentSurveyPath = GetParentPath(ConnectionString);
+                    currentSurveyPath = MainForm.GetParentFolder(ConnectionString);
                     ResetConnection();
                     ConnectToSite();
                     ApplyViewState(ViewStateValue);

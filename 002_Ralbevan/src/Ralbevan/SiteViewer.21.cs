@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using System.Linq;
-using Sewer;
+using static Ralbevan.Sewer;
 
 namespace Ralbevan
 {

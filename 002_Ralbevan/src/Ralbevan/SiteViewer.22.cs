@@ -416,7 +416,7 @@ namespace Ralbevan
 		{
 			bool loaded = false;
 			string file_name = string.Empty;
-			if (TryGetImagePath(image_index, ref file_name))
+			if (TryGetImageFile(image_index, ref file_name))
 			{
 				try
 				{

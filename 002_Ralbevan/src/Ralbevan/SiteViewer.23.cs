@@ -5,11 +5,10 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using System.Collections.Generic;
 using System.Globalization;
-using XMLutilities;
+using static Ralbevan.XMLutilities;
 using System.DirectoryServices;
 using System.Management;
-using SSSConfig;
-using Sewer;
+using static Ralbevan.Sewer;
 using Support;
 
 namespace Ralbevan
@@ -602,7 +601,7 @@ namespace Ralbevan
                 string legacyDefect = caldeRex.DefectCode;
                 string legacyTitle = caldeRex.DefectCodeDescription;
 
-                SewerCode D = sewerCodes.Find(M => M.Defect_Abbreviation == legacyDefect);
+                SewerCode D = sewerCodes.Find(M => M.Code == legacyDefect);
                 SewerParameterInput ParServForm = new SewerParameterInput(legacyDefect, legacyTitle, ElementGrid, s, currentLabelText);//Load parameter Inputs here!
                 if (ParServForm.ShowDialog() == DialogResult.OK)
                 {
@@ -630,7 +629,7 @@ namespace Ralbevan
                 string legacyDefect = caldeRex.DefectCode;
                 string legacyTitle = caldeRex.DefectCodeDescription;
 
-                SewerCode D = sewerCodes.Find(M => M.Defect_Abbreviation == legacyDefect);
+                SewerCode D = sewerCodes.Find(M => M.Code == legacyDefect);
                 SewerParameterInput ParServForm = new SewerParameterInput(legacyDefect, legacyTitle, currentSurveyPath, ElementGrid, currentLabelText);//Load parameter Inputs here!
                 if (ParServForm.ShowDialog() == DialogResult.OK)
                 {

@@ -180,7 +180,7 @@ namespace Ralbevan
                 // uses it.
                 LoadChartUnitsSetting();
                 OptionsCombo.Text = EmbeddedStrings.ReadPackedString(52041) + caldeRex.ChartYAxisScale.ToString();
-                LoadDataPoints(currentList, ViewMode, false);
+                SetImages(currentList, ViewMode, false);
                 SetViewMode(caldeRex.ChartObservationSetting);
                 chart.Titles[0].Text = caldeRex.ChartTitleText;
             }

@@ -96,7 +96,8 @@ namespace Ralbevan
 			Ascending = 0,
 			Descending = 1,
 			ByDistance = 2,
-			ByHeight = 3
+			ByHeight = 3,
+			Normal2 = ByHeight
 		}
 
 		private enum DisplayMode
@@ -125,7 +126,9 @@ namespace Ralbevan
 		{
 			Hidden = 0,
 			Above = 1,
-			Below = 2
+			Below = 2,
+			Initial = Hidden,
+			ActiveIcon = Above
 		}
 
 		private enum PanState
@@ -582,7 +585,7 @@ namespace Ralbevan
 		private void ReloadCurrentList()
 		{
 			// Rebuilds the graph from currentList in the current ViewMode.
-			PopulateGraph(currentList, ViewMode, true);
+			SetImages(currentList, ViewMode, true);
 		}
 
 		private void LoadFileFromSourcePath()

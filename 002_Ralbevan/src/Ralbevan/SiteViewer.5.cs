@@ -291,11 +291,11 @@ namespace Ralbevan
         {
             // Offset holds the view minimum and Scale holds the view maximum, not a width.
             // ApplyZoomFromXml passes them back to Zoom as start and end.
-            OffsetX = chart.ChartAreas["Default"].AxisX.ScaleView.ViewMinimum;
-            ScaleX = chart.ChartAreas["Default"].AxisX.ScaleView.ViewMaximum;
+            OffsetX = chart.ChartAreas[ChartConstants.DEFAULTCHARTAREA].AxisX.ScaleView.ViewMinimum;
+            ScaleX = chart.ChartAreas[ChartConstants.DEFAULTCHARTAREA].AxisX.ScaleView.ViewMaximum;
 
-            OffsetY = chart.ChartAreas["Default"].AxisY.ScaleView.ViewMinimum;
-            ScaleY = chart.ChartAreas["Default"].AxisY.ScaleView.ViewMaximum;
+            OffsetY = chart.ChartAreas[ChartConstants.DEFAULTCHARTAREA].AxisY.ScaleView.ViewMinimum;
+            ScaleY = chart.ChartAreas[ChartConstants.DEFAULTCHARTAREA].AxisY.ScaleView.ViewMaximum;
             // The state is saved only after all four fields are updated, so the stored range is
             // consistent.
             CaptureZoomState();
@@ -372,7 +372,7 @@ namespace Ralbevan
                 {
                     // DefaultMinX is recorded once, from the axis minimum when there is no saved
                     // zoom, or else from the saved start.
-                    DefaultMinX = chart.ChartAreas["Default"].AxisX.Minimum;
+                    DefaultMinX = chart.ChartAreas[ChartConstants.DEFAULTCHARTAREA].AxisX.Minimum;
                     IsFirstZoom = false;
                 }
 
@@ -381,8 +381,8 @@ namespace Ralbevan
             }
 
             // Zoom takes start and end values, matching what CaptureViewRange stored.
-            chart.ChartAreas["Default"].AxisX.ScaleView.Zoom(OffsetX, ScaleX);
-            chart.ChartAreas["Default"].AxisY.ScaleView.Zoom(OffsetY, ScaleY);
+            chart.ChartAreas[ChartConstants.DEFAULTCHARTAREA].AxisX.ScaleView.Zoom(OffsetX, ScaleX);
+            chart.ChartAreas[ChartConstants.DEFAULTCHARTAREA].AxisY.ScaleView.Zoom(OffsetY, ScaleY);
 
             SetZoomRange(OffsetX, ScaleX, OffsetY, ScaleY);
             // The options box stays disabled while a restored zoom is active.

@@ -130,7 +130,7 @@ namespace Ralbevan
         /// 2 and 3 slope in degrees, 4 and 5 slope in percent. Null or empty data leaves the chart
         /// without a series.
         /// </summary>
-        private void updateLineAnnotation(List<GraphParameter> lv, int g, bool updateTitle)
+        private void SetImages(List<GraphParameter> lv, int g, bool updateTitle)
         {
             try
             {
@@ -527,7 +527,7 @@ namespace Ralbevan
                                         StylePointMarker(i, grav);
                                     }
                                 }
-                                else if (cbDontShowInclude.Checked)
+                                else if (FilterRadioAll.Checked)
                                 {
                                     if (grav.bInclude == false)
                                     {

@@ -18,41 +18,41 @@ namespace Ralbevan
 
         private const int FieldCount = 7;
 
-        private int unitMode;
+        private int ViewMode;
 
-        private XmlDocument siteDocument;
+        private XmlDocument SitesXml;
 
-        private XmlDocument layoutXml;
+        private XmlDocument configDocument;
 
-        private double scaleX;
+        private double ScaleX;
 
-        private double scaleY;
+        private double ScaleY;
 
-        private double lowerTemperature;
+        private double MinValue;
 
-        private double upperTemperature;
+        private double LowerBound;
 
-        private double hotspotUpper;
+        private double MaxValue;
 
-        private double hotspotLower;
+        private double UpperBound;
 
-        private double verticalScale;
+        private double StepSize;
 
-        private double autoRate;
+        private double Tolerance;
 
-        private double firstTemperature;
+        private double Threshold;
 
-        private double tiltAngle;
+        private double Ratio;
 
-        private double elevationAngle;
+        private double OffsetX;
 
-        private double azimuthAngle;
+        private double OffsetY;
 
         /// <summary>
-        /// Meant to be read together with mouseDownPoint and lastMousePoint. Clear it whenever the
+        /// Meant to be read together with MouseStart and MouseEnd. Clear it whenever the
         /// mouse is released so that a later move does not act as a drag.
         /// </summary>
-        private bool isMouseDown;
+        private bool IsDragging;
 
         /// <summary>
         /// Because this list is a public field, other classes can replace or change it without this
@@ -60,21 +60,21 @@ namespace Ralbevan
         /// </summary>
         public List<GraphParameter> currentList;
 
-        private List<Profile> profiles;
+        private List<Profile> ProfileList;
 
         private string baseText;
 
-        private Color selectedPointColor;
+        private Color HighlightColor;
 
-        private Color itemColor;
+        private Color FillColor;
 
-        private Color penColor;
+        private Color LineColor;
 
-        private int selectedX;
+        private int RowHeight;
 
-        private int selectedY;
+        private int ColumnWidth;
 
-        private Annotation pointAnnotation;
+        private Annotation ChartNote;
 
         private string selectedClassId;
 
@@ -84,9 +84,9 @@ namespace Ralbevan
         /// Holds the result of a chart hit test. It describes the chart as it was when the test
         /// ran, so it can refer to points that no longer exist after the series is rebuilt.
         /// </summary>
-        private System.Windows.Forms.DataVisualization.Charting.HitTestResult hitTestResult;
+        private System.Windows.Forms.DataVisualization.Charting.HitTestResult LastHitResult;
 
-        private XmlNodeList selectedNodes;
+        private XmlNodeList NodeList;
 
         private string storagePath;
 
@@ -142,23 +142,23 @@ namespace Ralbevan
 
         private XMLutilities xmlUtilities;
 
-        private ChartArea chartArea;
+        private ChartArea MainChartArea;
 
-        private Legend chartLegend;
+        private Legend ChartLegend;
 
-        private Series scatterSeries;
+        private Series DataSeries;
 
-        private System.Windows.Forms.Panel drawingPanel;
+        private System.Windows.Forms.Panel ChartHost;
 
-        private XmlDocument reloadDocument;
+        private XmlDocument SurveyXml;
 
         private string globalText;
 
-        private int targetSampleIndex;
+        private int SelectedRow;
 
-        private int childIndex;
+        private int ProcessedCount;
 
-        private bool convertOnEdit;
+        private bool IsReviewed;
 
         private string lastPhotoCode;
 
@@ -170,29 +170,29 @@ namespace Ralbevan
 
         private string photoIdPrefix;
 
-        private bool isIncluded;
+        private bool IsLoaded;
 
-        private double historyMax;
+        private double DefaultMinX;
 
-        private bool useDynamicArea;
+        private bool IsFirstZoom;
 
         private string derivedReport;
 
-        private int clickedChildIndex;
+        private int SewerCount;
 
         private string videoConnection;
 
         private string ratingText;
 
-        private int commandTokenCount;
+        private int PageCount;
 
-        private double sampleLongitude;
+        private double AverageDepth;
 
-        private int seriesInfoCount;
+        private int TotalItems;
 
         private string defaultTitle;
 
-        private bool hasUnsavedChanges;
+        private bool IsBusy;
 
         private string lastDescription;
 
@@ -203,21 +203,21 @@ namespace Ralbevan
         /// process keeps running until the application object is told to quit, even after these
         /// fields are dropped.
         /// </summary>
-        private Word.Document wordDocument;
+        private Word.Document WordDocument;
 
-        private Word.ApplicationClass wordApplication;
+        private Word.ApplicationClass WordApplication;
 
-        private bool settingsVisited;
+        private bool IsExporting;
 
-        private SiteSelect siteSelector;
+        private SiteSelect SiteSelector;
 
-        private MainForm picturePanel;
+        private MainForm MainWindow;
 
         private string columnSummary;
 
         private string cellSignalCode;
 
-        private int editChildIndex;
+        private int ZoomLevel;
 
         private string cellBackgroundCode;
 
@@ -267,17 +267,17 @@ namespace Ralbevan
 
         private string reportVariable1;
 
-        private bool thresholdReached;
+        private bool IsAnnotating;
 
         private string siteSerial;
 
-        private System.Drawing.Size dialogSize;
+        private System.Drawing.Size PanelSize;
 
-        private System.Drawing.Size zoomSize;
+        private System.Drawing.Size GridSize;
 
-        private System.Drawing.Size titleFontSize;
+        private System.Drawing.Size ButtonSize;
 
-        private System.Drawing.Size timeFontSize;
+        private System.Drawing.Size IconSize;
 
         private string reportVariable2;
 
@@ -293,29 +293,29 @@ namespace Ralbevan
 
         private string targetIpSuffix;
 
-        private Support.SewerCodeTranslator codeTranslator;
+        private Support.SewerCodeTranslator DefectCodeLookup;
 
         /// <summary>
         /// This grid is two-dimensional, so each access needs both indices to stay within the
         /// dimensions it was created with.
         /// </summary>
-        private XMLutilities.RDXMLElement[,] elementGrid;
+        private XMLutilities.RDXMLElement[,] ElementGrid;
 
-        private List<XMLutilities.RDXMLElement> siteElements;
+        private List<XMLutilities.RDXMLElement> ElementList;
 
-        private List<string> tagList;
+        private List<string> Labels;
 
-        private Sewer sewer;
+        private Sewer SewerSource;
 
-        private SiteViewer.ViewState displayMode;
+        private SiteViewer.ViewState ViewStateValue;
 
-        private Support.VideoPlayer grabber;
+        private Support.VideoPlayer CatalogSource;
 
-        private int loopIndex;
+        private int RetryCount;
 
-        private List<Sewer.SewerCode> sewerCodes2;
+        private List<Sewer.SewerCode> sewerCodes;
 
-        private List<SiteSelect.Customer> customers;
+        private List<SiteSelect.Customer> CustomerList;
 
         private string descriptor;
 
@@ -329,27 +329,27 @@ namespace Ralbevan
 
         private double currentPosition;
 
-        private double fadeOutDuration;
+        private double MaxOffset;
 
-        private System.Drawing.Point mouseDownPoint;
+        private System.Drawing.Point MouseStart;
 
-        private System.Drawing.Point clipSpacing;
+        private System.Drawing.Point AnchorPoint;
 
-        private System.Drawing.Point lastMousePoint;
+        private System.Drawing.Point MouseEnd;
 
-        private System.Drawing.Point editPoint;
+        private System.Drawing.Point CursorPoint;
 
-        private System.Drawing.Point panOffset;
+        private System.Drawing.Point OffsetPoint;
 
-        private System.Drawing.Point drawingOrigin;
+        private System.Drawing.Point OriginPoint;
 
-        private System.Drawing.Point scrollPoint;
+        private System.Drawing.Point LabelPoint;
 
-        private bool isDirty;
+        private bool IsDirty;
 
-        private CaldeRex ObservationSettings;
+        private CaldeRex caldeRex;
 
-        private Support.SettingsManager configStore;
+        private Support.SettingsManager Translator;
 
         /// <summary>
         /// Because this list is a public field, it can be null or replaced from outside, so check
@@ -369,118 +369,118 @@ namespace Ralbevan
 
         private string cachedText55;
 
-        private MelvoLin.Utilities utilities;
+        private MelvoLin.Utilities UtilityHelper;
 
         /// <summary>
         /// Any code that runs on this thread must not touch the form's controls directly. Windows
         /// Forms controls may only be used from the thread that created them, so such calls have to
         /// be marshalled back with Invoke or BeginInvoke.
         /// </summary>
-        private System.Threading.Thread workerThread;
+        private System.Threading.Thread WorkerThread;
 
         /// <summary>
-        /// A ManualResetEvent stays signalled after Set until Reset is called. Reset stopEvent and
-        /// finishedEvent before starting a new worker, or a waiter will return at once.
+        /// A ManualResetEvent stays signalled after Set until Reset is called. Reset StopSignal and
+        /// DoneSignal before starting a new worker, or a waiter will return at once.
         /// </summary>
-        private System.Threading.ManualResetEvent stopEvent;
+        private System.Threading.ManualResetEvent StopSignal;
 
-        private System.Threading.ManualResetEvent finishedEvent;
+        private System.Threading.ManualResetEvent DoneSignal;
 
         public SiteViewer.WaitThreadFinished mWaitThreadFinished;
 
-        private WaitThreadForm waitForm;
+        private WaitThreadForm WaitDialog;
 
-        private System.ComponentModel.IContainer components;
+        private System.ComponentModel.IContainer Components;
 
-        private System.Windows.Forms.Panel videoPanel;
+        private System.Windows.Forms.Panel previewPanel;
 
-        private System.Windows.Forms.StatusStrip statusBar;
+        private System.Windows.Forms.StatusStrip StatusBar;
 
-        private System.Windows.Forms.ToolStripStatusLabel frameLabel;
+        private System.Windows.Forms.ToolStripStatusLabel StatusLabelLeft;
 
-        private System.Windows.Forms.ToolStripStatusLabel durationLabel2;
+        private System.Windows.Forms.ToolStripStatusLabel StatusLabelCenter;
 
-        private System.Windows.Forms.ToolStripStatusLabel elapsedLabel;
+        private System.Windows.Forms.ToolStripStatusLabel StatusLabelRight;
 
         private System.Windows.Forms.ToolStripStatusLabel statusLabel;
 
         private System.Windows.Forms.OpenFileDialog dataFileDialog;
 
-        private System.Windows.Forms.DataGridView observationGrid2;
+        private System.Windows.Forms.DataGridView observationGrid;
 
-        private System.Windows.Forms.Button calibrateButton;
+        private System.Windows.Forms.Button ExportButton;
 
-        private System.Windows.Forms.Button closeButton2;
+        private System.Windows.Forms.Button ImportButton;
 
-        private System.Windows.Forms.Button rateUpButton;
+        private System.Windows.Forms.Button SaveButton;
 
-        private System.Windows.Forms.Button previewButton;
+        private System.Windows.Forms.Button CloseButton;
 
-        private System.Windows.Forms.Button pauseButton;
+        private System.Windows.Forms.Button RefreshButton;
 
-        private System.Windows.Forms.Button exportButton2;
+        private System.Windows.Forms.Button PrintButton;
 
-        private System.Windows.Forms.ComboBox deviceComboBox;
+        private System.Windows.Forms.ComboBox ProfileCombo;
 
-        private System.Windows.Forms.Button saveButton;
+        private System.Windows.Forms.Button ZoomInButton;
 
-        private System.Windows.Forms.Button browseButton;
+        private System.Windows.Forms.Button ZoomOutButton;
 
-        private System.Windows.Forms.TabControl mainTabControl;
+        private System.Windows.Forms.TabControl mainTabs;
 
-        private System.Windows.Forms.TabPage mainTabPage1;
+        private System.Windows.Forms.TabPage ChartTab;
 
-        private System.Windows.Forms.TabPage mainTabPage2;
+        private System.Windows.Forms.TabPage MapTab;
 
         private System.Windows.Forms.ToolStrip mainToolStrip;
 
-        private System.Windows.Forms.ToolStripButton openButton;
+        private System.Windows.Forms.ToolStripButton OpenButton;
 
-        private System.Windows.Forms.ToolStripButton newButton;
+        private System.Windows.Forms.ToolStripButton NewButton;
 
         private System.Windows.Forms.ToolStripSeparator mainSeparator1;
 
         private System.Windows.Forms.ToolStripSeparator mainSeparator2;
 
-        private ToolStripButton saveToolButton;
+        private ToolStripButton UndoButton;
 
         private System.Windows.Forms.ToolStripSeparator mainSeparator3;
 
         private System.Windows.Forms.Panel transportGroup;
 
-        private System.Windows.Forms.ListBox fileListBox;
+        private System.Windows.Forms.ListBox SiteListBox;
 
         private System.Windows.Forms.ToolStrip secondaryToolStrip;
 
-        private ToolStripButton addToolButton;
+        private ToolStripButton PasteButton;
 
         private System.Windows.Forms.ToolStripSeparator exportSeparator;
 
-        private System.Windows.Forms.ToolStripButton removeToolButton;
+        private System.Windows.Forms.ToolStripButton DeleteButton;
 
         private System.Windows.Forms.ToolStripSeparator secondarySeparator4;
 
-        private System.Windows.Forms.ToolStripButton refreshToolButton;
+        private System.Windows.Forms.ToolStripButton RedoButton;
 
         private System.Windows.Forms.ToolStripSeparator secondarySeparator2;
 
-        private System.Windows.Forms.TabControl tabControl;
+        private System.Windows.Forms.TabControl DetailTabs;
 
         private System.Windows.Forms.TabPage viewTabPage;
 
-        private System.Windows.Forms.Panel viewPanel;
+        private System.Windows.Forms.Panel DetailPanel;
 
-        private System.Windows.Forms.Panel imagePanel;
+        private System.Windows.Forms.Panel SidePanel;
 
-        private System.Windows.Forms.PictureBox pictureBox;
+        private System.Windows.Forms.PictureBox LogoBox;
 
-        private System.Windows.Forms.Panel captionPanel;
+        private System.Windows.Forms.Panel FooterPanel;
 
-        private System.Windows.Forms.Label definitionCaption;
+        private System.Windows.Forms.Label InfoLabel;
 
-        private ToolStripButton printToolButton;
+        private ToolStripButton PrintToolButton;
 
-        private System.Windows.Forms.Button applyButton;
+        private System.Windows.Forms.Button ApplyButton;
 
         private System.Windows.Forms.Panel treePanel;
 
@@ -490,31 +490,31 @@ namespace Ralbevan
 
         private System.Windows.Forms.TabPage detailTabPage;
 
-        private System.Windows.Forms.ToolStripLabel valueLabel;
+        private System.Windows.Forms.ToolStripLabel FilterLabel;
 
-        private ToolStripComboBox valueTextBox;
+        private ToolStripComboBox FilterCombo;
 
         private System.Windows.Forms.ToolStripSeparator secondarySeparator3;
 
-        private System.Windows.Forms.ToolStripLabel summaryLabel;
+        private System.Windows.Forms.ToolStripLabel SortLabel;
 
-        private System.Windows.Forms.ToolStripComboBox summaryListBox;
+        private System.Windows.Forms.ToolStripComboBox SortCombo;
 
         private System.Windows.Forms.ToolStripSeparator secondarySeparator1;
 
-        private System.Windows.Forms.ToolStripDropDownButton moreSplitButton;
+        private System.Windows.Forms.ToolStripDropDownButton MoreMenuButton;
 
-        private System.Windows.Forms.ToolStripMenuItem linkMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem ExportMenuItem;
 
-        private System.Windows.Forms.ToolStripMenuItem copyMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem PrintMenuItem;
 
-        private System.Windows.Forms.ToolStripMenuItem generateMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem CloseMenuItem;
 
-        private System.Windows.Forms.ToolStripButton forwardButton;
+        private System.Windows.Forms.ToolStripButton CutButton;
 
         private System.Windows.Forms.ToolStripSeparator toolSeparator1;
 
-        private System.Windows.Forms.ToolStripButton chartButton;
+        private System.Windows.Forms.ToolStripButton CopyButton;
 
         private System.Windows.Forms.ToolStripSeparator toolSeparator2;
 
@@ -526,23 +526,23 @@ namespace Ralbevan
 
         private System.Windows.Forms.ToolStripSeparator toolSeparator5;
 
-        private System.Windows.Forms.Panel contentPanel;
+        private System.Windows.Forms.Panel ListPanel;
 
         private System.Windows.Forms.ToolStrip actionToolStrip;
 
-        private System.Windows.Forms.ToolStripButton notifyButton;
+        private System.Windows.Forms.ToolStripButton FirstToolButton;
 
         private System.Windows.Forms.ToolStripSeparator actionSeparator1;
 
-        private System.Windows.Forms.ToolStripButton analyzeButton;
+        private System.Windows.Forms.ToolStripButton SecondToolButton;
 
         private System.Windows.Forms.ToolStripSeparator actionSeparator2;
 
-        private System.Windows.Forms.ToolStripButton lowLevelButton;
+        private System.Windows.Forms.ToolStripButton ThirdToolButton;
 
         private System.Windows.Forms.ToolStripSeparator actionSeparator3;
 
-        private System.Windows.Forms.ToolStripButton compareButton;
+        private System.Windows.Forms.ToolStripButton ExportToolButton;
 
         private System.Windows.Forms.ToolStripSeparator actionSeparator4;
 
@@ -550,85 +550,85 @@ namespace Ralbevan
 
         private System.Windows.Forms.ToolStripSeparator actionSeparator5;
 
-        private System.Windows.Forms.DataGridView surveyGrid2;
+        private System.Windows.Forms.DataGridView DetailGrid;
 
-        private System.Windows.Forms.Label headerLabel;
+        private System.Windows.Forms.Label ProgressLabel;
 
-        private System.Windows.Forms.Panel gridPanel;
+        private System.Windows.Forms.Panel GridPanel;
 
-        private System.Windows.Forms.TabPage layoutTabPage;
+        private System.Windows.Forms.TabPage ReportTab;
 
-        private System.Windows.Forms.GroupBox startGroup;
+        private System.Windows.Forms.GroupBox SortGroup;
 
-        private System.Windows.Forms.RadioButton startRadio1;
+        private System.Windows.Forms.RadioButton SortRadioAsc;
 
-        private System.Windows.Forms.RadioButton startRadio2;
+        private System.Windows.Forms.RadioButton SortRadioDesc;
 
-        private System.Windows.Forms.GroupBox simGroup;
+        private System.Windows.Forms.GroupBox ScaleGroup;
 
-        private System.Windows.Forms.RadioButton simRadio1;
+        private System.Windows.Forms.RadioButton ScaleRadioOne;
 
-        private System.Windows.Forms.RadioButton simRadio2;
+        private System.Windows.Forms.RadioButton ScaleRadioTwo;
 
-        private System.Windows.Forms.Button classifyButton;
+        private new System.Windows.Forms.Button HelpButton;
         
-        private System.Windows.Forms.GroupBox viewGroup;
+        private System.Windows.Forms.GroupBox ViewGroup;
 
-        private System.Windows.Forms.RadioButton viewRadio1;
+        private System.Windows.Forms.RadioButton ViewRadioOne;
 
-        private System.Windows.Forms.RadioButton viewRadio2;
+        private System.Windows.Forms.RadioButton ViewRadioTwo;
 
-        private System.Windows.Forms.ContextMenuStrip gridContextMenu;
+        private System.Windows.Forms.ContextMenuStrip RowContextMenu;
 
-        private System.Windows.Forms.ToolStripMenuItem playMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem EditMenuItem;
 
-        private System.Windows.Forms.ToolStripTextBox actionTextBox;
+        private System.Windows.Forms.ToolStripTextBox SearchBox;
 
-        private System.Windows.Forms.ToolStripMenuItem resetMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem DuplicateMenuItem;
 
-        private System.Windows.Forms.ToolStripMenuItem deleteMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem RenameMenuItem;
 
-        private System.Windows.Forms.ToolStripMenuItem testMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem HelpMenuItem;
 
-        private System.Windows.Forms.ToolStripTextBox incompleteTextBox;
+        private System.Windows.Forms.ToolStripTextBox RenameBox;
 
-        private System.Windows.Forms.ToolStripMenuItem renameMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem RemoveMenuItem;
 
-        private System.Windows.Forms.ToolStripTextBox angleTextBox;
+        private System.Windows.Forms.ToolStripTextBox HelpBox;
 
-        private System.Windows.Forms.TrackBar valueNumeric;
+        private System.Windows.Forms.TrackBar ZoomTrack;
 
-        private System.Windows.Forms.Timer refreshTimer;
+        private System.Windows.Forms.Timer RefreshTimer;
 
         private OpenFileDialog openFileDialog;
 
         private System.Windows.Forms.HelpProvider helpProvider;
 
-        private System.Windows.Forms.ToolTip toolTip;
+        private System.Windows.Forms.ToolTip TipProvider;
 
-        private System.Windows.Forms.GroupBox displayGroup;
+        private System.Windows.Forms.GroupBox OptionsGroup;
         
         private System.Windows.Forms.DataVisualization.Charting.Chart chart;
 
-        private System.Windows.Forms.GroupBox chartGroup;
+        private System.Windows.Forms.GroupBox FilterGroup;
         
-        private System.Windows.Forms.RadioButton chartRadio1;
+        private System.Windows.Forms.RadioButton FilterRadioPending;
         
-        private System.Windows.Forms.RadioButton chartRadio2;
+        private System.Windows.Forms.RadioButton FilterRadioClosed;
         
-        private System.Windows.Forms.RadioButton chartRadio3;
+        private System.Windows.Forms.RadioButton FilterRadioAll;
         
-        private System.Windows.Forms.RadioButton chartRadio4;
+        private System.Windows.Forms.RadioButton FilterRadioOpen;
 
-        private System.Windows.Forms.ToolStripMenuItem exportMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem ShowMenuItem;
 
-        private ToolStripTextBox filterTextBox;
+        private ToolStripTextBox FilterBox;
     
         private Panel bottomPanel;
 
         private System.Windows.Forms.ToolStrip bottomToolStrip;
         
-        private ToolStripButton bottomButton;
+        private ToolStripButton BottomButton;
 
         private ToolStripSeparator bottomSeparator1;
         
@@ -654,9 +654,9 @@ namespace Ralbevan
         
         private System.Windows.Forms.Panel gridContainer;
 
-        private ToolStrip gridToolStrip;
+        private ToolStrip ToolPanel;
 
-        private ToolStripButton gridButton;
+        private ToolStripButton editButton;
 
         private ToolStripSeparator gridSeparator;
 
@@ -677,16 +677,16 @@ namespace Ralbevan
         private System.Windows.Forms.DataGridViewButtonColumn buttonColumn7;
         private System.Windows.Forms.DataGridViewCheckBoxColumn checkColumn1;
  
-        private System.Windows.Forms.GroupBox manualGroup;
-        private ComboBox manualComboBox;
-        private CheckBox manualCheckBox1;
-        private CheckBox manualCheckBox2;
+        private System.Windows.Forms.GroupBox ChartGroup;
+        private ComboBox OptionsCombo;
+        private CheckBox OptionOneCheck;
+        private CheckBox AnnotateModeBox;
         
-        private DataGridView manualGrid;
+        private DataGridView ResultGrid;
 
-        private Button manualButton;
+        private Button ResultButton;
         
-        private TextBox manualTextBox;
+        private TextBox labelTextBox;
         private System.Windows.Forms.DataGridViewButtonColumn buttonColumn8;
         private System.Windows.Forms.DataGridViewButtonColumn buttonColumn9;
         private System.Windows.Forms.DataGridViewButtonColumn buttonColumn10;
@@ -696,9 +696,9 @@ namespace Ralbevan
         private System.Windows.Forms.DataGridViewButtonColumn buttonColumn14;
         private System.Windows.Forms.DataGridViewCheckBoxColumn checkColumn2;
 
-        private Label prefixLabel;
+        private Label HintLabel;
         private ToolStripLabel statusToolLabel1;
-        private ToolStripLabel statusToolLabel2;
+        private ToolStripLabel statusLabel2;
         private System.Windows.Forms.DataGridViewTextBoxColumn textColumn1;
         private System.Windows.Forms.DataGridViewTextBoxColumn textColumn2;
         private System.Windows.Forms.DataGridViewCheckBoxColumn checkColumn3;
