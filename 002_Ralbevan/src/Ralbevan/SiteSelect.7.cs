@@ -29,8 +29,8 @@ namespace Ralbevan
             // Fields such as this one are not controls. They hold translated text that other parts
             // of the form read later, so those readers only see the chosen language once this
             // method has run. Before that, they hold whatever the fields were initialised with.
-            this.sitePathValue = Translator.Translate(str, EmbeddedStrings.ReadPackedString(138333), EmbeddedStrings.ReadPackedString(31508));
-            this.xmlInstructionText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(138398), EmbeddedStrings.ReadPackedString(56551));
+            sitePathValue = Translator.Translate(str, EmbeddedStrings.ReadPackedString(138333), EmbeddedStrings.ReadPackedString(31508));
+            xmlInstructionText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(138398), EmbeddedStrings.ReadPackedString(56551));
             this.statusLabel.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(138465), EmbeddedStrings.ReadPackedString(54442));
             this.infoLabel.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(138512), EmbeddedStrings.ReadPackedString(138565));
             this.optionsGroup.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(138580), EmbeddedStrings.ReadPackedString(138637));
@@ -106,10 +106,10 @@ namespace Ralbevan
             this.pendingName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143276), EmbeddedStrings.ReadPackedString(38135));
             this.draftPath = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143327), EmbeddedStrings.ReadPackedString(73536));
             this.archivePath = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143372), EmbeddedStrings.ReadPackedString(73616));
-            this.lastOpenedClient = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143425), EmbeddedStrings.ReadPackedString(9817));
+            lastOpenedClient = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143425), EmbeddedStrings.ReadPackedString(9817));
             // The fallback for this stored text is separate from the one used for the cancel
             // button's caption. The two can therefore differ when no translation is present.
-            this.cancelButtonText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143458), EmbeddedStrings.ReadPackedString(1311));
+            cancelButtonText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143458), EmbeddedStrings.ReadPackedString(1311));
             this.cachedText01 = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143499), EmbeddedStrings.ReadPackedString(143544));
             this.cachedText02 = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143569), EmbeddedStrings.ReadPackedString(143630));
             this.cachedText03 = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143776), EmbeddedStrings.ReadPackedString(143831));
@@ -142,10 +142,10 @@ namespace Ralbevan
             // The stored names and paths from here on are read elsewhere in the form. They come
             // from the translation table like the visible captions, so a translated entry replaces
             // the built-in value for that language.
-            this.xmlRootText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146005), EmbeddedStrings.ReadPackedString(54442));
-            this.rootNodeName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146060), EmbeddedStrings.ReadPackedString(36262));
-            this.currentSurveyName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146115), EmbeddedStrings.ReadPackedString(36198));
-            this.EditSchemaName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146166), EmbeddedStrings.ReadPackedString(59104));
+            xmlRootText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146005), EmbeddedStrings.ReadPackedString(54442));
+            rootNodeName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146060), EmbeddedStrings.ReadPackedString(36262));
+            currentSurveyName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146115), EmbeddedStrings.ReadPackedString(36198));
+            EditSchemaName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146166), EmbeddedStrings.ReadPackedString(59104));
             this.cachedText55 = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146215), EmbeddedStrings.ReadPackedString(58808));
             this.editButton.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146284), EmbeddedStrings.ReadPackedString(146));
             this.deleteToolButton.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(146325), EmbeddedStrings.ReadPackedString(6255));
@@ -180,7 +180,7 @@ namespace Ralbevan
             this.openMenuItem.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(148540), EmbeddedStrings.ReadPackedString(146));
             this.printMenuItem.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(148591), EmbeddedStrings.ReadPackedString(6255));
             this.exportMenuItem.Text = Translator.Translate(str, EmbeddedStrings.ReadPackedString(148646), EmbeddedStrings.ReadPackedString(22591));
-            this.tempFolderValue = Translator.Translate(str, EmbeddedStrings.ReadPackedString(148697), EmbeddedStrings.ReadPackedString(148758));
+            tempFolderValue = Translator.Translate(str, EmbeddedStrings.ReadPackedString(148697), EmbeddedStrings.ReadPackedString(148758));
             // Marks the end of the language step. It is reached only when every lookup above has
             // completed.
             Translator.WriteLog(EmbeddedStrings.ReadPackedString(148777));

@@ -224,7 +224,7 @@ namespace Ralbevan
             // lastSiteRefresh (from) and lastClientRefresh (to); each radio branch above sets
             // both, e.g. the seven-day view run at 10:30 gives a window from 10:30 seven days ago
             // up to now.
-            var list = siteSurveys.FindAll(IsInSelectedDateRange);
+            var list = siteSurveys.FindAll(CheckDate);
             if (!allClientsCheck.Checked)
             {//Apply filter on client, addres & path
                 if (clientFilterCheck.Checked)

@@ -135,7 +135,7 @@ namespace Ralbevan
                     customer.Path = pathNode.InnerText;
                     allCustomers.Add(customer);
                 }
-                clientRecords = allCustomers.FindAll(MatchesSelectedClient);
+                clientRecords = allCustomers.FindAll(CheckCustomerName);
             }
         }
 
@@ -335,7 +335,7 @@ namespace Ralbevan
                     ImportProcess.ImportType importType = DetermineImportType(caldeRex.MyDocumentsFolder + @"\" + Application.ProductName + @"\FLXSites.ini", fbd.SelectedPath);
                     // Only MEDIA, P330JOB and P330SURVEY go to P330DataImporter; every other known
                     // type goes to ImportForm below.
-                    if (importType == ImportProcess.ImportType.UNKNOWN)
+                    if (importType == ImportProcess.ImportType.INVALID)
                     {
                         DialogResult dr = MessageBox.Show(cachedText49, cachedText14, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return;

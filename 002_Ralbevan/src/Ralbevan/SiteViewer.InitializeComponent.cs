@@ -13,6 +13,8 @@ namespace Ralbevan
         /// </summary>
         private void InitializeComponent()
         {
+            // Tab pages and grid columns the code looks up by name are named by the same packed strings.
+            string P(int offset) => Support.EmbeddedStrings.ReadPackedString(offset);
             Components = new System.ComponentModel.Container();
             TipProvider = new ToolTip(Components);
             RefreshTimer = new Timer(Components) { Interval = 100 };
@@ -35,9 +37,9 @@ namespace Ralbevan
             StatusBar.Items.AddRange(new ToolStripItem[] { statusLabel, StatusLabelLeft, StatusLabelCenter, StatusLabelRight });
 
             DetailTabs = new TabControl { Dock = DockStyle.Fill, Name = "DetailTabs" };
-            viewTabPage = new TabPage { Name = "viewTabPage" };
-            summaryTabPage = new TabPage { Name = "summaryTabPage" };
-            detailTabPage = new TabPage { Name = "detailTabPage" };
+            viewTabPage = new TabPage { Name = "PageMain" };
+            summaryTabPage = new TabPage { Name = P(65761) };
+            detailTabPage = new TabPage { Name = P(65807) };
             DetailTabs.TabPages.AddRange(new TabPage[] { viewTabPage, summaryTabPage, detailTabPage });
 
             // Tab 1: the site's surveys.
@@ -50,15 +52,15 @@ namespace Ralbevan
             UndoButton = new ToolStripButton();
             ToolPanel.Items.AddRange(new ToolStripItem[] { editButton, CutButton, CopyButton, PasteButton, DeleteButton, UndoButton });
 
-            buttonColumn1 = new DataGridViewButtonColumn { Name = "buttonColumn1" };
-            buttonColumn2 = new DataGridViewButtonColumn { Name = "buttonColumn2" };
-            buttonColumn3 = new DataGridViewButtonColumn { Name = "buttonColumn3" };
-            buttonColumn4 = new DataGridViewButtonColumn { Name = "buttonColumn4" };
-            buttonColumn5 = new DataGridViewButtonColumn { Name = "buttonColumn5" };
-            buttonColumn6 = new DataGridViewButtonColumn { Name = "buttonColumn6" };
+            buttonColumn1 = new DataGridViewButtonColumn { Name = P(36024) };
+            buttonColumn2 = new DataGridViewButtonColumn { Name = P(36983) };
+            buttonColumn3 = new DataGridViewButtonColumn { Name = P(36992) };
+            buttonColumn4 = new DataGridViewButtonColumn { Name = P(53200) };
+            buttonColumn5 = new DataGridViewButtonColumn { Name = P(65130) };
+            buttonColumn6 = new DataGridViewButtonColumn { Name = P(65145) };
             buttonColumn7 = new DataGridViewButtonColumn { Name = "Pitch" };
-            checkColumn1 = new DataGridViewCheckBoxColumn { Name = "checkColumn1" };
-            surveyGrid = new DataGridView { Location = new Point(0, 25), Size = new Size(990, 160), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
+            checkColumn1 = new DataGridViewCheckBoxColumn { Name = P(52966) };
+            surveyGrid = new DataGridView { Location = new Point(0, 25), Size = new Size(990, 160), AllowUserToAddRows = false, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
             surveyGrid.Columns.AddRange(new DataGridViewColumn[] { buttonColumn1, buttonColumn2, buttonColumn3, buttonColumn4, buttonColumn5, buttonColumn6, buttonColumn7, checkColumn1 });
 
             mainTabs = new TabControl { Location = new Point(0, 190), Size = new Size(500, 440), Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left };
@@ -75,15 +77,15 @@ namespace Ralbevan
             ExportToolButton = new ToolStripButton();
             actionToolStrip.Items.AddRange(new ToolStripItem[] { FirstToolButton, SecondToolButton, ThirdToolButton, ExportToolButton });
             textColumn3 = new DataGridViewTextBoxColumn { Name = "textColumn3" };
-            textColumn4 = new DataGridViewTextBoxColumn { Name = "textColumn4" };
-            codeColumn = new DataGridViewTextBoxColumn { Name = "codeColumn" };
-            textColumn5 = new DataGridViewTextBoxColumn { Name = "textColumn5" };
-            textColumn6 = new DataGridViewTextBoxColumn { Name = "textColumn6" };
-            textColumn7 = new DataGridViewTextBoxColumn { Name = "textColumn7" };
-            textColumn8 = new DataGridViewTextBoxColumn { Name = "textColumn8" };
-            textColumn9 = new DataGridViewTextBoxColumn { Name = "textColumn9" };
-            checkColumn4 = new DataGridViewCheckBoxColumn { Name = "checkColumn4" };
-            observationGrid = new DataGridView { Dock = DockStyle.Fill };
+            textColumn4 = new DataGridViewTextBoxColumn { Name = P(17050) };
+            codeColumn = new DataGridViewTextBoxColumn { Name = P(6494) };
+            textColumn5 = new DataGridViewTextBoxColumn { Name = P(62525) };
+            textColumn6 = new DataGridViewTextBoxColumn { Name = P(62766) };
+            textColumn7 = new DataGridViewTextBoxColumn { Name = P(62957) };
+            textColumn8 = new DataGridViewTextBoxColumn { Name = P(63071) };
+            textColumn9 = new DataGridViewTextBoxColumn { Name = P(16) };
+            checkColumn4 = new DataGridViewCheckBoxColumn { Name = P(63328) };
+            observationGrid = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false };
             observationGrid.Columns.AddRange(new DataGridViewColumn[] { textColumn3, textColumn4, codeColumn, textColumn5, textColumn6, textColumn7, textColumn8, textColumn9, checkColumn4 });
             ChartTab.Controls.Add(observationGrid);
             ChartTab.Controls.Add(actionToolStrip);
@@ -103,10 +105,10 @@ namespace Ralbevan
             MapTab.Controls.Add(viewToolStrip);
 
             // Pitch profile: saved views, chart options and the survey row.
-            textColumn1 = new DataGridViewTextBoxColumn { Name = "textColumn1" };
-            textColumn2 = new DataGridViewTextBoxColumn { Name = "textColumn2" };
+            textColumn1 = new DataGridViewTextBoxColumn { Name = P(48365) };
+            textColumn2 = new DataGridViewTextBoxColumn { Name = P(48543) };
             checkColumn3 = new DataGridViewCheckBoxColumn { Name = "checkColumn3" };
-            DetailGrid = new DataGridView { Location = new Point(5, 5), Size = new Size(300, 150) };
+            DetailGrid = new DataGridView { Location = new Point(5, 5), Size = new Size(300, 150), AllowUserToAddRows = false };
             DetailGrid.Columns.AddRange(new DataGridViewColumn[] { textColumn1, textColumn2, checkColumn3 });
             ContentButtonOne = new Button { Location = new Point(310, 5), Size = new Size(80, 23) };
             ContentButtonThree = new Button { Location = new Point(310, 32), Size = new Size(80, 23) };
@@ -117,15 +119,15 @@ namespace Ralbevan
             BottomButton = new ToolStripButton();
             statusLabel2 = new ToolStripLabel();
             bottomToolStrip.Items.AddRange(new ToolStripItem[] { attachButton, BottomButton, statusLabel2 });
-            ResultGrid = new DataGridView { Location = new Point(5, 160), Size = new Size(380, 60) };
-            buttonColumn8 = new DataGridViewButtonColumn { Name = "buttonColumn8" };
-            buttonColumn9 = new DataGridViewButtonColumn { Name = "buttonColumn9" };
-            buttonColumn10 = new DataGridViewButtonColumn { Name = "buttonColumn10" };
-            buttonColumn11 = new DataGridViewButtonColumn { Name = "buttonColumn11" };
-            buttonColumn12 = new DataGridViewButtonColumn { Name = "buttonColumn12" };
-            buttonColumn13 = new DataGridViewButtonColumn { Name = "buttonColumn13" };
-            buttonColumn14 = new DataGridViewButtonColumn { Name = "buttonColumn14" };
-            checkColumn2 = new DataGridViewCheckBoxColumn { Name = "checkColumn2" };
+            ResultGrid = new DataGridView { Location = new Point(5, 160), Size = new Size(380, 60), AllowUserToAddRows = false };
+            buttonColumn8 = new DataGridViewButtonColumn { Name = P(49503) };
+            buttonColumn9 = new DataGridViewButtonColumn { Name = P(49725) };
+            buttonColumn10 = new DataGridViewButtonColumn { Name = P(49935) };
+            buttonColumn11 = new DataGridViewButtonColumn { Name = P(50145) };
+            buttonColumn12 = new DataGridViewButtonColumn { Name = P(50308) };
+            buttonColumn13 = new DataGridViewButtonColumn { Name = P(50475) };
+            buttonColumn14 = new DataGridViewButtonColumn { Name = P(50662) };
+            checkColumn2 = new DataGridViewCheckBoxColumn { Name = P(50843) };
             ResultGrid.Columns.AddRange(new DataGridViewColumn[] { buttonColumn8, buttonColumn9, buttonColumn10, buttonColumn11, buttonColumn12, buttonColumn13, buttonColumn14, checkColumn2 });
             ResultButton = new Button { Location = new Point(390, 160), Size = new Size(80, 23) };
             ProgressLabel = new Label { Location = new Point(390, 190), AutoSize = true };

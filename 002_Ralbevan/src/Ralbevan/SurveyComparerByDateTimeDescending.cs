@@ -2,7 +2,7 @@ namespace Ralbevan
 {
     using System;
     using System.Collections.Generic;
-    using SiteSelect;
+    using static Ralbevan.SiteSelect;
 
     public class SurveyComparerByDateTimeDescending : IComparer<SiteSurvey>
     {
