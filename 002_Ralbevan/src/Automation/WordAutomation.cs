@@ -5,7 +5,6 @@ using System.Reflection;
 using System.ComponentModel;
 
 using Support;
-using Word = Microsoft.Office.Interop.Word;
 
 namespace Automation
 {

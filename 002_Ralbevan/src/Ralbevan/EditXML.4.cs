@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using Microsoft.Office.Interop.Word;
+using Word;
 
 namespace Ralbevan
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Word = Microsoft.Office.Interop.Word;
 using System.Drawing;
 using System.Reflection;
 using System.Xml;

@@ -5,6 +5,7 @@ using System.Data;
 using System.Management;
 using System.Threading;
 using System.Windows.Forms;
+using Office = Microsoft.Office.Core;
 
 namespace Ralbevan
 {

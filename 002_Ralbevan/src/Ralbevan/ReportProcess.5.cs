@@ -7,6 +7,7 @@ using System.Management;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
+using Office = Microsoft.Office.Core;
 
 namespace Ralbevan
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Support;
-using Word=Microsoft.Office.Interop.Word;
-using Microsoft.Office.Interop.Word;
+using Word;
 using Microsoft.Office.Core;
 
 namespace Ralbevan

@@ -1,5 +1,4 @@
 using System;
-using Word = Microsoft.Office.Interop.Word;
 using Office = Microsoft.Office.Core;
 using System.IO;
 using System.Collections.Generic;
