@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using Word;
+using Microsoft.Office.Interop.Word;
 
 namespace Ralbevan
 {

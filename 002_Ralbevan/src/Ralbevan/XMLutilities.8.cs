@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Ralbevan;
 using System.Xml;
 using System.Xml.Serialization;
-using Word;
+using Microsoft.Office.Interop.Word;
 
 namespace Ralbevan
 {
