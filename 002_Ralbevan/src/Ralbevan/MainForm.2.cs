@@ -325,9 +325,9 @@ namespace Ralbevan
         {
             if (playerEngine != null)
             {
-                progressBar.Value = playerEngine.PlayDuration;
-                // Repaints only once PlayDuration passes 12.
-                if (playerEngine.PlayDuration > 12)
+                progressBar.Value = playerEngine.ProgressCount;
+                // Repaints only once ProgressCount passes 12.
+                if (playerEngine.ProgressCount > 12)
                 {
                     Invalidate();
                 }

@@ -240,7 +240,7 @@ namespace Ralbevan
                 bool tmr23 = new WordAutomation().FindReplaceWords(document, wordApp, ParameterText.Observation.GradeCode, observations2[i].RDK_ObsGrade, true, GetSewerValue(observations[i].RDK_ObsGrade));
                 description = observations2[i].RDK_ObsGrade;
 
-                ResolveDefinition(percentDefinitions, ref description);
+                ResolveDefinition(grades, ref description);
 
                 bool tmr24 = new WordAutomation().FindReplaceWords(document, wordApp, ParameterText.Observation.DescriptionDesc, description, true, GetSewerValue(observations[i].RDK_ObsGrade));
                 bool tmr25 = new WordAutomation().FindReplaceWords(document, wordApp, ParameterText.Observation.ContinuousDesc, observations2[i].RDK_ObsContDefect, true, GetSewerValue(observations[i].RDK_ObsGrade));

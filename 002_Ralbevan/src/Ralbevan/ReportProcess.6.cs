@@ -158,7 +158,7 @@ namespace Ralbevan
                         wordApp.CentimetersToPoints(yPosObsText + 0.2F), wordApp.CentimetersToPoints((float)(0.1)), false);
 
                     ReportObservation obs = (ReportObservation)observations[i];
-                    bool showWaterLevelIndicator = GetSewerValue(obs.RDK_ObsGrade);
+                    int showWaterLevelIndicator = GetSewerValue(obs.RDK_ObsGrade);
 
                     // draw text box with the position of the next observation
                     if (observationType.UnitString == "m")

@@ -71,20 +71,16 @@ namespace Ralbevan
                     return ParseString;
                 }
             }
-            // dLength goes through the default "{0}" format, so the separator it prints is the
-            // current culture's, which is why the split below looks it up from CurrentCulture
-            // rather than using a fixed '.'.
-            string ConvertToFakeFeet = string.Format("{0}'0\"", dLength);
+            // dLength is written with two decimals in the current culture, which is why the split
+            // below looks the separator up from CurrentCulture rather than using a fixed '.'.
+            string ConvertToFakeFeet = string.Format("{0:0.00}", dLength);
             CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
             NumberFormatInfo nfi = (NumberFormatInfo)culture.GetFormat(typeof(NumberFormatInfo));
-            // When dLength is whole there is no separator in the text, IndexOf returns -1 and the
-            // Substring call below throws.
             int ndx = ConvertToFakeFeet.IndexOf(nfi.NumberDecimalSeparator);
             int hallo = int.Parse(ConvertToFakeFeet.Substring(0, ndx));
             int inches = int.Parse(ConvertToFakeFeet.Substring(ndx + 1));
-            // The digits after the separator are scaled as if they were two digits of a hundredth.
-            // Example: 3.5 gives inches 5, 5*12/100 = 0.6, floored to 0, so the result is 3'0".
-            // For 3.50 formatted as "3.5" the single digit is not padded.
+            // The two digits after the separator are hundredths of a foot, scaled to twelfths and
+            // floored. Example: 3.5 is written 3.50, giving 50*12/100 = 6, so the result is 3'6".
             inches = (int)Math.Floor(inches * 12 / 100d);
             ConvertToFakeFeet = hallo.ToString() + "'" + inches.ToString() + '"';
             return ConvertToFakeFeet;

@@ -309,7 +309,7 @@ namespace Ralbevan
         {
             int vectorPosition = currentIndex;
 
-            int index = grades.FindIndex(x => x.CountryGroupName == inputText);
+            int index = grades.FindIndex(x => x.Code == inputText);
 
             if (index >= 0)
             {

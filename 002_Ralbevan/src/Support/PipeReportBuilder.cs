@@ -2074,10 +2074,7 @@ namespace Support
 					}
 					else
 					{
-						// This reads the unsorted observations array at the sorted index, so the
-						// label can belong to a different observation than the one drawn in this
-						// row.
-						itemText = this.observations[index].ItemName;
+						itemText = this.sortedObservations[index].ItemName;
 					}
 					
 					new Automation.WordAutomation().DrawTextBox((object)this.wordApp, itemText, this.wordApp.CentimetersToPoints((float)(rowLeft + 1.1)), this.wordApp.CentimetersToPoints((float)(rowTop - 0.1)), this.wordApp.CentimetersToPoints(0.5f), this.wordApp.CentimetersToPoints(1.5f), Automation.WordAutomation.MsoTextOrientation.msoTextOrientationHorizontal);
@@ -2208,16 +2205,12 @@ namespace Support
 						}
 					}
 					
-					// string.Format with "0.0" as the format string and no placeholder yields the
-					// literal "0.0" whatever the length is, so the feet and inch parts below are
-					// always computed from that text.
-					string formatted = string.Format("0.0", length);
+					string formatted = string.Format("{0:0.00}", length);
 					
 					System.Globalization.CultureInfo current = System.Globalization.CultureInfo.CurrentCulture;
 					System.Globalization.NumberFormatInfo numberFormat = (System.Globalization.NumberFormatInfo)current.GetFormat(typeof(System.Globalization.NumberFormatInfo));
 									
-					// The decimal separator is looked up from the current culture; where it is not
-					// found in the formatted text, IndexOf returns -1 and Substring throws.
+					// The decimal separator is looked up from the current culture.
 					position = formatted.IndexOf(numberFormat.NumberDecimalSeparator);
 										
 					feet = System.Int32.Parse(formatted.Substring(0, position));
@@ -2225,8 +2218,8 @@ namespace Support
 					int inches = System.Int32.Parse(formatted.Substring(position + 1));
 					
 					// The fractional digits are treated as hundredths of a foot and scaled to
-					// twelfths, then floored. For example "5" after the separator gives 5 * 12 /
-					// 100.0 = 0.6, which floors to 0 inches.
+					// twelfths, then floored. For example "50" after the separator gives 50 * 12 /
+					// 100.0 = 6 inches.
 					inches = (int)Math.Floor(inches * 12 / 100.0);
 					
 					formatted = feet.ToString() + "' " + inches.ToString() + "\"";
@@ -2333,10 +2326,8 @@ namespace Support
 									if (stats.UnitSystem != "mm")
 									{
 										// Runs only when the first unit seen was the inch mark.
-										// string.Format("0.000", number) returns the literal
-										// "0.000", so the rewritten name is always "0.000\"".
 										number = number * 0.3048;
-										itemName = string.Format("0.000", number);
+										itemName = string.Format("{0:0.000}", number);
 										this.observations[index].ItemName = itemName + "\"";
 									}
 								}
@@ -2384,11 +2375,10 @@ namespace Support
 										number = number * 3.2808399;
 										
 										// Items are rewritten to metres only when the caller
-										// passed no unit; as above, the formatted text is always
-										// "0.000".
+										// passed no unit.
 										if (unitSystem == null)
 										{
-											itemName = string.Format("0.000", number);
+											itemName = string.Format("{0:0.000}", number);
 											this.observations[index].ItemName = itemName + "mm";
 										}
 									}
