@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
-using Ralbevan.Automation;
+using Automation;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Globalization;

@@ -10,9 +10,8 @@ using System.Drawing;
 
 using MSXML2;
 using static Ralbevan.XMLutilities;
-using ReportUpdate;
+using static Ralbevan.ReportUpdate;
 using static Ralbevan.Sewer;
-using FSMenuDefinition;
 
 
 using Support;
