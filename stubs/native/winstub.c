@@ -3,8 +3,9 @@
  * <dllmap> in the assemblies' .config files. It does the plain work the callers need:
  * CreateProcess starts the command line through /bin/sh (backslashes read as slashes, a
  * program ending in .exe run by mono) and WaitForSingleObject waits for it; GetShortPathName
- * returns the path unchanged; the wave-out volume is kept in memory; the gdi32 drawing calls
- * draw nothing and succeed; InternetGetConnectedState reports no connection. */
+ * gives the path without spaces (through short aliases, as 8.3 names do); the wave-out volume
+ * is kept in memory; the gdi32 drawing calls draw nothing and succeed;
+ * InternetGetConnectedState reports no connection. */
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
@@ -12,6 +13,8 @@
 #include <sys/wait.h>
 #include <time.h>
 #include <errno.h>
+#include <stdio.h>
+#include <sys/stat.h>
 
 typedef struct { int hProcess, hThread, dwProcessId, dwThreadId; } PROCESS_INFORMATION;
 
@@ -98,14 +101,60 @@ int WaitForSingleObject(int handle, int milliseconds)
 
 int CloseHandle(void *handle) { return 1; }
 
+/* Gives the path without spaces, as Windows' short (8.3) names do: the longest existing folder
+ * on the path whose name holds a space is reached through a short alias, a symbolic link in
+ * /tmp/winstub-short made once, and the rest of the path is left as it is. */
 int GetShortPathName(const char *path, char *shortPath, int length)
 {
-    int n;
-    if (!path)
+    char out[4096], alias[64], target[4096], *c;
+    size_t cut = 0, i;
+    unsigned hash = 2166136261u;
+    struct stat st;
+    int n, k;
+    if (!path || strlen(path) >= sizeof out)
         return 0;
-    n = (int)strlen(path);
+    strcpy(out, path);
+    for (c = out; *c; c++)
+        if (*c == '\\')
+            *c = '/';
+    for (i = 1; out[0] == '/' && i <= strlen(out); i++)
+        if (out[i] == '/' || out[i] == 0)
+        {
+            char keep = out[i];
+            out[i] = 0;
+            if (strchr(out, ' ') && stat(out, &st) == 0 && S_ISDIR(st.st_mode))
+                cut = i;
+            out[i] = keep;
+        }
+    if (cut)
+    {
+        for (i = 0; i < cut; i++)
+            hash = (hash ^ (unsigned char)out[i]) * 16777619u;
+        mkdir("/tmp/winstub-short", 01777);
+        for (k = 0; k < 100; k++)
+        {
+            snprintf(alias, sizeof alias, "/tmp/winstub-short/%08x", hash + k);
+            n = (int)readlink(alias, target, sizeof target - 1);
+            if (n >= 0 && (size_t)n == cut && strncmp(target, out, cut) == 0)
+                break;
+            if (n < 0 && errno == ENOENT)
+            {
+                memcpy(target, out, cut);
+                target[cut] = 0;
+                if (symlink(target, alias) == 0)
+                    break;
+            }
+        }
+        if (k < 100 && strlen(alias) + strlen(out + cut) < sizeof out)
+        {
+            strcpy(target, out + cut);
+            strcpy(out, alias);
+            strcat(out, target);
+        }
+    }
+    n = (int)strlen(out);
     if (shortPath && length > n)
-        strcpy(shortPath, path);
+        strcpy(shortPath, out);
     return n;
 }
 

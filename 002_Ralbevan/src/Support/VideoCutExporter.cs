@@ -363,9 +363,8 @@ namespace Support
 
 				StringBuilder sb = new StringBuilder(255);
 				int result = GetShortPathName(caldeRex.StartupPath, sb, sb.Capacity);
-				// The source path is appended directly after the tool name with no separator. This
-				// string is the whole command line.
-				pathm2vSource = sb+@"\MediaInfo.xml"+sourceFile;
+				// The tool's name, then the source path. This string is the whole command line.
+				pathm2vSource = sb+@"\MediaInfo.exe "+sourceFile;
 				RunCommandHidden(pathm2vSource);
 
 		}

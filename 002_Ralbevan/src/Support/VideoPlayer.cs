@@ -372,16 +372,18 @@ namespace Support
 
         public Bitmap CreateBitmap(IntPtr pBmp)
         {
-            // The RGB24 sample is a bottom-up DIB, so the bitmap starts at the last row and walks
-            // up with a negative stride. For 640x480 the buffer is 921600 bytes and a line is 1920
-            // bytes, so scan0 is pBmp + 919680. The bitmap wraps pBmp without copying it, so the
-            // buffer must outlive the bitmap.
-            int iBitmapBufferSize = (m_iBitmapWidth * m_iBitmapHeight * 3);
-            // Create the bitmap
-            System.Drawing.Bitmap b = new System.Drawing.Bitmap(m_iBitmapWidth, m_iBitmapHeight,
-                -m_iBytesPerLine,
-                System.Drawing.Imaging.PixelFormat.Format24bppRgb,
-                new IntPtr(pBmp.ToInt32() + iBitmapBufferSize - m_iBytesPerLine));
+            // The RGB24 sample is a bottom-up DIB, so picture row y is buffer line (height - 1 - y).
+            // The lines are copied into a bitmap of its own (libgdiplus misreads a 24-bit bitmap
+            // laid over a caller's buffer), so the buffer may be freed once this returns.
+            System.Drawing.Bitmap b = new System.Drawing.Bitmap(m_iBitmapWidth, m_iBitmapHeight, PixelFormat.Format24bppRgb);
+            BitmapData data = b.LockBits(new Rectangle(0, 0, m_iBitmapWidth, m_iBitmapHeight), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
+            byte[] line = new byte[m_iBitmapWidth * 3];
+            for (int y = 0; y < m_iBitmapHeight; y++)
+            {
+                Marshal.Copy(new IntPtr(pBmp.ToInt64() + (m_iBitmapHeight - 1 - y) * m_iBytesPerLine), line, 0, line.Length);
+                Marshal.Copy(line, 0, new IntPtr(data.Scan0.ToInt64() + y * data.Stride), line.Length);
+            }
+            b.UnlockBits(data);
             return b;
         }
 
@@ -550,7 +552,7 @@ namespace Support
                     int iRef;
                     do
                     {
-                        iRef = Marshal.ReleaseComObject(icgb2);
+                        iRef = Marshal.IsComObject(icgb2) ? Marshal.ReleaseComObject(icgb2) : -1;
                     } while (iRef >= 0);
                     icgb2 = null;
                 }
@@ -755,7 +757,7 @@ namespace Support
                     int iRef;
                     do
                     {
-                        iRef = Marshal.ReleaseComObject(m_iSampleGrabber);
+                        iRef = Marshal.IsComObject(m_iSampleGrabber) ? Marshal.ReleaseComObject(m_iSampleGrabber) : -1;
                     } while (iRef >= 0);
 
                     m_iSampleGrabber = null;
@@ -764,7 +766,7 @@ namespace Support
                 {
                     try
                     {
-                        int iRef = Marshal.ReleaseComObject(m_objFilterGraph);
+                        int iRef = Marshal.IsComObject(m_objFilterGraph) ? Marshal.ReleaseComObject(m_objFilterGraph) : 0;
                         m_objFilterGraph = null;
                     }
                     catch (System.Exception excE)
