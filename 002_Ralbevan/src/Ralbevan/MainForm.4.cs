@@ -11,7 +11,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 using DirectShowLib;
 
-using VideoEditor;
 using Support;
 using System.Collections.Generic;
 
@@ -63,12 +62,12 @@ namespace Ralbevan
 
 		}
 
-		private void RemoveRow(int rowIndex)
+		private void RemoveItemFromStreamList(int rowIndex)
 		{
 			playlistGrid.Rows.RemoveAt(rowIndex);
 		}
 
-		private void ClearCover()
+		private void BeginMarkerDrawing()
 		{
 			System.Drawing.Graphics graphics = coverPictureBox.CreateGraphics();
 			graphics.Clear(System.Drawing.Color.White);

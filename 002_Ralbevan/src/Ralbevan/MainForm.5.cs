@@ -7,7 +7,6 @@ namespace Ralbevan
     using System.Windows.Forms;
     using System.Collections;
     using System.Collections.Generic;
-    using System.DirectoryServices;
 
     public partial class MainForm : Form
     {
@@ -16,7 +15,10 @@ namespace Ralbevan
             Fit = 0,
             Stretch = 1,
             Original = 2,
-            Crop = 3
+            Crop = 3,
+            Running,
+            Closed,
+            Ready
         }
 
         private enum FrameDirection
@@ -25,7 +27,7 @@ namespace Ralbevan
             Playing = 1,
             Paused = 2
         }
-        public struct CutType1
+        public struct CutType
         {
             public double Start;
             public double End;

@@ -110,7 +110,7 @@ namespace Ralbevan
             return ResourceStrings.StringTable.ReadPackedString(id);
         }
 
-        private static string Localize(string languageKey, int nameId, int defaultId)
+        private string Localize(string languageKey, int nameId, int defaultId)
         {
             return Translator.GetText(languageKey, ReadString(nameId), ReadString(defaultId));
         }

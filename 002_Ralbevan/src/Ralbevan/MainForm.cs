@@ -125,6 +125,8 @@ namespace Ralbevan
         private GroupBox infoGroup;
         private CaldeRex caldeRex; //CaldeRex class
         private SettingsManager libraryStore;
+        private SettingsManager Translator { get { return libraryStore; } }
+        private CaldeRex AppSettings { get { return caldeRex; } }
         private DataGridView playlistGrid;
         private ToolStripProgressBar progressBar;
         private ToolStripStatusLabel infoStatusLabel;

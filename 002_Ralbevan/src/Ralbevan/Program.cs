@@ -442,7 +442,7 @@ namespace Ralbevan
 				fullscreenButton.Enabled=false;
 			}
 			DrawSelectionMarkers();
-			RefreshSegmentList();
+			UpdateTotalDuration();
 		}
 
 		private void HandleRemoveSegmentClick(object sender, System.EventArgs e)

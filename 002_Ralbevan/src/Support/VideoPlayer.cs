@@ -260,7 +260,7 @@ namespace Support
             }
         }
 
-        public double FrameRate
+        public double frameRate
         {
             get { return m_dFrameRate; }
         }
@@ -278,7 +278,7 @@ namespace Support
         /// <summary>
         /// Position in seconds. A failed read returns 0.
         /// </summary>
-        public double Position2
+        public double currentPosition
         {
             get
             {
@@ -296,6 +296,41 @@ namespace Support
             }
         }
 
+        public double seekTime { get { return currentPosition; } set { currentPosition = value; } }
+
+        public double CurrentPosition { get { return currentPosition; } set { currentPosition = value; } }
+
+        public double fadeOutDuration { get { return endTime; } }
+
+        public IntPtr grabContinue() { return GetCurrentImage(); }
+
+        public Bitmap grabBitmap(IntPtr pBmp) { return CreateBitmap(pBmp); }
+
+        public Bitmap BitmapFromImage(IntPtr pBmp) { return CreateBitmap(pBmp); }
+
+        /// <summary>
+        /// Starts the opened file, so its picture shows; the editor pauses it on its next tick.
+        /// </summary>
+        public void Open() { Play(); }
+
+        /// <summary>
+        /// Plays and returns once playback has ended or the player is stopped or closed.
+        /// </summary>
+        public void Run()
+        {
+            Play();
+            while (m_GraphState == PlaybackState.Running || m_GraphState == PlaybackState.Paused)
+            {
+                Thread.Sleep(50);
+            }
+        }
+
+        public void ResetDisplay()
+        {
+            Stop();
+            Rewind();
+        }
+
         /// <summary>
         /// Moves to the start without changing the playback state.
         /// </summary>
@@ -306,7 +341,7 @@ namespace Support
             mediaPos.put_CurrentPosition(0);
         }
 
-        public double Duration2
+        public double endTime
         {
             get
             {
@@ -323,7 +358,7 @@ namespace Support
         /// <summary>
         /// A rate of 1.0 is normal speed.
         /// </summary>
-        public double Rate
+        public double PlaybackSpeed
         {
             get
             {
@@ -342,7 +377,7 @@ namespace Support
         /// The first call passes a null buffer only to learn the size. The grabber keeps the last
         /// sample because ConfigureSampleGrabber set SetBufferSamples(true).
         /// </summary>
-        public IntPtr GetCurrentFrameBuffer()
+        public IntPtr GetCurrentImage()
         {
             int hr;
 
