@@ -14,6 +14,7 @@ if [ -n "$missing" ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
 fi
 
+rm -f bin/test-results.xml
 for project in 003_Remove/Remove.csproj 002_Ralbevan/Ralbevan.csproj 001_LordeVik/LordeVik.csproj tests/Tests.csproj; do
     dotnet build -nologo -v q "$project"
 done
@@ -21,6 +22,5 @@ done
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 console="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 home=$(mktemp -d)
-rm -f bin/test-results.xml
 HOME="$home" MONO_IOMAP=all timeout 3000 xvfb-run -a -s "-screen 0 1280x1024x24" \
     mono "$console" bin/Tests.dll -noappdomain -parallel none -xml bin/test-results.xml "$@"
