@@ -41,20 +41,23 @@ namespace Tests
     </RDK_Video>
 </Observations>";
 
+        /// <summary>My Documents as the settings name it; a folder of the test's home.</summary>
+        static readonly string Docs = Path.Combine(Ui.MyDocuments, "Documents");
+
         /// <summary>
         /// The settings the editors read, the defect-code parameter file Sewer copies, and a form
         /// file written into a new folder.
         /// </summary>
         static string Setup(string name, string content)
         {
-            CaldeRex.Instance.MyDocumentsFolder = Ui.MyDocuments;
+            CaldeRex.Instance.MyDocumentsFolder = Docs;
             CaldeRex.Instance.CurrentLanguage = 0;
-            Directory.CreateDirectory(Path.Combine(Ui.MyDocuments, Application.ProductName));
-            File.WriteAllText(Path.Combine(Ui.MyDocuments, Application.ProductName, "s_SewersParamXML.xml"), "<root/>");
+            Directory.CreateDirectory(Path.Combine(Docs, Application.ProductName));
+            File.WriteAllText(Path.Combine(Docs, Application.ProductName, "s_SewersParamXML.xml"), "<root/>");
             // The template-file folder and the data schema file: the parts of their names that
             // are hidden strings read blank, so they stand beside My Documents.
-            Directory.CreateDirectory(Ui.MyDocuments + Application.ProductName);
-            File.WriteAllText(Ui.MyDocuments + Application.ProductName + "0", "<Root><schema><s>S1</s></schema></Root>");
+            Directory.CreateDirectory(Docs + Application.ProductName);
+            File.WriteAllText(Docs + Application.ProductName + "0", "<Root><schema><s>S1</s></schema></Root>");
             string file = Path.Combine(Ui.NewFolder(), name);
             File.WriteAllText(file, content);
             return file;
@@ -72,23 +75,37 @@ namespace Tests
 
         /// <summary>
         /// Shows the dialog; once it appears, act runs on it (posted, so the message boxes it
-        /// raises are answered meanwhile). Message boxes are answered with OK or Yes and their
-        /// captions collected; a failure inside act hides the dialog and is thrown after.
+        /// raises are answered meanwhile). Message boxes are answered with OK and their captions
+        /// collected; a failure inside act hides the dialog and is thrown after.
         /// </summary>
         static DialogResult Show(Form dialog, Action act, List<string> captions = null)
+        {
+            return Show(dialog, act, f =>
+            {
+                if (!Ui.IsMessageBox(f))
+                {
+                    return false;
+                }
+                captions?.Add(f.Text);
+                Ui.Press(f, DialogResult.OK);
+                return true;
+            });
+        }
+
+        /// <summary>The same, with answer handling every other form shown meanwhile.</summary>
+        static DialogResult Show(Form dialog, Action act, Func<Form, bool> answer)
         {
             bool started = false;
             Exception error = null;
             DialogResult result = DialogResult.None;
             Ui.Answer(f =>
             {
-                if (Ui.IsMessageBox(f))
+                if (f != dialog)
                 {
-                    captions?.Add(f.Text);
-                    Ui.Press(f, Ui.All(f).OfType<Button>().Any(b => b.DialogResult == DialogResult.Yes) ? DialogResult.Yes : DialogResult.OK);
-                    return true;
+                    return answer(f);
                 }
-                if (f != dialog || started)
+                // act starts once the dialog stands alone, after what its showing opened.
+                if (started || Application.OpenForms.Cast<Form>().Any(o => o != dialog && o.Visible))
                 {
                     return false;
                 }
@@ -253,6 +270,109 @@ namespace Tests
                 Click(editor, "OkButton");
             }, captions));
             Assert.Equal(new[] { "Town", "12" }, new[] { editor.TemplateData.Value, editor.TemplateData.Maxlen });
+        }
+        [Fact]
+        public void StructureEditorReordersAndRemovesElementsAndSavesTheStructure()
+        {
+            Setup("unused", "");
+            // The program folder, where the element icons stand.
+            typeof(CaldeRex).GetField("startupPath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Path.GetDirectoryName(typeof(CaldeRex).Assembly.Location));
+            string data = Path.Combine(Docs, "Ralbevan", Application.ProductName, "Templates", "0");
+            // The language folder exists, so the constructor copies no sort settings into it.
+            Directory.CreateDirectory(data);
+            Directory.CreateDirectory(data + "Reports");
+            File.WriteAllText(Path.Combine(data + "Reports", "CompanyWorkForm.xml.pml"), @"<Root>
+    <dsXMLTemplate>
+        <fitvxA Type=""Text"" Maxlen=""10"">Alpha</fitvxA>
+        <fitvxB Type=""Text"" Maxlen=""10"">Beta</fitvxB>
+        <fitvxC Type=""Text"" Maxlen=""10"">Gamma</fitvxC>
+    </dsXMLTemplate>
+</Root>");
+            Directory.CreateDirectory(Path.Combine(Docs, Application.ProductName, "Schema"));
+            File.WriteAllText(Path.Combine(Docs, Application.ProductName, "Schema", "DataSchema_0.XML"), "<Root><schema><s>S1</s></schema></Root>");
+            CreateStructure editor = null;
+            var edited = new List<object>();
+            Func<Form, bool> answer = f =>
+            {
+                if (f is EditXML)
+                {
+                    edited.Add(Field<DataGridView>(f, "dataGrid").Rows[0].Cells[0].Value);
+                    f.BeginInvoke((Action)(() => Click(f, "OkButton")));
+                    return true;
+                }
+                if (!Ui.IsMessageBox(f))
+                {
+                    return false;
+                }
+                Ui.Press(f, Ui.All(f).OfType<Button>().Any(b => b.Text.Replace("&", "") == "Yes") ? DialogResult.Yes : DialogResult.OK);
+                return true;
+            };
+            Ui.Answer(answer, () => editor = new CreateStructure());
+            var levels = Field<ComboBox>(editor, "StructureComboBox");
+            var tree = Field<TreeView>(editor, "structureTree");
+            Show(editor, () =>
+            {
+                Assert.Equal(6, levels.Items.Count);
+                for (int level = 0; level < 6; level++)
+                {
+                    levels.SelectedIndex = level;
+                    Assert.True(Field<GroupBox>(editor, "OptionsGroupBox").Visible);
+                    Assert.True(Field<Button>(editor, "RemoveButton").Enabled);
+                }
+                TreeNode company = tree.Nodes[0];
+                Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, company.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                tree.SelectedNode = company.Nodes[2];
+                Click(editor, "moveUpButton");
+                tree.SelectedNode = company.Nodes[0];
+                Click(editor, "removeNodeButton");
+                Assert.Equal(new[] { "Gamma", "Beta" }, company.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Click(editor, "createButton");
+                Assert.False(editor.Visible);
+            }, answer);
+            var structure = System.Xml.Linq.XDocument.Load(Path.Combine(data, "XML file types.xml"));
+            Assert.Equal(new[] { "fitvxC", "fitvxB" }, structure.Root.Element("MyFormat").Elements().Select(e => e.Name.LocalName));
+            string[] exported = File.ReadAllLines(Docs + Path.DirectorySeparatorChar + Application.ProductName + "XMLtemplate.txt");
+            var company = exported.Skip(1).TakeWhile(line => line.StartsWith("  ")).ToList();
+            Assert.Equal("Company", exported[0]);
+            Assert.Equal(new[] { "  fitvxC", "  fitvxB" }, company.Distinct());
+            // The elements taken into the template are kept in the structure file.
+            Assert.Contains("<fitvxC", File.ReadAllText(Path.Combine(data, "CreateTemp.xml")));
+
+            // The elements taken in are the level's templates: choosing it lists them, and the
+            // current row opens the template editor; the row deleted leaves the structure file.
+            Assert.Equal(new object[] { "Gamma", "Beta" }, edited);
+            edited.Clear();
+            var grid = Field<DataGridView>(editor, "dataGrid");
+            Show(editor, () =>
+            {
+                levels.SelectedIndex = 0;
+                Assert.Equal(new[] { "fitvxC=Gamma", "fitvxB=Beta" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.HeaderCell.Value + "=" + r.Cells[0].Value));
+                grid.CurrentCell = grid.Rows[1].Cells[0];
+                Click(editor, "RemoveButton");
+                Assert.Equal(new[] { "fitvxC" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.HeaderCell.Value));
+                Click(editor, "cancelButton");
+            }, answer);
+            Assert.Equal(new object[] { "Gamma", "Beta", "Gamma" }, edited);
+            Assert.DoesNotContain("<fitvxB", File.ReadAllText(Path.Combine(data, "CreateTemp.xml")));
+            Assert.False(editor.Visible);
+        }
+        [Fact]
+        public void CompareShowsBothFilesAndItsButtonsDecideTheImport()
+        {
+            string import = Setup("Client.info", FormFile);
+            string destination = Setup("Client.info", FormFile.Replace(">North<", ">South<"));
+            Assert.True(new XMLCompare(import, Setup("Client.info", FormFile)).ContentsIdentical);
+
+            var compare = new XMLCompare(import, destination);
+            Assert.False(compare.ContentsIdentical);
+            var importGrid = Field<DataGridView>(compare, "importGrid");
+            var destinationGrid = Field<DataGridView>(compare, "destinationGrid");
+            Func<DataGridView, IEnumerable<string>> rows = grid => grid.Rows.Cast<DataGridViewRow>().Select(r => r.HeaderCell.Value + "=" + r.Cells[0].Value);
+            Assert.Equal(new[] { "Name=North", "Crew=A", "Other=keep" }, rows(importGrid));
+            Assert.Equal(new[] { "Name=South", "Crew=A", "Other=keep" }, rows(destinationGrid));
+            Assert.Equal(System.Drawing.Color.Yellow, importGrid.Rows[0].Cells[0].Style.BackColor);
+            Assert.Equal(DialogResult.OK, Show(compare, () => Click(compare, "okButton")));
+            Assert.Equal(DialogResult.Cancel, Show(compare, () => Click(compare, "cancelButton")));
         }
     }
 }

@@ -67,35 +67,35 @@ namespace Ralbevan
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Client", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Client.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Client.xml", "Client", ref XMLFormat);
             sw.WriteLine("Client");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Site", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Site.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Site.xml", "Site", ref XMLFormat);
             sw.WriteLine("Site");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Survey", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Survey.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Survey.xml", "Survey", ref XMLFormat);
             sw.WriteLine("Survey");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Observations", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Observation.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Observation.xml", "Observations", ref XMLFormat);
             sw.WriteLine("Observations");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Freetext", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Freetext.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Freetext.xml", "Freetext", ref XMLFormat);
             sw.WriteLine("Freetext");
             WriteTemplateData(sw, D, XMLFormat);
 

@@ -65,7 +65,9 @@ namespace Ralbevan
 							default:
 								break;
 						}
-		                this.structureTree.Nodes.Remove(this.structureTree.SelectedNode);
+		                // Mono's TreeNodeCollection.Remove ignores a node of another collection, so the node
+		                // removes itself from its parent.
+		                this.structureTree.SelectedNode.Remove();
 		            }
 		            else
 					{

@@ -81,6 +81,7 @@ namespace Ralbevan
         /// </summary>
         private void InitializeTemplateLists()
         {
+            xmlUtilities = new XMLutilities();
             defaultCompanyElements = new List<RDXMLTemplateElement>(); defaultClientElements = new List<RDXMLTemplateElement>();
             defaultSiteElements = new List<RDXMLTemplateElement>(); cellTemplates = new List<RDXMLTemplateElement>();
             defaultObservationElements = new List<RDXMLTemplateElement>(); defaultFreetextElements = new List<RDXMLTemplateElement>();
@@ -98,6 +99,9 @@ namespace Ralbevan
             // The work forms are written into the Reports folder that createPandWFiles uses.
             Directory.CreateDirectory(DataFolder + "Reports");
             LoadTemplateFiles();
+            // The structure files are written afresh from the loaded lists, then the work forms
+            // that are missing.
+            BuildStructureFiles(true);
             BuildStructureFiles();
             createElementsList();
         }
