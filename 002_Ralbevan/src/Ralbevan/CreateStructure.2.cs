@@ -10,32 +10,6 @@ namespace Ralbevan
 {
     public partial class CreateStructure : Form
     {
-        #region global data
-        private XMLutilities xmlUtilities;
-        private CaldeRex CaldeRexHost;
-
-        private List<RDXMLTemplateElement> companyTemplates;
-        private List<RDXMLTemplateElement> clientTemplates;
-        private List<RDXMLTemplateElement> siteTemplates;
-        private List<RDXMLTemplateElement> surveyTemplates;
-        private List<RDXMLTemplateElement> observationTemplates;
-        private List<RDXMLTemplateElement> freetextTemplates;
-        private List<XMLutilities.RDXMLElement> companyElements;
-        private List<XMLutilities.RDXMLElement> clientElements;
-        private List<XMLutilities.RDXMLElement> siteElements;
-        private List<XMLutilities.RDXMLElement> surveyElements;
-        private List<XMLutilities.RDXMLElement> observationElements;
-        private List<XMLutilities.RDXMLElement> freetextElements;
-        private List<XMLutilities.RDXMLElement> companyFormat;
-        private List<XMLutilities.RDXMLElement> clientFormat;
-        private List<XMLutilities.RDXMLElement> siteFormat;
-        private List<XMLutilities.RDXMLElement> attributeElements;
-        private List<XMLutilities.RDXMLElement> nodeElements;
-        private List<XMLutilities.RDXMLElement> freetextFormat;
-
-        private string DataFolder;
-        #endregion
-
         #region supporting methods
         /// <summary>
         /// Writes one section of the readable template: one indented line per field in the format
@@ -93,35 +67,35 @@ namespace Ralbevan
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Client", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Client.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Client.xml", "Client", ref XMLFormat);
             sw.WriteLine("Client");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Site", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Site.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Site.xml", "Site", ref XMLFormat);
             sw.WriteLine("Site");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Survey", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Survey.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Survey.xml", "Survey", ref XMLFormat);
             sw.WriteLine("Survey");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Observations", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Observation.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Observation.xml", "Observations", ref XMLFormat);
             sw.WriteLine("Observations");
             WriteTemplateData(sw, D, XMLFormat);
 
             D = new List<RDXMLTemplateElement>();
             XMLFormat = new List<XMLutilities.RDXMLElement>();
             xmlUtilities.ReadFileRDK(DataFolder + "\\CreateTemp.xml", "Freetext", ref D, true);
-            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Freetext.xml", "Company", ref XMLFormat);
+            xmlUtilities.ReadFileRDK(DataFolder + "\\XML file types Freetext.xml", "Freetext", ref XMLFormat);
             sw.WriteLine("Freetext");
             WriteTemplateData(sw, D, XMLFormat);
 

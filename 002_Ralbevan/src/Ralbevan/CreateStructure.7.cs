@@ -65,7 +65,9 @@ namespace Ralbevan
 							default:
 								break;
 						}
-		                this.structureTree.Nodes.Remove(this.structureTree.SelectedNode);
+		                // Mono's TreeNodeCollection.Remove ignores a node of another collection, so the node
+		                // removes itself from its parent.
+		                this.structureTree.SelectedNode.Remove();
 		            }
 		            else
 					{
@@ -227,7 +229,7 @@ namespace Ralbevan
 			this.Cursor = Cursors.WaitCursor;
 			// When the mandatory-field check returns true, nothing is merged or saved and the form
 			// is only hidden.
-			if (!HaveValuesBeenSuppliedForAllMandatoryFields(ref errors))
+			if (!createPandWFiles(ref errors))
 			{
 				this.Cursor = Cursors.WaitCursor;
 				String txtFileNameMessage = String.Format(ResourceStrings.StringTable.ReadPackedString(79345), this.closeLabelText, this.clientName, this.ItemName);
