@@ -1197,7 +1197,7 @@ namespace Ralbevan
 		{
 			if (strCode != string.Empty)
 			{
-				for (int i = 0; i < DefectCodesGrid.RowCount-1; i++)
+				for (int i = 0; i < DefectCodesGrid.RowCount; i++)
 				{
 					string theCode = DefectCodesGrid.Rows[i].Cells[0].Value.ToString();
 					string newCode = strCode.ToUpper();

@@ -399,14 +399,14 @@ namespace Ralbevan
     }
 
     /// <summary>
-    /// This needs an exact match on the upper-cased code. The loop stops before the last row, which
-    /// is skipped. An empty code leaves the selection unchanged.
+    /// This needs an exact match on the upper-cased code. An empty code leaves the selection
+    /// unchanged.
     /// </summary>
     private void SelectCode(string code)
     {
       if (code != string.Empty) { 
         int i = 0;
-        while (i < defectGrid.RowCount - 1 ) {
+        while (i < defectGrid.RowCount) {
           string val = defectGrid.Rows[i].Cells[0].Value.ToString();
           string s1 = code.ToUpper();
           if (val.Equals(s1)) {

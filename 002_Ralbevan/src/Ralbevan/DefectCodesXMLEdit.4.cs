@@ -185,7 +185,7 @@ private void EditSelectedRow(object sender, EventArgs e)
                     ReplaceDefinitionRow(selectedRow, NewCode, OldCode, ref elevenDefinitions);
                 break;
             case EditMode2.Level12:
-                if (SewerDefinitionBox(codeSevenText, codeElevenText, ref NewCode, classDefinitions) == DialogResult.OK)
+                if (SewerDefinitionBox(codeEightText, codeTwelveText, ref NewCode, classDefinitions) == DialogResult.OK)
                     ReplaceDefinitionRow(selectedRow, NewCode, OldCode, ref classDefinitions);
                 break;
         }

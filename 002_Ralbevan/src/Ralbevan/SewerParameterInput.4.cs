@@ -14,6 +14,30 @@ namespace Ralbevan
     /// <seealso cref="System.Windows.Forms.Form" />
     public partial class SewerParameterInput : Form
     {
+        // The survey folder's files and the observation's element names, as SaveObservations and
+        // the IsElementNamed checks read them.
+        private string m_XMLDescriptor = Support.EmbeddedStrings.ReadPackedString(12258);
+        private string m_strXMLPath = Support.EmbeddedStrings.ReadPackedString(2287);
+        private string m_strObservationHeader = Support.EmbeddedStrings.ReadPackedString(12746);
+        private string m_SewerNotesHeader = Support.EmbeddedStrings.ReadPackedString(12690);
+        // No packed id pairs with this one; the EditXML constructor it goes to does not read it.
+        private string m_SewerConditionHeader = string.Empty;
+        private string m_strHeaderNotes = Support.EmbeddedStrings.ReadPackedString(12293);
+        private string m_strHeaderSewerDefectXMLData = Support.EmbeddedStrings.ReadPackedString(12781);
+        private string m_strSewerOnlyCommentHeader = Support.EmbeddedStrings.ReadPackedString(12324);
+        private string m_strSewerOnlyCriticalFurtherhHeader = Support.EmbeddedStrings.ReadPackedString(12349);
+        private string m_strHeaderPicture = Support.EmbeddedStrings.ReadPackedString(2668);
+        private string m_strHeaderVideoFile = Support.EmbeddedStrings.ReadPackedString(2704);
+        private string m_strQuantityAHeader = Support.EmbeddedStrings.ReadPackedString(12817);
+        private string m_strClockPosHeader = Support.EmbeddedStrings.ReadPackedString(2576);
+        private string m_strQuantityNHeader = Support.EmbeddedStrings.ReadPackedString(12374);
+        private string m_strQuantityZHeader = Support.EmbeddedStrings.ReadPackedString(12428);
+        private string m_strSewerOnlyCriticalImmediateHeader = Support.EmbeddedStrings.ReadPackedString(12405);
+        private string m_strAdjustIncorrectClockPosHeader = Support.EmbeddedStrings.ReadPackedString(12453);
+        // The names the settings and the binarised macro are read under.
+        private CaldeRex AppSettings { get { return caldeRex; } }
+        private Support.SettingsManager Translator { get { return translator; } }
+
         /// <summary>
         /// Validates the input and saves the observation.
         /// </summary>

@@ -1,6 +1,3 @@
-using CWrapper;
-using FSManager;
-using FSManager.Classes;
 using static Ralbevan.Sewer;
 using Support;
 using System;

@@ -81,7 +81,7 @@ namespace Ralbevan {
       {
         // Find returns null when no code has this name, and the Rule1 access on the next line then
         // throws. currentCode must therefore name an existing entry in sewerCodes2.
-        this.selectedCode = this.sewerCodes2.Find(p => p.Name == this.currentCode);
+        this.selectedCode = this.sewerCodes2.Find(p => p.Code == this.currentCode);
 
         this.ApplyRuleVisibility(selectedCode.Rule1);
         UpdateExtraVisibility(selectedCode.Rule2);

@@ -106,6 +106,18 @@ namespace Support
 		public void Log(string message) { RecordMessage(message); }
 		public void WriteLog(string message) { RecordMessage(message); }
 		public void LogSection(string message) { RecordMessage(message); }
+
+		/// <summary>
+		/// The text in binary: "1" for each character from low to high, "0" for any other, so
+		/// "{codemacro}" between "a" and "z" gives "01111111110".
+		/// </summary>
+		public string BinariseString(string text, string low, string high) {
+			System.Text.StringBuilder bits = new System.Text.StringBuilder();
+			foreach (char c in text) {
+				bits.Append(c >= low[0] && c <= high[0] ? '1' : '0');
+			}
+			return bits.ToString();
+		}
 		
 		
 		/// <summary>
