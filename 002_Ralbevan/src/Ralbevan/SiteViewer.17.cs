@@ -567,7 +567,7 @@ namespace Ralbevan
         /// </summary>
         private void OnFormClosing2(object sender, FormClosingEventArgs e)
         {
-            ApplicationShutdown.CleanUpandExit();
+            MainWindow.CleanUpandExit();
             ShutdownBackgroundWork();
         }
 
@@ -642,7 +642,7 @@ namespace Ralbevan
 
         private void UpdateProgressDisplay(double DataTime)
         {
-            StatusLabelRight.Text = ToTimeString(currentPosition);
+            StatusLabelRight.Text = ConvertSecondsToTimeString(currentPosition);
             if (IsLoaded)
             {
                 string currentLogFile = Path.GetFileName(ConnectionString);
@@ -674,7 +674,7 @@ namespace Ralbevan
 
         private void OnRecheckClick(object sender, EventArgs e)
         {
-            ResetPosition();
+            RewindToStart();
         }
     }
 }
