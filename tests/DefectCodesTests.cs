@@ -115,10 +115,12 @@ namespace Tests
             var messages = new List<string>();
             var names = new Queue<string>(new[] { "jd", "XY" });
             int builders = 0;
+            var dialogs = new List<Form>();
             DialogResult result = DialogResult.None;
             Ui.Answer(form =>
             {
                 if (Message(form, messages)) return true;
+                dialogs.Add(form);
                 if (form is DefectCodesXML)
                 {
                     Later(form, () =>
@@ -171,6 +173,10 @@ namespace Tests
                 }
                 return true;
             }, () => result = new DefectCodesXML().ShowDialog());
+            // The dialogs the editor leaves undisposed go now, before their owner (Mono's finalizer
+            // of an owned form lays its owner out again).
+            dialogs.Reverse();
+            dialogs.ForEach(dialog => dialog.Dispose());
 
             Assert.Equal(DialogResult.OK, result);
             Assert.Equal(new[] { "Code 'jd' already exists. Please enter a different code.", "Please change all of the ? to the actual code for the fault." }, messages);
@@ -183,6 +189,93 @@ namespace Tests
             }, saved.SelectNodes("/PACP/Lateral/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText));
             XmlNode added = saved.SelectSingleNode("/PACP/Lateral/Component[Code='XY']");
             Assert.Equal("R:1,5|optid1?optid1,optid5?optid5", added["Rule1"].InnerText + "|" + added["Rule2"].InnerText);
+        }
+        /// <summary>
+        /// A survey folder as the observation dialog reads it: the code lists (code.xml), the form
+        /// of the observation (customsewerform.xml) and the survey's header (Data\WinPACPTMP.RDK).
+        /// </summary>
+        static string SurveyFolder()
+        {
+            string survey = Ui.NewFolder();
+            Directory.CreateDirectory(Path.Combine(survey, "Data"));
+            File.WriteAllText(Path.Combine(survey, "code.xml"), "<code><ServiceCodes><ServiceCode><binary/></ServiceCode></ServiceCodes></code>");
+            File.WriteAllText(Path.Combine(survey, "customsewerform.xml"), "<Bazaarvoice><SewerDefect/></Bazaarvoice>");
+            File.WriteAllText(Path.Combine(survey, "Data", "WinPACPTMP.RDK"), "<RDK><Info><drainName>Main Street</drainName></Info></RDK>");
+            return survey;
+        }
+
+        [Fact]
+        public void ObservationDialogRefusesAWrongValueAndCancelsWithNoResult()
+        {
+            InstallCodeSet();
+            string survey = SurveyFolder();
+            string picked = Pick(string.Empty, picker =>
+            {
+                Get<TextBox>(picker, "txtCode").Text = "MH";
+                Get<Button>(picker, "OK").PerformClick();
+            });
+            Assert.Equal("MH Manhole", picked);
+            var messages = new List<string>();
+            string kept = null;
+            var dialog = new SewerParameterInput(Settings.DefectCode, Settings.DefectCodeDescription, survey, new RDXMLElement[0, 0], "Standard");
+            DialogResult result = DialogResult.None;
+            Ui.Answer(form =>
+            {
+                if (Message(form, messages)) return true;
+                if (form != dialog) return false;
+                Later(form, () =>
+                {
+                    Get<TextBox>(form, "codeTextBox").Text = "abc";
+                    Get<Button>(form, "applyButton").PerformClick();
+                    kept = form.Visible + " " + Get<TextBox>(form, "codeTextBox").Text;
+                    Get<Button>(form, "cancelButton").PerformClick();
+                });
+                return true;
+            }, () => result = dialog.ShowDialog());
+
+            Assert.Single(messages);
+            Assert.EndsWith("abc", messages[0]);
+            Assert.Equal("True abc", kept);
+            Assert.Equal(DialogResult.Cancel, result);
+            Assert.Empty(dialog.ObservationResult);
+            Assert.Equal(3, Directory.GetFileSystemEntries(survey).Length);
+        }
+
+        [Fact]
+        public void ContinuousDefectProposesTheNextKCodeAndTheOpenNCodes()
+        {
+            var format = new List<RDXMLElement> { new RDXMLElement { Name = "Code" }, new RDXMLElement { Name = "El1" } };
+            string[] positions = { "K0001", "K0002", "N0001", "", "K0004" };
+            var grid = new RDXMLElement[positions.Length, 2];
+            for (int i = 0; i < positions.Length; i++)
+            {
+                grid[i, 0] = new RDXMLElement { Name = "Code", Value = "CL" };
+                grid[i, 1] = new RDXMLElement { Name = "El1", Value = positions[i] };
+            }
+            var dialog = new ContDefect(ref grid, format, string.Empty);
+            string proposed = null, open = null;
+            DialogResult result = DialogResult.None;
+            Ui.Answer(form =>
+            {
+                if (form != dialog) return false;
+                Later(form, () =>
+                {
+                    Get<Button>(form, "btnOk").PerformClick();
+                    proposed = dialog.ContCode;
+                    Get<Button>(form, "btnKISelection").PerformClick();
+                    ComboBox list = Get<ComboBox>(form, "cbxKISelector");
+                    open = string.Join(",", list.Items.Cast<string>());
+                    list.SelectedIndex = 1;
+                    Get<Button>(form, "btnReset").PerformClick();
+                });
+                return true;
+            }, () => result = dialog.ShowDialog());
+
+            // K0003 is the first free position; K0002 and K0004 have no N code yet.
+            Assert.Equal("K0003", proposed);
+            Assert.Equal("N0002,N0004", open);
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Equal("N0004", dialog.ContCode);
         }
     }
 }
