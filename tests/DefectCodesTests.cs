@@ -100,7 +100,7 @@ namespace Tests
             }));
             // The code the caller holds is chosen when the picker opens, the last one too.
             Assert.Equal("RF Roots fine", Pick("rf", picker => Get<Button>(picker, "OK").PerformClick()));
-            Assert.Equal("DE Deposits ??? percent", Pick(string.Empty, picker =>
+            Assert.Equal("DE Deposits XXX percent", Pick(string.Empty, picker =>
             {
                 DataGridView grid = Get<DataGridView>(picker, "DefectCodesGrid");
                 typeof(DataGridView).GetMethod("OnCellMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid,
@@ -152,8 +152,8 @@ namespace Tests
                     }
                     else
                     {
-                        Assert.Equal("Crack longitudinal at ", Ui.All(form).OfType<TextBox>().OrderBy(b => b.Top).First().Text);
-                        Later(form, () => Build(form, "Crack along the pipe at ", " o'clock"));
+                        Assert.Equal("Crack longitudinal at XXX o'clock", Ui.All(form).OfType<TextBox>().Single().Text);
+                        Later(form, () => Build(form, "Crack along the pipe at XXX o'clock"));
                     }
                 }
                 else
@@ -184,12 +184,60 @@ namespace Tests
             saved.Load(Path.Combine(Settings.SewerTemplateFolder, "DefectCodes.xml"));
             Assert.Equal(new[]
             {
-                "CC Crack circumferential ??? percent at ??? o'clock", "CL Crack along the pipe at ??? o'clock", "DE Deposits ??? percent",
+                "CC Crack circumferential XXX percent at XXX o'clock", "CL Crack along the pipe at XXX o'clock", "DE Deposits XXX percent",
                 "JD Joint displaced", "MH Manhole", "XY Crack ??? percent at ??? o'clock"
             }, saved.SelectNodes("/PACP/Lateral/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText));
             XmlNode added = saved.SelectSingleNode("/PACP/Lateral/Component[Code='XY']");
             Assert.Equal("R:1,5|optid1?optid1,optid5?optid5", added["Rule1"].InnerText + "|" + added["Rule2"].InnerText);
         }
+        [Fact]
+        public void ListEntriesMustHaveANewCodeOfLettersAndDigits()
+        {
+            InstallCodeSet();
+            var messages = new List<string>();
+            var entries = new Queue<string[]>(new[] { new[] { "co", "Concrete" }, new[] { "c i", "Cast iron" }, new[] { "ci", "Cast iron" } });
+            var dialogs = new List<Form>();
+            Ui.Answer(form =>
+            {
+                if (Message(form, messages)) return true;
+                dialogs.Add(form);
+                if (form is DefectCodesXML)
+                {
+                    Later(form, () =>
+                    {
+                        Get<RadioButton>(form, "BD").Checked = true;
+                        Get<Button>(form, "add").PerformClick();
+                        Get<Button>(form, "add").PerformClick();
+                        Get<Button>(form, "OK").PerformClick();
+                    });
+                    return true;
+                }
+                EventHandler enter = (s, e) =>
+                {
+                    if (!form.Visible) return;
+                    Later(form, () =>
+                    {
+                        string[] entry = entries.Dequeue();
+                        List<TextBox> boxes = Ui.All(form).OfType<TextBox>().OrderBy(b => b.Top).ToList();
+                        boxes[0].Text = entry[0];
+                        boxes[1].Text = entry[1];
+                        Ui.Press(form, DialogResult.OK);
+                    });
+                };
+                form.VisibleChanged += enter;
+                enter(form, EventArgs.Empty);
+                return true;
+            }, () => new DefectCodesXML().ShowDialog());
+            dialogs.Reverse();
+            dialogs.ForEach(dialog => dialog.Dispose());
+
+            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Invalid Code Value: 'c i'" }, messages);
+            var saved = new XmlDocument();
+            saved.Load(Path.Combine(Settings.SewerTemplateFolder, "DefectCodes.xml"));
+            Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" },
+                saved.SelectNodes("/PACP/Material/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText));
+        }
+
         /// <summary>
         /// A survey folder as the observation dialog reads it: the code lists (code.xml), the form
         /// of the observation (customsewerform.xml) and the survey's header (Data\WinPACPTMP.RDK).
