@@ -65,10 +65,11 @@ namespace Ralbevan
         {
             // Signals the worker to stop, then waits for it while the worker's calls back to this
             // form are still served.
-            if (reportThread != null && reportThread.IsAlive)
+            Thread thread = reportThread;
+            if (thread != null && thread.IsAlive)
             {
                 threadEventStop.Set();
-                while (reportThread.IsAlive && !threadStopped.WaitOne(100))
+                while (thread.IsAlive && !threadStopped.WaitOne(100))
                 {
                     Application.DoEvents();
                 }
@@ -82,6 +83,8 @@ namespace Ralbevan
 
         private void CallbackThreadFinished()
         {
+            // The worker is done; closing need not wait for it (it waits for this call).
+            reportThread = null;
             DialogResult = DialogResult.OK;
         }
 
