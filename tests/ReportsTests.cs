@@ -147,6 +147,8 @@ namespace Tests
             Func<string, string, string, string, string> obs = (number, code, diameter, picture) => "<OBSERVATION><OBSERVATION_NUMBER>" + number
                 + "</OBSERVATION_NUMBER><OBSERVATION_INDEX>" + code + "</OBSERVATION_INDEX><LOCATION/><DIAMETER>" + diameter + "</DIAMETER><PICTURE>"
                 + picture + "</PICTURE></OBSERVATION>";
+            // Positions in millimetres: the sort of plain and inch positions for the pipe diagram
+            // cuts them at unit suffixes that are hidden strings (ObservationComparer2).
             ndt("FLEXIBLE_HOSE_ASSY.ndt", "<OBSERVATIONS>" + obs("1.5mm", "CR", "50", "p1.jpg") + obs("", "", "", "") + obs("0.25mm", "DE", "40", "") + "</OBSERVATIONS>");
             ndt("ISSUES.ndt", "<ISSUES><ISSUE><ISSUES_NUMBER>I1</ISSUES_NUMBER><ISSUES>Cover worn</ISSUES></ISSUE></ISSUES>");
             ndt("OTHER_INFORMATION.ndt", "<INSTRUCTIONS>Replace the hose</INSTRUCTIONS><OBSERVATION_PRINT_SUMMARY_TEMPLATE>Two findings</OBSERVATION_PRINT_SUMMARY_TEMPLATE>");
