@@ -63,6 +63,10 @@ namespace Tests
             File.Copy("/bin/sleep", exe);
             Process.Start("chmod", "+x \"" + exe + "\"").WaitForExit();
             Process running = Process.Start(new ProcessStartInfo(exe, "60") { UseShellExecute = false });
+            for (int i = 0; i < 100 && Process.GetProcessById(running.Id).ProcessName != "FSManager"; i++)
+            {
+                Thread.Sleep(50);
+            }
             string refusal = null;
             try
             {
