@@ -498,7 +498,7 @@ namespace Ralbevan
                         return false;
                     }
                     SendStatusString(CurCustomer.Path);
-                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                     DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                     DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
                     foreach (DirectoryInfo SiteInfolist in ClntDir)
@@ -506,7 +506,7 @@ namespace Ralbevan
                         DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
                         foreach (DirectoryInfo SurveyInfo in SiteDir)
                         {
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                             SendSurveyString(Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                         }
@@ -585,14 +585,14 @@ namespace Ralbevan
                     }
                     else
                     {
-                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                         DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                         DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
 
                         foreach (DirectoryInfo SiteInfolist in ClntDir)
                         {
                             DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             if (SiteDir.Length == 0)
                             {
                                 SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name);
@@ -637,7 +637,7 @@ namespace Ralbevan
                         return false;
                     }
                     SendStatusString(CurCustomer.Path);
-                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                     DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                     DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
                     foreach (DirectoryInfo SiteInfolist in ClntDir)
@@ -645,7 +645,7 @@ namespace Ralbevan
                         DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
                         foreach (DirectoryInfo SurveyInfo in SiteDir)
                         {
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                             SendSurveyString(Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                         }
@@ -723,14 +723,14 @@ namespace Ralbevan
                     }
                     else
                     {
-                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                         DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                         DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
 
                         foreach (DirectoryInfo SiteInfolist in ClntDir)
                         {
                             DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             if (SiteDir.Length == 0)
                             {
                                 SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name);
@@ -1172,7 +1172,7 @@ namespace Ralbevan
             // as new.
             if (!GetListofSurveyDat(DestinationSite, ref DestSiteSurvYInfo))
             {
-                i = mySiteSurvey.Path.LastIndexOf(@"\");
+                i = mySiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
                 stu = mySiteSurvey.Path.Substring(i + 1);
                 xmlUtils.copyDirectory(mySiteSurvey.Path, DestinationSite + @"\" + stu);
 
@@ -1183,7 +1183,7 @@ namespace Ralbevan
                 return true;
             }
 
-            i = mySiteSurvey.Path.LastIndexOf(@"\");
+            i = mySiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
             stu = mySiteSurvey.Path.Substring(i + 1);
             // The destination counts as holding this survey only if a Survey.info sits in a folder
             // of the same name; otherwise the folder is copied whole.
@@ -1273,7 +1273,7 @@ namespace Ralbevan
             {
                 foreach (SiteSurvey mySrceSiteSurvey in SrceSiteSurvYInfo)
                 {
-                    i = mySrceSiteSurvey.Path.LastIndexOf(@"\");
+                    i = mySrceSiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
                     stu = mySrceSiteSurvey.Path.Substring(i + 1);
                     xmlUtils.copyDirectory(mySrceSiteSurvey.Path, DestinationSite + @"\" + stu);
                     string[] mysendstring = { ReplaceText1, " ", DestinationSite, @"\", stu };
@@ -1285,7 +1285,7 @@ namespace Ralbevan
             }
             foreach (SiteSurvey mySrceSiteSurvey in SrceSiteSurvYInfo)
             {
-                i = mySrceSiteSurvey.Path.LastIndexOf(@"\");
+                i = mySrceSiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
                 stu = mySrceSiteSurvey.Path.Substring(i + 1);
                 if (System.IO.File.Exists(DestinationSite + @"\" + stu + @"\Survey.info"))
                 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using Ralbevan;
-using Ralbevan.UM50;
 
 namespace Support
 {
