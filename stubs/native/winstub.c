@@ -4,20 +4,20 @@
  * CreateProcess starts the command line through /bin/sh (backslashes read as slashes, a
  * program ending in .exe run by mono, a lone & separating commands as in a command prompt, and
  * the folder of the calling program searched first, as Windows does) and WaitForSingleObject
- * waits for it; GetShortPathName gives a path with spaces a short alias (a link) without them;
- * the wave-out volume is kept in memory; the gdi32 drawing calls
- * draw nothing and succeed; InternetGetConnectedState reports no connection. */
+ * waits for it; GetShortPathName gives the path without spaces (through short aliases, as 8.3
+ * names do); the wave-out volume is kept in memory; the gdi32 drawing calls draw nothing and
+ * succeed; InternetGetConnectedState reports no connection. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
-#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 #include <sys/types.h>
-#include <sys/stat.h>
 #include <sys/wait.h>
 #include <time.h>
 #include <errno.h>
+#include <stdio.h>
+#include <sys/stat.h>
 
 typedef struct { int hProcess, hThread, dwProcessId, dwThreadId; } PROCESS_INFORMATION;
 
@@ -122,36 +122,60 @@ int WaitForSingleObject(int handle, int milliseconds)
 
 int CloseHandle(void *handle) { return 1; }
 
-/* Windows gives a path with spaces a short alias without them (its 8.3 name), which callers
- * put in command lines unquoted; here the alias is a symbolic link to the path, named by a hash
- * of it, in /tmp/winstub-short. A path without spaces is its own short form. */
+/* Gives the path without spaces, as Windows' short (8.3) names do: the longest existing folder
+ * on the path whose name holds a space is reached through a short alias, a symbolic link in
+ * /tmp/winstub-short made once, and the rest of the path is left as it is. */
 int GetShortPathName(const char *path, char *shortPath, int length)
 {
-    char alias[64];
-    const char *result = path;
-    int n;
-    if (!path)
+    char out[4096], alias[64], target[4096], *c;
+    size_t cut = 0, i;
+    unsigned hash = 2166136261u;
+    struct stat st;
+    int n, k;
+    if (!path || strlen(path) >= sizeof out)
         return 0;
-    if (strchr(path, ' '))
-    {
-        char *target = strdup(path), *c;
-        unsigned long hash = 5381;
-        for (c = target; *c; c++)
+    strcpy(out, path);
+    for (c = out; *c; c++)
+        if (*c == '\\')
+            *c = '/';
+    for (i = 1; out[0] == '/' && i <= strlen(out); i++)
+        if (out[i] == '/' || out[i] == 0)
         {
-            if (*c == '\\')
-                *c = '/';
-            hash = hash * 33 + (unsigned char)*c;
+            char keep = out[i];
+            out[i] = 0;
+            if (strchr(out, ' ') && stat(out, &st) == 0 && S_ISDIR(st.st_mode))
+                cut = i;
+            out[i] = keep;
         }
-        mkdir("/tmp/winstub-short", 0777);
-        snprintf(alias, sizeof alias, "/tmp/winstub-short/%lx", hash);
-        unlink(alias);
-        if (symlink(target, alias) == 0)
-            result = alias;
-        free(target);
+    if (cut)
+    {
+        for (i = 0; i < cut; i++)
+            hash = (hash ^ (unsigned char)out[i]) * 16777619u;
+        mkdir("/tmp/winstub-short", 01777);
+        for (k = 0; k < 100; k++)
+        {
+            snprintf(alias, sizeof alias, "/tmp/winstub-short/%08x", hash + k);
+            n = (int)readlink(alias, target, sizeof target - 1);
+            if (n >= 0 && (size_t)n == cut && strncmp(target, out, cut) == 0)
+                break;
+            if (n < 0 && errno == ENOENT)
+            {
+                memcpy(target, out, cut);
+                target[cut] = 0;
+                if (symlink(target, alias) == 0)
+                    break;
+            }
+        }
+        if (k < 100 && strlen(alias) + strlen(out + cut) < sizeof out)
+        {
+            strcpy(target, out + cut);
+            strcpy(out, alias);
+            strcat(out, target);
+        }
     }
-    n = (int)strlen(result);
+    n = (int)strlen(out);
     if (shortPath && length > n)
-        strcpy(shortPath, result);
+        strcpy(shortPath, out);
     return n;
 }
 

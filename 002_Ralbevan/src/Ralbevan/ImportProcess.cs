@@ -194,33 +194,32 @@ namespace Ralbevan
         {
             DriveInfo dInfo = new DriveInfo(sourcePath);
             // The files below TM-Data are only taken from removable drives, and each one
-            // overwrites the copy in BaseFolder. BaseFolder is joined without a separator, so it
-            // must end with one.
+            // overwrites the copy in BaseFolder.
             if (dInfo.DriveType == DriveType.Removable)
             {
                 // Get the Bluetooth PIN
                 if (System.IO.File.Exists(dInfo.RootDirectory.ToString() + @"TM-Data\BTPIN.txt"))
                 {
-                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\BTPIN.txt", m_Calderex.BaseFolder + @"BTPIN.txt", true);
+                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\BTPIN.txt", m_Calderex.BaseFolder + @"\BTPIN.txt", true);
                 }
 
                 // Get the Log in password
                 if (System.IO.File.Exists(dInfo.RootDirectory.ToString() + @"TM-Data\LIPASS.txt"))
                 {
-                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\LIPASS.txt", m_Calderex.BaseFolder + @"LIPASS.txt", true);
+                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\LIPASS.txt", m_Calderex.BaseFolder + @"\LIPASS.txt", true);
                 }
 
                 // Get the Technician File and overwrite the existing file if present
                 if (System.IO.File.Exists(dInfo.RootDirectory.ToString() + @"TM-Data\TechnicianFlexi.ser"))
                 {
-                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\TechnicianFlexi.ser", m_Calderex.BaseFolder + @"TechnicianFlexi.ser", true);
+                    System.IO.File.Copy(dInfo.RootDirectory.ToString() + @"TM-Data\TechnicianFlexi.ser", m_Calderex.BaseFolder + @"\TechnicianFlexi.ser", true);
                 }
             }
             // Get the Technician File if it is not present yet
-            if (!System.IO.File.Exists(m_Calderex.BaseFolder + @"TechnicianFlexi.ser"))
+            if (!System.IO.File.Exists(m_Calderex.BaseFolder + @"\TechnicianFlexi.ser"))
             {
                 System.IO.File.Copy(m_Calderex.MyDocumentsFolder + "\\" + Application.ProductName + @"\TechnicianFlexi.ser",
-                    m_Calderex.BaseFolder + @"TechnicianFlexi.ser", true);
+                    m_Calderex.BaseFolder + @"\TechnicianFlexi.ser", true);
             }
             if (CheckDrive(sourcePath, m_baseFolder))
             {
@@ -323,7 +322,7 @@ namespace Ralbevan
             DirectoryInfo ParentInfo = TempInfo.Parent;
             DirectoryInfo Parent2Info = ParentInfo.Parent;
             // Copy the site and client info files
-            if (!System.IO.File.Exists(Parent2Info.FullName + @"\Client.info"))
+            if (System.IO.File.Exists(Parent2Info.FullName + @"\Client.info"))
             {
                 // A failed copy is ignored, so the survey is still reported.
                 try
@@ -334,7 +333,7 @@ namespace Ralbevan
                 {
                 }
             }
-            if (!System.IO.File.Exists(ParentInfo.FullName + @"\Site.info"))
+            if (System.IO.File.Exists(ParentInfo.FullName + @"\Site.info"))
             {
                 try
                 {
@@ -499,7 +498,7 @@ namespace Ralbevan
                         return false;
                     }
                     SendStatusString(CurCustomer.Path);
-                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                     DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                     DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
                     foreach (DirectoryInfo SiteInfolist in ClntDir)
@@ -507,7 +506,7 @@ namespace Ralbevan
                         DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
                         foreach (DirectoryInfo SurveyInfo in SiteDir)
                         {
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                             SendSurveyString(Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                         }
@@ -586,14 +585,14 @@ namespace Ralbevan
                     }
                     else
                     {
-                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                         DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                         DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
 
                         foreach (DirectoryInfo SiteInfolist in ClntDir)
                         {
                             DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             if (SiteDir.Length == 0)
                             {
                                 SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name);
@@ -638,7 +637,7 @@ namespace Ralbevan
                         return false;
                     }
                     SendStatusString(CurCustomer.Path);
-                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                    xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                     DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                     DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
                     foreach (DirectoryInfo SiteInfolist in ClntDir)
@@ -646,7 +645,7 @@ namespace Ralbevan
                         DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
                         foreach (DirectoryInfo SurveyInfo in SiteDir)
                         {
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                             SendSurveyString(Destination + stringToNextFullBar + @"\" + SiteInfolist.Name + @"\" + SurveyInfo.Name);
                         }
@@ -724,14 +723,14 @@ namespace Ralbevan
                     }
                     else
                     {
-                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\")));
+                        xmlUtils.copyDirectory(CurCustomer.Path, Destination + CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar)));
                         DirectoryInfo TempInfo = new DirectoryInfo(CurCustomer.Path);
                         DirectoryInfo[] ClntDir = TempInfo.GetDirectories();
 
                         foreach (DirectoryInfo SiteInfolist in ClntDir)
                         {
                             DirectoryInfo[] SiteDir = SiteInfolist.GetDirectories();
-                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(@"\") + 1);
+                            string stringToNextFullBar = CurCustomer.Path.Substring(CurCustomer.Path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                             if (SiteDir.Length == 0)
                             {
                                 SendStatusString(ReplaceText1 + " " + Destination + stringToNextFullBar + @"\" + SiteInfolist.Name);
@@ -1173,7 +1172,7 @@ namespace Ralbevan
             // as new.
             if (!GetListofSurveyDat(DestinationSite, ref DestSiteSurvYInfo))
             {
-                i = mySiteSurvey.Path.LastIndexOf(@"\");
+                i = mySiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
                 stu = mySiteSurvey.Path.Substring(i + 1);
                 xmlUtils.copyDirectory(mySiteSurvey.Path, DestinationSite + @"\" + stu);
 
@@ -1184,7 +1183,7 @@ namespace Ralbevan
                 return true;
             }
 
-            i = mySiteSurvey.Path.LastIndexOf(@"\");
+            i = mySiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
             stu = mySiteSurvey.Path.Substring(i + 1);
             // The destination counts as holding this survey only if a Survey.info sits in a folder
             // of the same name; otherwise the folder is copied whole.
@@ -1274,7 +1273,7 @@ namespace Ralbevan
             {
                 foreach (SiteSurvey mySrceSiteSurvey in SrceSiteSurvYInfo)
                 {
-                    i = mySrceSiteSurvey.Path.LastIndexOf(@"\");
+                    i = mySrceSiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
                     stu = mySrceSiteSurvey.Path.Substring(i + 1);
                     xmlUtils.copyDirectory(mySrceSiteSurvey.Path, DestinationSite + @"\" + stu);
                     string[] mysendstring = { ReplaceText1, " ", DestinationSite, @"\", stu };
@@ -1286,7 +1285,7 @@ namespace Ralbevan
             }
             foreach (SiteSurvey mySrceSiteSurvey in SrceSiteSurvYInfo)
             {
-                i = mySrceSiteSurvey.Path.LastIndexOf(@"\");
+                i = mySrceSiteSurvey.Path.LastIndexOf(Path.DirectorySeparatorChar);
                 stu = mySrceSiteSurvey.Path.Substring(i + 1);
                 if (System.IO.File.Exists(DestinationSite + @"\" + stu + @"\Survey.info"))
                 {

@@ -7,10 +7,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Timers;
 using System.Windows.Forms;
-using FlexiCapture;
-using FSM_Tracking;
-using MSXML2;
-using StatusLib.FileComparison;
 using Word;
 using DirectShowLib;
 using Support;
@@ -325,9 +321,9 @@ namespace Ralbevan
         {
             if (playerEngine != null)
             {
-                progressBar.Value = playerEngine.PlayDuration;
-                // Repaints only once PlayDuration passes 12.
-                if (playerEngine.PlayDuration > 12)
+                progressBar.Value = playerEngine.ProgressCount;
+                // Repaints only once ProgressCount passes 12.
+                if (playerEngine.ProgressCount > 12)
                 {
                     Invalidate();
                 }
