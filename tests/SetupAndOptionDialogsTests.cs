@@ -64,11 +64,11 @@ namespace Tests
         /// <summary>
         /// The setup dialog's data: the code set "Set A" in use, listed with "Set B" in
         /// TemplateSet; the editors' template folder and data schema; the account manager's
-        /// folder (HKCU\FSM\Program) is the programs' output folder.
+        /// folder (HKCU\FSM\Program) and the program folder are the programs' output folder.
         /// </summary>
-        static string SetupData()
+        static string SetupData(string flexiSettingsText = null)
         {
-            string product = NewSettings();
+            string product = NewSettings(flexiSettingsText);
             CodeSet(product, "Set A");
             Directory.CreateDirectory(Path.Combine(product, "TemplateSet"));
             foreach (string name in new[] { "Set A", "Set B" })
@@ -79,7 +79,20 @@ namespace Tests
             Directory.CreateDirectory(Settings.MyDocumentsFolder + Application.ProductName);
             File.WriteAllText(Settings.MyDocumentsFolder + Application.ProductName + "0", "<Root><schema><s>S1</s></schema></Root>");
             Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"FSM\Program").SetValue("", Bin);
+            // Under the test runner the program folder is the runner's: csc.cmd and the icons are
+            // in the output folder.
+            typeof(CaldeRex).GetField("startupPath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Bin);
             return product;
+        }
+
+        /// <summary>The structure editor's folders and data schema for the language.</summary>
+        static void Structure(string language)
+        {
+            string data = Path.Combine(Settings.MyDocumentsFolder, "Ralbevan", Application.ProductName, "Templates", language);
+            Directory.CreateDirectory(data);
+            Directory.CreateDirectory(data + "Reports");
+            string schema = Directory.CreateDirectory(Path.Combine(Settings.MyDocumentsFolder, Application.ProductName, "Schema")).FullName;
+            File.WriteAllText(Path.Combine(schema, "DataSchema_" + language + ".XML"), "<Root><schema><s>S1</s></schema></Root>");
         }
 
         static T Field<T>(object owner, string name)
@@ -359,27 +372,73 @@ namespace Tests
             {
                 File.WriteAllText(Path.Combine(language, name), name);
             }
-            // Under the test runner the program folder is the runner's; csc.cmd is in the output folder.
-            FieldInfo startup = typeof(CaldeRex).GetField("startupPath", BindingFlags.Static | BindingFlags.NonPublic);
-            object runner = startup.GetValue(null);
-            startup.SetValue(null, Bin);
-            try
+            Show(new SetupFSM(), f => Answer(f, ref done) || Choose(f, target) || f is SetupFSM && Then(f, () =>
             {
-                Show(new SetupFSM(), f => Answer(f, ref done) || Choose(f, target) || f is SetupFSM && Then(f, () =>
-                {
-                    Field<TabControl>(f, "tabControl1").SelectTab("helpPage");
-                    Click(f, "ok");
-                    Click(f, "CompanyDetails_BTN");
-                }));
-            }
-            finally
-            {
-                startup.SetValue(null, runner);
-            }
+                Field<TabControl>(f, "tabControl1").SelectTab("helpPage");
+                Click(f, "ok");
+                Click(f, "CompanyDetails_BTN");
+            }));
             Assert.Equal(target + @"\ConstructDirs.cmd", done);
             Assert.All(names, name => Assert.Equal(name, File.ReadAllText(Path.Combine(target, name))));
             Assert.Equal(File.ReadAllText(Path.Combine(Settings.SewerTemplateFolder, "Set A.xml")), File.ReadAllText(Path.Combine(target, "SewerTmplt.xml")));
             Assert.False(Directory.Exists(Path.Combine(product, "TemporarySewer")));
+        }
+
+        [Fact]
+        public void SetupLanguageChangePicksTheLanguagesCodeSetAndKeepsTheCompanyData()
+        {
+            string product = SetupData("Key\tEnglish\tFrench\nText\tSelect a language\tChoisir\n");
+            Structure("0");
+            Structure("1");
+            File.WriteAllText(Path.Combine(product, "TemplateSet", "Set F.ini"), "<schema><name>Set F</name><Lang>1</Lang></schema>");
+            Directory.CreateDirectory(Path.Combine(product, "L1"));
+            Directory.CreateDirectory(Path.Combine(product, "Reports"));
+            File.WriteAllText(Path.Combine(product, "L1", "CompanyData.txt"), string.Format(FormFile, "Nom", ""));
+            string company = Path.Combine(product, "Reports", "CompanyData.txt");
+            File.WriteAllText(company, string.Format(FormFile, "Name", "Drains Ltd"));
+            int fired = -1;
+            string[] sets = null;
+            string ignored = null;
+            Show(new SetupFSM(), f => Answer(f, ref ignored) || f is Ralbevan.Language && Then(f, () => Ui.All(f).OfType<Button>().ElementAt(1).PerformClick())
+                || f is SetupFSM && Then(f, () =>
+                {
+                    ((SetupFSM)f).Event1.NewLanguage += (s, e) => fired = e.CurrValue;
+                    Click(f, "chooseLanguage_BTN");
+                    sets = Field<ComboBox>(f, "dftCodeTemplateCombo").Items.Cast<string>().ToArray();
+                    Click(f, "CompanyDetails_BTN");
+                }));
+            Assert.Equal(1, fired);
+            Assert.Equal(new[] { "Set F" }, sets);
+            new SettingsManager().LoadSettings();
+            Assert.Equal(1, Settings.CurrentLanguage);
+            Assert.Equal("Set F", Settings.DefectCodeTemplate);
+            var format = new List<XMLutilities.RDXMLElement>();
+            new XMLutilities().GetFileFormatInfo(company, ref format);
+            Assert.Equal("Nom", format.Single().Value);
+            Assert.Equal("Drains Ltd", Data(company));
+        }
+
+        [Fact]
+        public void SetupOpensTheTemplateTextAndTextPageEditorsAndGetsItsInputBack()
+        {
+            SetupData();
+            Structure("0");
+            var shown = new List<string>();
+            string ignored = null;
+            Show(new SetupFSM(), f => Answer(f, ref ignored)
+                || f is CreateStructure && Then(f, () => { shown.Add("texts"); Click(f, "cancelButton"); })
+                || f is TextPage && Then(f, () => { shown.Add("page"); Click(f, "buttonSaveFile"); })
+                || f is SetupFSM && Then(f, () =>
+                {
+                    Field<TabControl>(f, "tabControl1").SelectTab("taskPage");
+                    Click(f, "EditTemplateTexts_BTN");
+                    Assert.True(f.Enabled);
+                    Field<TabControl>(f, "tabControl1").SelectTab("helpPage");
+                    Click(f, "pitchTextEditBtn");
+                    Assert.True(f.Enabled);
+                    Click(f, "CompanyDetails_BTN");
+                }));
+            Assert.Equal(new[] { "texts", "page" }, shown);
         }
     }
 }

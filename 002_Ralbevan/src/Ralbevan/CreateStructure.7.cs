@@ -150,6 +150,8 @@ namespace Ralbevan
 		//--------------------------------------------------------------------------
 		void HandleCloseClick(object sender, EventArgs e)
 		{
+		    // The dialog result ends a dialog so that Mono gives the owner its input back.
+		    DialogResult = DialogResult.Cancel;
 		    this.Hide();
 		}
 		//--------------------------------------------------------------------------
@@ -293,6 +295,7 @@ namespace Ralbevan
 					UpdateCompanyData(this.DataFolder + ResourceStrings.StringTable.ReadPackedString(31037), this.CaldeRexHost.MyDocumentsFolder + @"\" + Application.ProductName + ResourceStrings.StringTable.ReadPackedString(31064));
 				}
 		    }
+		    DialogResult = DialogResult.OK;
 		    this.Hide();
 		}
 		//--------------------------------------------------------------------------

@@ -761,6 +761,8 @@ namespace Ralbevan
                     if (!SaveTextPageFile()) return;
                 }
             }
+            // The dialog result ends a dialog so that Mono gives the owner its input back.
+            DialogResult = DialogResult.OK;
             Dispose();
         }
 
