@@ -2,24 +2,27 @@
  * gdi32, winmm, wininet): the host system, not rebuilt. Mapped to this library with
  * <dllmap> in the assemblies' .config files. It does the plain work the callers need:
  * CreateProcess starts the command line through /bin/sh (backslashes read as slashes, a
- * program ending in .exe run by mono) and WaitForSingleObject waits for it; GetShortPathName
- * gives the path without spaces (through short aliases, as 8.3 names do); the wave-out volume
- * is kept in memory; the gdi32 drawing calls draw nothing and succeed;
- * InternetGetConnectedState reports no connection. */
+ * program ending in .exe run by mono, a lone & separating commands as in a command prompt, and
+ * the folder of the calling program searched first, as Windows does) and WaitForSingleObject
+ * waits for it; GetShortPathName gives the path without spaces (through short aliases, as
+ * 8.3 names do); the wave-out volume is kept in memory; the gdi32 drawing calls draw nothing
+ * and succeed; InternetGetConnectedState reports no connection. */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 #include <sys/types.h>
+#include <sys/stat.h>
 #include <sys/wait.h>
 #include <time.h>
 #include <errno.h>
-#include <stdio.h>
-#include <sys/stat.h>
 
 typedef struct { int hProcess, hThread, dwProcessId, dwThreadId; } PROCESS_INFORMATION;
 
-/* Rewrites a Windows command line for sh: backslashes become slashes, and a first word
- * naming a .exe is run by mono. */
+/* Rewrites a Windows command line for sh: backslashes become slashes, a first word naming a
+ * .exe is run by mono, and a lone & (the prompt's separator) runs the next command after it. */
 static char *shell_command(const char *app, const char *cmd)
 {
     const char *src = (cmd && *cmd) ? cmd : app;
@@ -40,7 +43,12 @@ static char *shell_command(const char *app, const char *cmd)
         p += 5;
     }
     for (; *src; src++)
-        *p++ = (*src == '\\') ? '/' : *src;
+    {
+        if (*src == '&' && src[1] != '&' && (p == out || p[-1] != '&'))
+            *p++ = ';';
+        else
+            *p++ = (*src == '\\') ? '/' : *src;
+    }
     *p = 0;
     return out;
 }
@@ -57,6 +65,19 @@ int CreateProcess(const char *app, const char *cmd, void *pa, void *ta, int inhe
     pid = fork();
     if (pid == 0)
     {
+        Dl_info self;
+        if (dladdr((void *)CreateProcess, &self) && self.dli_fname)
+        {
+            /* The program folder (where this library sits, beside the exe) goes first on PATH. */
+            char *folder = strdup(self.dli_fname), *slash = strrchr(folder, '/');
+            const char *path = getenv("PATH");
+            char *newPath;
+            if (slash)
+                *slash = 0;
+            newPath = malloc(strlen(folder) + strlen(path ? path : "") + 2);
+            sprintf(newPath, "%s:%s", folder, path ? path : "");
+            setenv("PATH", newPath, 1);
+        }
         if (dir && *dir)
         {
             char *d = strdup(dir), *c;
