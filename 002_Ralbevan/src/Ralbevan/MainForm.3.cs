@@ -495,7 +495,7 @@ namespace Ralbevan {
         /// its trailing separator. It returns empty when there is no separator after the first
         /// character.
         /// </summary>
-        private string GetParentFolder(string fullPath)
+        internal static string GetParentFolder(string fullPath)
         {
             // The loop stops above index 0, so a separator in the very first position is not
             // found.

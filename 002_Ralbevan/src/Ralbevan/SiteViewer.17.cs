@@ -573,7 +573,7 @@ namespace Ralbevan
 
         private void ShutdownBackgroundWork()
         {
-            Translator.KillManager();
+            Translator.SaveSettings();
             // Nulled after disposal so the timer handler and later calls see it as gone and skip
             // it.
             if (CatalogSource != null)
@@ -599,7 +599,7 @@ namespace Ralbevan
                 try
                 {
                     currentPosition = CatalogSource.CurrentPosition;
-                    MaxOffset = CatalogSource.MaxOffset;
+                    MaxOffset = CatalogSource.endTime;
                 }
                 catch
                 {
@@ -619,7 +619,7 @@ namespace Ralbevan
                 // Cross-thread checks are off only during start-up and back on at the end; if an
                 // exception is thrown they stay off, because the catch does not restore them.
                 System.Windows.Forms.Control.CheckForIllegalCrossThreadCalls = false;
-                CatalogSource.Initiate();
+                CatalogSource.Open();
                 SaveButton.Enabled = true;
                 ViewStateValue = ViewState.ByHeight;
                 // The timer starts before the view state is applied, so the first position update
@@ -664,7 +664,7 @@ namespace Ralbevan
             // moves to ByDistance and may stop the timer.
             if (ViewStateValue == ViewState.ByHeight)
             {
-                CatalogSource.ManualTimerCounter();
+                CatalogSource.Pause();
                 ViewStateValue = ViewState.ByDistance;
                 StopTimerIfIdle();
             }

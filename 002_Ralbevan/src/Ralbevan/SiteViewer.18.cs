@@ -101,8 +101,8 @@ namespace Ralbevan
 		{
 			if ( ViewStateValue == ViewState.Descending )
 			{
-				CatalogSource.PausePlay();
-				CatalogSource.RunToStop();
+				CatalogSource.Pause();
+				CatalogSource.Stop();
 				ViewStateValue = ViewState.ByDistance;
 			}
 		}
@@ -121,7 +121,7 @@ namespace Ralbevan
 			currentPosition = 0.0;
 			CatalogSource.CurrentPosition = currentPosition;
 			ZoomTrack.Value = (int)( ZoomTrack.Maximum * ( currentPosition / MaxOffset ) );
-			CatalogSource.SeekToCurrentPosition();
+			CatalogSource.Rewind();
 			
 			ViewStateValue = ViewState.Descending;
 			ApplyViewState( ViewStateValue );
@@ -259,14 +259,14 @@ namespace Ralbevan
 		// Capture the current video frame and save it as a photo
 		private void TakeSnapshot()
 		{
-			// GrabFrame returns unmanaged memory. The finally block frees it with FreeCoTaskMem on
+			// GetCurrentImage returns unmanaged memory. The finally block frees it with FreeCoTaskMem on
 			// every path, including failure.
-			IntPtr hDCBitmap = CatalogSource.GrabFrame();
+			IntPtr hDCBitmap = CatalogSource.GetCurrentImage();
 
 			try
 			{
 				// Save the bitmap as photo.bmp and photo.jpg
-				Bitmap frame = CatalogSource.ToBitmap( hDCBitmap );
+				Bitmap frame = CatalogSource.CreateBitmap( hDCBitmap );
 
 				string tpht = AppSettings.MyDocumentsFolder + 
 					"\\" + Application.ProductName + "\\photo.bmp";
@@ -292,7 +292,7 @@ namespace Ralbevan
 				// folder, e.g. site.mdb(3).jpg. It is stored in AppSettings.PhotoName for the
 				// later parameter dialog.
 				MapSource = Comments +
-					"(" + AppSettings.GetNextFileNumberString( System.IO.Path.GetDirectoryName( CatalogSource.Path ) ) + ")"
+					"(" + AppSettings.GetNextFileNumberString( System.IO.Path.GetDirectoryName( CatalogSource.SourcePath2 ) ) + ")"
 					+ ".jpg";
 				AppSettings.PhotoName = MapSource;
 

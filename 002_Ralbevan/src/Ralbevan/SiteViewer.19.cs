@@ -72,14 +72,14 @@ namespace Ralbevan
           }
           // A time past the end of the video cannot be seeked to, so the position falls back to
           // the start.
-          if (timeCodeValue <= CatalogSource.Duration)
+          if (timeCodeValue <= CatalogSource.endTime)
            CatalogSource.CurrentPosition = timeCodeValue;
           else
             CatalogSource.CurrentPosition = 0;
           UpdateProgressDisplay( CatalogSource.CurrentPosition );
           // The slider mirrors the playback fraction, e.g. Maximum 1000 at 30 of 120 seconds gives
           // 250.
-          ZoomTrack.Value = (int) ( ZoomTrack.Maximum * ( CatalogSource.CurrentPosition / CatalogSource.Duration ) );
+          ZoomTrack.Value = (int) ( ZoomTrack.Maximum * ( CatalogSource.CurrentPosition / CatalogSource.endTime ) );
          
           this.Text = baseTitle + currentSurveyPath +EmbeddedStrings.ReadPackedString( 27)+ sVideo;
 
@@ -141,12 +141,12 @@ namespace Ralbevan
               timeCodeValue = 0;
             }
           }
-          if (timeCodeValue <= CatalogSource.Duration)
+          if (timeCodeValue <= CatalogSource.endTime)
             CatalogSource.CurrentPosition = timeCodeValue;
           else
             CatalogSource.CurrentPosition = 0;
           UpdateProgressDisplay( CatalogSource.CurrentPosition );
-          ZoomTrack.Value = (int) ( ZoomTrack.Maximum * ( CatalogSource.CurrentPosition / CatalogSource.Duration ) );
+          ZoomTrack.Value = (int) ( ZoomTrack.Maximum * ( CatalogSource.CurrentPosition / CatalogSource.endTime ) );
          
           this.Text = baseTitle + currentSurveyPath +EmbeddedStrings.ReadPackedString( 27)+ filename.Value;
 

@@ -554,7 +554,7 @@ namespace Ralbevan
                     // The picture flags are set and applied before the defect dialogs open.
                     caldeRex.ObsParamIncludePicture = true;
                     caldeRex.ObsParamEditPicture = false;
-                    RenderSettings.Apply();
+                    RenderSettings.SaveSettings();
                     if (AddDefectToPicture(currentSurveyPath + EmbeddedStrings.ReadPackedString(27) + SiteListBox.SelectedItem.ToString()))
                     {
                         int lB = SiteListBox.SelectedIndex;

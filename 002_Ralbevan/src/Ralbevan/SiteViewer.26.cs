@@ -349,7 +349,7 @@ namespace Ralbevan
             double panelRatio;
 
             // calc aspect ratio of the video.
-            r = (double)CatalogSource.VideoWidth / (double)CatalogSource.VideoHeight;
+            r = (double)CatalogSource.Width / (double)CatalogSource.Height;
             // The status bar height is taken off so the panel ratio matches the space actually
             // visible above it.
             panelRatio = (double)DetailTabs.Width / (double)(DetailTabs.Height - StatusBar.Height);
@@ -464,7 +464,7 @@ namespace Ralbevan
                     // Maps the playback position onto the trackbar, e.g. position 30 of MaxOffset
                     // 120 on a Maximum of 1000 gives 250; a MaxOffset of zero gives a non-finite
                     // value, so the cast result is undefined.
-                    ZoomTrack.Value = (int)(ZoomTrack.Maximum * (CatalogSource.currentPosition / CatalogSource.MaxOffset));
+                    ZoomTrack.Value = (int)(ZoomTrack.Maximum * (CatalogSource.currentPosition / CatalogSource.endTime));
                     // Playback restarts only if it was running in Normal2 before the toggle; other
                     // states stay paused.
                     if (panel == ViewState.Normal2)

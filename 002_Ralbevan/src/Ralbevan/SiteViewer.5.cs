@@ -49,7 +49,7 @@ namespace Ralbevan
                         {
                             statusLabel2.Text = string.Empty;
                             Double tempValue = LastHitResult.ChartArea.CursorX.SelectionStart;
-                            List<GraphParameter> containsSelectedParam = currentList.FindAll(x => x.yValue == tempValue);
+                            List<GraphParameter> containsSelectedParam = currentList.FindAll(x => x.metricDistance == tempValue);
                             int index = 0;
 
                             // if mouse click done on chart data point

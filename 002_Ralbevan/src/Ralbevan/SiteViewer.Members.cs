@@ -92,7 +92,7 @@ namespace Ralbevan
         {
             if (CatalogSource != null)
             {
-                CatalogSource.RunToStop();
+                CatalogSource.Stop();
                 ViewStateValue = ViewState.ByDistance;
                 ApplyViewState(ViewStateValue);
             }

@@ -18,6 +18,15 @@ namespace Ralbevan
         /// </summary>
         CaldeRex exceptionLogger;
 
+        // Read by SiteViewer. xmlSiteDone and x_SITEID stand where its parallel EditXML call
+        // passes "\\" and SurveyFileName (which nothing assigns); surveyField[2] is the survey
+        // field of the defect code set (LoadObservationRows reads it by name), [0] and [1] are
+        // read nowhere; the two extensions by their names; FCOFileName is the key the new base
+        // folder is saved under.
+        public string xmlSiteDone = "\\", x_SITEID;
+        public string[] surveyField = { null, null, "SN_NWC_Asset_No" };
+        public string mpeg_extension = ".mpg", avi_extension = ".avi", FCOFileName = "BaseFolder";
+
         public XMLutilities()
         {
             exceptionLogger = CaldeRex.Instance;

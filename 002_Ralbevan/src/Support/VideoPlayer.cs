@@ -275,6 +275,8 @@ namespace Support
             get { return m_iBitmapHeight; }
         }
 
+        public double CalcAspectRatio() { return (double)m_iBitmapWidth / m_iBitmapHeight; }
+
         /// <summary>
         /// Position in seconds. A failed read returns 0.
         /// </summary>
