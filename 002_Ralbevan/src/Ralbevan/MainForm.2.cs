@@ -453,7 +453,7 @@ namespace Ralbevan
                         // Throws if currentFile has no '.', because LastIndexOf returns -1.
                         ImageExtension = currentFile.Substring(currentFile.LastIndexOf("."));
                         ImageExtension = ImageExtension.ToUpper();
-                        if (ImageExtension == ".JPG")
+                        if (ImageExtension == ".MPG")
                         {
                             nextButton2.Enabled = true;
                             previousButton.Enabled = true;

@@ -162,8 +162,8 @@ namespace Ralbevan
 							// folder, then moved to the chosen name. Copy comes before delete, so
 							// a failed copy leaves the temporary file in place and the loop asks
 							// for another name.
-							File.Copy( caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "_concat.mov", dialog.FileName, true );
-							File.Delete( caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "_concat.mov" );
+							File.Copy( caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp\\out.m2v", dialog.FileName, true );
+							File.Delete( caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp\\out.m2v" );
 							done = true;
 						} 
 						catch 

@@ -40,7 +40,8 @@ namespace Ralbevan
 
         /// <summary>
         /// Opens the current file in a player drawn in the video panel and cues its first
-        /// picture. The player's clock keeps currentPosition and fadeOutDuration.
+        /// picture, with no marks set yet. The player's clock keeps currentPosition and
+        /// fadeOutDuration.
         /// </summary>
         private void OpenSource()
         {
@@ -55,6 +56,7 @@ namespace Ralbevan
             pauseButton.Enabled = true;
             saveButton.Enabled = true;
             LoadVideo();
+            ResetAnalysisState();
         }
 
         private void CloseSource()
@@ -89,11 +91,15 @@ namespace Ralbevan
         }
 
         /// <summary>
-        /// Runs on the playback worker once the video has stopped: the form is set ready on its
-        /// own thread.
+        /// Runs on the playback worker once the video has stopped: the form, unless it has been
+        /// closed meanwhile, is set ready on its own thread.
         /// </summary>
         private void StopCapture()
         {
+            if (!IsHandleCreated)
+            {
+                return;
+            }
             BeginInvoke(new MethodInvoker(delegate
             {
                 displayMode = DisplayMode.Ready;

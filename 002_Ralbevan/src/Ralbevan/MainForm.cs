@@ -146,9 +146,9 @@ namespace Ralbevan
             {
                 string extIn = Path.GetExtension( Filename ); // #190 extenstion of the given file!$
 
-                // Only files ending in .AVI are opened here, in any letter case; other existing
+                // Only files ending in .MPG are opened here, in any letter case; other existing
                 // files leave the form empty with nothing loaded.
-                if ( extIn.ToUpper() == ".AVI" )
+                if ( extIn.ToUpper() == ".MPG" )
                 {
                     caldeRex.ClassicActiveVideo = Filename;
                     // Setting Mfilename raises the title update event before the source is opened,
@@ -181,7 +181,7 @@ namespace Ralbevan
             {
                 string extIn = Path.GetExtension( Filename ); // #190 extenstion of the given file!$
 
-                if (extIn.ToUpper() == ".AVI")
+                if (extIn.ToUpper() == ".MPG")
                 {
                     caldeRex.ClassicActiveVideo = Filename;
                     this.Mfilename = Filename;

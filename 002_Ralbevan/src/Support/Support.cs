@@ -366,6 +366,8 @@ namespace Support
 		public void WriteValue(string section, string key, string value) { SaveSetting(section, key, value); }
 		public void WriteString(string section, string key, string value) { SaveSetting(section, key, value); }
 		public void Save() { SaveSettings(); }
+		/// <summary>The folder just chosen (set on the shared settings) is kept as the last used one.</summary>
+		public void AddToMRU() { SaveSettings(); }
 		
 		
 

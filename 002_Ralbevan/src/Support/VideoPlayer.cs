@@ -309,6 +309,21 @@ namespace Support
         public Bitmap BitmapFromImage(IntPtr pBmp) { return CreateBitmap(pBmp); }
 
         /// <summary>
+        /// The file's figures as ConcatForm hands them to VideoCutExporter.ExportClipList, which
+        /// reads the number after a clip's path as its length in seconds: PixelSize holds the
+        /// length, ulArea the picture's area in pixels. GetFSParams reads them from the open file.
+        /// </summary>
+        public double PixelSize;
+
+        public double ulArea;
+
+        public void GetFSParams()
+        {
+            PixelSize = endTime;
+            ulArea = (double)m_iBitmapWidth * m_iBitmapHeight;
+        }
+
+        /// <summary>
         /// Starts the opened file, so its picture shows; the editor pauses it on its next tick.
         /// </summary>
         public void Open() { Play(); }
