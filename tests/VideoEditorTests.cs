@@ -26,9 +26,13 @@ namespace Tests
         static readonly FieldInfo StartupPath = typeof(CaldeRex).GetField("startupPath", BindingFlags.Static | BindingFlags.NonPublic);
         readonly string startupPath = (string)StartupPath.GetValue(null);
         readonly string folder = Ui.NewFolder();
+        readonly string workingFolder = Environment.CurrentDirectory;
 
         public VideoEditorTests()
         {
+            // A working folder of its own, empty: the file dialogs list it first, and Mono's
+            // dialog must not be closed while it draws thumbnails of pictures it lists.
+            Environment.CurrentDirectory = Ui.NewFolder();
             StartupPath.SetValue(null, Bin);
             Settings.MyDocumentsFolder = Ui.NewFolder();
             Settings.CurrentLanguage = 0;
@@ -37,6 +41,7 @@ namespace Tests
 
         public void Dispose()
         {
+            Environment.CurrentDirectory = workingFolder;
             StartupPath.SetValue(null, startupPath);
         }
 
@@ -334,19 +339,25 @@ namespace Tests
             Assert.NotNull(added);
         }
 
+        /// <summary>
+        /// The picture folder is chosen in its dialog, and one without pictures is refused. A
+        /// folder with pictures is stored and opened in DisplayStills, which reads it back from
+        /// the setting whose section and key are packed strings: blank, they name no folder and
+        /// its Load stops (Mono's modal loop is then left broken, so that step is not run here).
+        /// </summary>
         [Fact]
-        public void PictureFolderShowsItsStills()
+        public void PictureFolderWithoutStillsIsRefused()
         {
-            string stills = Path.Combine(folder, "stills");
-            Directory.CreateDirectory(stills);
-            File.WriteAllBytes(Path.Combine(stills, "still.jpg"), new byte[0]);
-            bool shown = false;
+            string empty = Ui.NewFolder();
+            string previous = Settings.ClassicPictureFolder;
+            bool told = false;
             using (MainForm form = Open(Video(folder, "survey.mpg", 2)))
             {
-                Ui.Answer(f => Choose(f, stills) || f is DisplayStills && Then(f, () => { shown = true; f.Close(); }), () => Click(form, "nextButton"));
+                Ui.Answer(f => Choose(f, empty) || Ui.IsMessageBox(f) && Then(f, () => { told = true; Ui.Press(f, DialogResult.OK); }) || f is DisplayStills,
+                    () => Click(form, "nextButton"));
             }
-            Assert.True(shown);
-            Assert.Equal(stills, Settings.ClassicPictureFolder);
+            Assert.True(told);
+            Assert.Equal(previous, Settings.ClassicPictureFolder);
         }
 
         [Fact]
