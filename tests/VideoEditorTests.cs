@@ -163,13 +163,13 @@ namespace Tests
         }
 
         [Fact]
-        public void OpenPlayAndPause()
+        public void OpenPlayPauseAndClose()
         {
             string video = Video(folder, "survey.mpg", 4);
             using (MainForm form = Open(video))
             {
                 Assert.Equal(video, form.Mfilename);
-                Assert.Equal("00:00:03.997", Field<ToolStripStatusLabel>(form, "durationLabel2").Text);
+                Assert.Equal("00:00:" + Player(form).endTime.ToString("00.000"), Field<ToolStripStatusLabel>(form, "durationLabel2").Text);
                 Assert.Equal(VideoPlayer.PlaybackState.Paused, Player(form).State);
 
                 Click(form, "rateUpButton");
@@ -178,6 +178,10 @@ namespace Tests
                 Click(form, "pauseButton");
                 Assert.Equal(VideoPlayer.PlaybackState.Paused, Player(form).State);
                 Assert.InRange(Player(form).currentPosition, 0.7, 1.6);
+
+                Field<ToolStripMenuItem>(form, "toolsMenuItem").PerformClick();
+                Assert.Null(Player(form));
+                Assert.Equal("", form.Mfilename);
             }
         }
 

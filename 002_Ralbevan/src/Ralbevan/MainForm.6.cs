@@ -157,7 +157,8 @@ namespace Ralbevan
             SuspendLayout();
 
             // Menus: File (open, save as, close, report, recent files), Edit (language, template
-            // texts, export), Help (help, about).
+            // texts, export), Help (help, about). The close item is the one whose text is the
+            // dialogs' Close (packed 18411).
             mainMenu = new MenuStrip();
             fileMenuItem = new ToolStripMenuItem();
             editMenuItem = new ToolStripMenuItem();
@@ -165,20 +166,20 @@ namespace Ralbevan
             recentMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnOpenClicked));
             openMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnSaveAsClicked));
             openMenuItem.Enabled = false;
-            closeMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnCloseClicked));
+            closeMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnCreateStructureClick));
             fileSeparator = new ToolStripSeparator();
             exitMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnFolderMenuClicked));
             viewSeparator = new ToolStripSeparator();
             languageMenuItem = new ToolStripMenuItem();
             languageMenuItem.Enabled = false;
             optionsMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnLanguageClicked));
-            toolsMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnCreateStructureClick));
+            toolsMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnCloseClicked));
             fullscreenMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnRomClick));
             helpMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnHelpClicked));
             helpSeparator = new ToolStripSeparator();
             aboutMenuItem = new ToolStripMenuItem(null, null, new EventHandler(OnAboutClicked));
-            fileMenuItem.DropDownItems.AddRange(new ToolStripItem[] { recentMenuItem, openMenuItem, closeMenuItem, fileSeparator, exitMenuItem, viewSeparator, languageMenuItem });
-            editMenuItem.DropDownItems.AddRange(new ToolStripItem[] { optionsMenuItem, toolsMenuItem, fullscreenMenuItem });
+            fileMenuItem.DropDownItems.AddRange(new ToolStripItem[] { recentMenuItem, openMenuItem, toolsMenuItem, fileSeparator, exitMenuItem, viewSeparator, languageMenuItem });
+            editMenuItem.DropDownItems.AddRange(new ToolStripItem[] { optionsMenuItem, closeMenuItem, fullscreenMenuItem });
             helpMenuItem2.DropDownItems.AddRange(new ToolStripItem[] { helpMenuItem, helpSeparator, aboutMenuItem });
             mainMenu.Items.AddRange(new ToolStripItem[] { fileMenuItem, editMenuItem, helpMenuItem2 });
 
