@@ -27,6 +27,7 @@ namespace Tests
         readonly string startupPath = (string)StartupPath.GetValue(null);
         readonly string folder = Ui.NewFolder();
         readonly string workingFolder = Environment.CurrentDirectory;
+        readonly bool crossThreadChecks = Control.CheckForIllegalCrossThreadCalls;
 
         public VideoEditorTests()
         {
@@ -42,6 +43,9 @@ namespace Tests
         public void Dispose()
         {
             Environment.CurrentDirectory = workingFolder;
+            // Loading a video leaves Windows Forms' cross-thread checks on (LoadVideo and the
+            // playback worker turn them off and on again); the tests after these start as before.
+            Control.CheckForIllegalCrossThreadCalls = crossThreadChecks;
             StartupPath.SetValue(null, startupPath);
         }
 
