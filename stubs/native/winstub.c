@@ -4,20 +4,20 @@
  * CreateProcess starts the command line through /bin/sh (backslashes read as slashes, a
  * program ending in .exe run by mono, a lone & separating commands as in a command prompt, and
  * the folder of the calling program searched first, as Windows does) and WaitForSingleObject
- * waits for it; GetShortPathName gives the path without spaces (through short aliases, as
- * 8.3 names do); the wave-out volume is kept in memory; the gdi32 drawing calls draw nothing
- * and succeed; InternetGetConnectedState reports no connection. */
+ * waits for it; GetShortPathName gives the path without spaces (through short aliases, as 8.3
+ * names do); the wave-out volume is kept in memory; the gdi32 drawing calls draw nothing and
+ * succeed; InternetGetConnectedState reports no connection. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
-#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 #include <sys/types.h>
-#include <sys/stat.h>
 #include <sys/wait.h>
 #include <time.h>
 #include <errno.h>
+#include <stdio.h>
+#include <sys/stat.h>
 
 typedef struct { int hProcess, hThread, dwProcessId, dwThreadId; } PROCESS_INFORMATION;
 
