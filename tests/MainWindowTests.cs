@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Ralbevan;
 using Support;
@@ -46,6 +47,50 @@ namespace Tests
             Assert.Equal(4, Ui.All(viewer).OfType<DataGridView>().Count());
             select.Dispose();
             viewer.Dispose();
+        }
+
+        /// <summary>
+        /// R1: the program started with no file opens its main window, SiteViewer, whose start-up
+        /// runs to the first-run branch (the blank store makes every start a first run): the
+        /// Language dialog (its flag clicked), the splash, then the copy of the language's
+        /// instruction file, whose packed names (27, 2504, 31466) are blank, throws out of the
+        /// constructor; Main shows the error and logs it to fsmlog.txt.
+        /// </summary>
+        [Fact]
+        public void StartWithoutFileRunsTheMainWindowStartUp()
+        {
+            var dialogs = new List<string>();
+            string log = Path.Combine(Ui.MyDocuments, Application.ProductName, "fsmlog.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(log));
+            File.Delete(log);
+            // The files the program copies from beside its exe (here the test runner's folder).
+            Directory.CreateDirectory(Path.Combine(Ui.MyDocuments, "Ralbevan", Application.ProductName, "Templates", "0"));
+            FieldInfo startupPath = typeof(CaldeRex).GetField("startupPath", BindingFlags.Static | BindingFlags.NonPublic);
+            CaldeRex settings = CaldeRex.Instance;
+            object runnerPath = startupPath.GetValue(null);
+            startupPath.SetValue(null, Path.GetDirectoryName(typeof(MainForm).Assembly.Location));
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "FlexiSettings.txt"), Path.Combine(Path.GetDirectoryName(log), "FlexiSettings.txt"), true);
+            Ui.Answer(f =>
+            {
+                if (f is SplashScreen)
+                {
+                    return true;
+                }
+                dialogs.Add(f is Language ? "Language" : Ui.MessageText(f));
+                if (f is Language)
+                {
+                    Ui.All(f).OfType<Button>().First().PerformClick();
+                }
+                else
+                {
+                    Ui.Press(f, DialogResult.OK);
+                }
+                return true;
+            }, () => typeof(MainForm).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] }));
+            startupPath.SetValue(null, runnerPath);
+            Assert.Contains("Language", dialogs);
+            Assert.Contains(dialogs, d => d.Contains("SiteViewer.CreateInstructionXml"));
+            Assert.Contains("CreateInstructionXml", File.ReadAllText(log));
         }
     }
 }

@@ -230,7 +230,7 @@ namespace Ralbevan
                     // MainForm.
                     try
                     {
-                        Application.Run(new MainForm());
+                        Application.Run(new SiteViewer());
                     }
                     catch (Exception e)
                     {
