@@ -293,9 +293,10 @@ namespace Tests
             using (MainForm form = Open(Video(folder, "survey.mpg", 4)))
             {
                 Scroll(Field<TrackBar>(form, "positionTrackBar"), 500);
-                // The frame goes to the JPEG through a bitmap that Bitmap.Save writes at a path
-                // with backslashes: Mono's System.Drawing does not map it (MONO_IOMAP is for
-                // System.IO), so the JPEG is not written; the chosen folder is kept.
+                // The frame goes to the JPEG through a bitmap that Bitmap.Save writes at
+                // currentTitle + "\MP_Capture.bmp" (currentTitle is blank: GetParentFolder looks
+                // for the packed separator). Mono's System.Drawing does not map that path
+                // (MONO_IOMAP is for System.IO), so the JPEG is not written; the folder is kept.
                 Ui.Answer(f => Pick(f, picture), () => Click(form, "openButton"));
                 Assert.Equal(folder, Settings.ClassicPictureFolder);
                 Click(form, "addButton");
@@ -325,7 +326,6 @@ namespace Tests
         [Fact]
         public void ConcatenationListOpensFromTheEditor()
         {
-            string first = Video(folder, "first.mpg", 2);
             Exception added = null;
             using (MainForm form = Open(Video(folder, "second.mpg", 2)))
             {
@@ -361,7 +361,7 @@ namespace Tests
             bool told = false;
             using (MainForm form = Open(Video(folder, "survey.mpg", 2)))
             {
-                Ui.Answer(f => Choose(f, empty) || Ui.IsMessageBox(f) && Then(f, () => { told = true; Ui.Press(f, DialogResult.OK); }) || f is DisplayStills,
+                Ui.Answer(f => Choose(f, empty) || Ui.IsMessageBox(f) && Then(f, () => { told = true; Ui.Press(f, DialogResult.OK); }),
                     () => Click(form, "nextButton"));
             }
             Assert.True(told);
