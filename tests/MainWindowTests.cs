@@ -92,5 +92,28 @@ namespace Tests
             Assert.Contains(dialogs, d => d.Contains("SiteViewer.CreateInstructionXml"));
             Assert.Contains("CreateInstructionXml", File.ReadAllText(log));
         }
+
+        /// <summary>
+        /// R8: started on a video file, the program opens the video editor on it, whose status bar
+        /// shows the video's length (a 2-second video made by ffmpeg); closing it ends Main.
+        /// </summary>
+        [Fact]
+        public void StartOnAFileOpensTheVideoEditor()
+        {
+            string video = Path.Combine(Ui.NewFolder(), "survey.mpg");
+            System.Diagnostics.Process.Start("ffmpeg", "-v error -y -f lavfi -i testsrc=duration=2:size=320x240:rate=25 -c:v mpeg2video \"" + video + "\"").WaitForExit();
+            string status = null;
+            Ui.Answer(f =>
+            {
+                if (!(f is MainForm))
+                {
+                    return false;
+                }
+                status = string.Join(" ", Ui.All(f).OfType<StatusStrip>().Single().Items.Cast<ToolStripItem>().Select(i => i.Text));
+                f.Close();
+                return true;
+            }, () => typeof(MainForm).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { video } }));
+            Assert.Contains("00:00:02.000", status);
+        }
     }
 }
