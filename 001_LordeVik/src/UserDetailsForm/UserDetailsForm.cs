@@ -381,6 +381,7 @@ namespace LordeVik.UserDetailsForm
                         ref sz) == -1)
                     {
                         System.Windows.Forms.MessageBox.Show(sz);
+                        return;
                     }
                 }
                 else
@@ -395,6 +396,7 @@ namespace LordeVik.UserDetailsForm
                         user.mszTelephone, user.mszMobile, ref sz) == -1)
                     {
                         System.Windows.Forms.MessageBox.Show(sz);
+                        return;
                     }
                 }
 
