@@ -1083,10 +1083,9 @@ namespace Automation
 					//Copy range text
                     object refObj = InvokeMethod(EmbeddedStrings.ReadPackedString(22591), word_Doc, new object[] { });
 
-					// The loop starts at 2 and stops before ObservationCount, so it pastes
-					// ObservationCount - 2 copies. The picture and glossary loops use <= and paste
-					// one more.
-					for(int i = 2; i < ObservationCount ; i++)
+					// The loop starts at 2 and runs to ObservationCount, so it pastes
+					// ObservationCount - 1 copies, as the picture and glossary loops do.
+					for(int i = 2; i <= ObservationCount ; i++)
 					{
                         object refError = InvokeMethod(EmbeddedStrings.ReadPackedString(22600), word_Doc
 							, new object[]{start1});
