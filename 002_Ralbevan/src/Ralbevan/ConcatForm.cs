@@ -228,9 +228,9 @@ namespace Ralbevan
             DialogResult DR;
             OpenFileDialog ofdOpenFile = new OpenFileDialog();
             ofdOpenFile.InitialDirectory = this.AppSettings.ConcatFormAddFolder;
-            // The extension string serves as both the description and the pattern. With only that
-            // one pair in the filter, FilterIndex 2 points to a filter that does not exist.
-            ofdOpenFile.Filter = String.Format("{0}\u002A.{0}", this.m_strExtension);
+            // The extension string serves as the description and, after "*.", the pattern. With only
+            // that one pair in the filter, FilterIndex 2 points to a filter that does not exist.
+            ofdOpenFile.Filter = String.Format("{0}|\u002A.{0}", this.m_strExtension);
             ofdOpenFile.FilterIndex = 2;
             ofdOpenFile.RestoreDirectory = true;
 
@@ -446,7 +446,7 @@ namespace Ralbevan
         {
             SaveFileDialog sfdSaveFile = new SaveFileDialog();
             sfdSaveFile.InitialDirectory = this.Translator.ReadSetting(Support.EmbeddedStrings.ReadPackedString(17536), Support.EmbeddedStrings.ReadPackedString(55857), Support.EmbeddedStrings.ReadPackedString(106063));
-            sfdSaveFile.Filter = String.Format("{0}\u002A.{0}", this.m_strExtension);
+            sfdSaveFile.Filter = String.Format("{0}|\u002A.{0}", this.m_strExtension);
             sfdSaveFile.FilterIndex = 1;
             sfdSaveFile.RestoreDirectory = true;
             sfdSaveFile.AddExtension = true;
