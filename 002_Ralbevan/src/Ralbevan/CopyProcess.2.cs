@@ -1,4 +1,5 @@
 using Support;
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -77,8 +78,9 @@ namespace Ralbevan
                 File.Copy(cP330ImportCopy.mSourceFolder + "\\" + FileName, cP330ImportCopy.mDestFolder + "\\" + FileName, true);
                 return true;
             }
-            catch
+            catch (Exception ex)
             {
+                WritetoLog(bad + "  " + FileName + "  " + ex.Message);
                 return false;
             }
         }
