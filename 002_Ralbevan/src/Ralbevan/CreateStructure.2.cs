@@ -37,7 +37,7 @@ namespace Ralbevan
                         sw.WriteLine("  " + XMLformat[j].Name);
                 }
             }
-            sw.WriteLine("Please enter a ");
+            sw.WriteLine("");
         }
 
         /// <summary>
