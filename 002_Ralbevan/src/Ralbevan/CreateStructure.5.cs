@@ -460,12 +460,13 @@ namespace Ralbevan {
             }
             // set up so that we can delete the last created row ?
             dataGrid.ClearSelection();
-            // Assumes the grid has at least one row; on an empty grid Rows.Count - 1 is -1 and
-            // this indexer throws.
-            dataGrid.Rows[dataGrid.Rows.Count - 1].Selected = true;
-            // Setting CurrentCell raises OnCurrentCellChanged, which opens the editor for this
-            // row.
-            dataGrid.CurrentCell = dataGrid.Rows[dataGrid.Rows.Count - 1].Cells[0];
+            // The last row is only selected when the grid has at least one row.
+            if (dataGrid.Rows.Count > 0) {
+                dataGrid.Rows[dataGrid.Rows.Count - 1].Selected = true;
+                // Setting CurrentCell raises OnCurrentCellChanged, which opens the editor for this
+                // row.
+                dataGrid.CurrentCell = dataGrid.Rows[dataGrid.Rows.Count - 1].Cells[0];
+            }
             RefreshView();
 
         }
