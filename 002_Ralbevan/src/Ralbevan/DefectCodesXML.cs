@@ -1654,6 +1654,7 @@ namespace Ralbevan
 			textBoxCode.Text = textBoxCode.Text.ToUpper();
 			while (!invalidCode)
 			{
+				textBoxCode.Text = textBoxCode.Text.ToUpper();
 				// Checking only when the code changed lets an edit keep its own code without
 				// seeing a duplicate error.
 				if (textBoxCode.Text != def.Code || textBoxCode.Text == string.Empty)
@@ -1661,9 +1662,9 @@ namespace Ralbevan
 					textBoxCode.Text = textBoxCode.Text.Trim();
 					int index = defectList.FindIndex(delegate (Sewer.SewerDefinition arg)
 						{
-							// Compared case-sensitively. This matches because the text was already
-							// upper-cased.
-							return arg.Code == textBoxCode.Text;
+							// Compared ignoring case, as the table's Code column does. The entry
+							// being edited is skipped.
+							return arg.Code != def.Code && string.Equals(arg.Code, textBoxCode.Text, StringComparison.OrdinalIgnoreCase);
 						}
 					);
 					if (index >= 0)
@@ -1685,6 +1686,7 @@ namespace Ralbevan
 								invalidCode = true;
 								return DialogResult.Cancel;
 							}
+							continue;
 						}
 						if (!myCaldeRex.IsAlphaNumericUnderscore(textBoxCode.Text))
 						{
