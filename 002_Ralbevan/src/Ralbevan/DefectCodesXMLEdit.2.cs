@@ -53,7 +53,7 @@ namespace Ralbevan
 						// The name is trimmed before the empty check, so a name of only spaces
 						// counts as empty.
 						schemaName = schemaName.Trim();
-						string text = schemaName.ToUpper();
+						string text = schemaName.ToLower();
 						if (string.IsNullOrEmpty(schemaName))
 						{
 							DialogResult dialogResult = MessageBox.Show(this.emptyNameMessage, "", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
