@@ -184,6 +184,7 @@ namespace Ralbevan
         { 
           return; 
         }
+        selectedRow = defectGrid.SelectedRows[0].Index;
   
         if (codeKind == EditMode2.Level5) 
         {
