@@ -376,6 +376,8 @@ private void EditSelectedRow(object sender, EventArgs e)
             }
             catch 
             {
+                if (drow.RowState == DataRowState.Detached)
+                    SewerDefinitionList.RemoveAt(SewerDefinitionList.Count - 1);
                 DialogResult result = MessageBox.Show(Support.EmbeddedStrings.ReadPackedString(6442) + NewSewer.Code + Support.EmbeddedStrings.ReadPackedString(11457) + codeSetLabel,
                                                         errorTitle,
                                                         MessageBoxButtons.OK, MessageBoxIcon.Error);
