@@ -56,10 +56,10 @@ namespace Ralbevan
                 // message box appears while the dialog is built.
                 this.ValidateCell2(i);
             }
-            // Sizes the grid from row 0's height, which needs at least one row; an empty header
-            // makes Rows[0] throw. For example, 6 rows of 22 px give 133, then 138 after the
+            // Sizes the grid from row 0's height; with no rows, only the margins are left.
+            // For example, 6 rows of 22 px give 133, then 138 after the
             // margin below.
-            this.dataGrid.Height = (this.dataGrid.Rows[0].Height * this.dataGrid.RowCount) + 1;
+            this.dataGrid.Height = ((this.dataGrid.RowCount > 0) ? (this.dataGrid.Rows[0].Height * this.dataGrid.RowCount) : 0) + 1;
             this.dataGrid.Height += 5;
             this.OkButton.Top = this.dataGrid.Bottom + 20;
             this.CancelButton.Top = this.dataGrid.Bottom + 20;
