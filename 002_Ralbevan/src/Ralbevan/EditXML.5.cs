@@ -197,7 +197,7 @@ namespace Ralbevan {
                 if (editMode == EditMode2.Third) {
                     switch (args.RowIndex) {
                         case 0:
-                            if (args.FormattedValue == null) {
+                            if (args.FormattedValue == null || args.FormattedValue.ToString().Length == 0) {
                                 args.Cancel = true;
                                 string message = string.Format(requiredMessage, new object[0]);
                                 DialogResult result = MessageBox.Show(message);
