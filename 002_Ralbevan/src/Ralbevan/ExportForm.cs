@@ -58,7 +58,7 @@ namespace Ralbevan
         [DllImport("kernel32.dll", SetLastError=true)]
         private static extern int WaitForSingleObject(int hHandle, int
             dwMilliseconds);
-        [DllImport("kernel32.dll")]
+        [DllImport("kernel32.dll", SetLastError=true)]
         private static extern bool CreateProcess(string lpApplicationName,
             string lpCommandLine, IntPtr lpProcessAttributes, IntPtr
             lpThreadAttributes, bool bInheritHandles, uint dwCreationFlags,
@@ -311,13 +311,21 @@ namespace Ralbevan
                 // When the chosen folder already ends in a backslash, no second one is appended,
                 // so a drive root such as C:\ does not become C:\\ in the xcopy target.
                 if ((dialog.SelectedPath.LastIndexOf(@"\") != (dialog.SelectedPath.Length - 1)))
-                    dos = srcShortFolder + " & " + "xcopy " + destShortFolder + "\\" + "*.* " + "" + destShortPath + @"\" + " /S /Y /F & exit";
+                    dos = "cmd.exe /c cd /d " + srcShortFolder + " & " + "xcopy " + destShortFolder + "\\" + "*.* " + "" + destShortPath + @"\" + " /S /Y /F & exit";
                 else
-                    dos = srcShortFolder + " & " + "xcopy " + destShortFolder + "\\" + "*.* " + "" + destShortPath + "" + " /S /Y /F & exit"; 
+                    dos = "cmd.exe /c cd /d " + srcShortFolder + " & " + "xcopy " + destShortFolder + "\\" + "*.* " + "" + destShortPath + "" + " /S /Y /F & exit"; 
 
                 // This call blocks until the copy process exits, so the export folder is deleted
                 // only after xcopy has read it.
-                CreateDosPrompt(dos);
+                try
+                {
+                    CreateDosPrompt(dos);
+                }
+                catch (Win32Exception ex)
+                {
+                    MessageBox.Show(ex.Message, captionCopyingId, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return;
+                }
 
                 x.deleteDirectory(desktop);              //Clean up. Delete copy folder.
                 // Dispose is called directly instead of Close, which tears the form down after a
@@ -342,6 +350,9 @@ namespace Ralbevan
             bool success = CreateProcess(null, commandLine, IntPtr.Zero,
                 IntPtr.Zero, false, 0, IntPtr.Zero, null, ref sInfo,
                 out pInfo);
+
+            if (!success)
+                throw new Win32Exception(Marshal.GetLastWin32Error());
 
             // INFINITE (-1) makes the wait unbounded, and the UI thread stays frozen while the
             // copy runs.
