@@ -83,8 +83,8 @@ namespace Ralbevan
                 // source gets the USB clock and any other drive gets the standard one. The same
                 // test is repeated in InitializeImportProcess and Paint, and the three must stay
                 // in step.
-                System.IO.DriveInfo di = new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
-                if (di.DriveType == System.IO.DriveType.Removable)
+                System.IO.DriveInfo di = ImportSourceFolder.StartsWith(@"\\") ? null : new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
+                if (di != null && di.DriveType == System.IO.DriveType.Removable)
                 {
                     m_bUseDefaultCursor = DisplayClockAnimation(Application.StartupPath + Constants.CLOCK_ANIMATION_FILENAME_USB);
                  }
@@ -143,8 +143,8 @@ namespace Ralbevan
             }
             else
             {
-                System.IO.DriveInfo di = new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
-                if (di.DriveType == System.IO.DriveType.Removable)
+                System.IO.DriveInfo di = ImportSourceFolder.StartsWith(@"\\") ? null : new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
+                if (di != null && di.DriveType == System.IO.DriveType.Removable)
                 {
                     m_bUseDefaultCursor = DisplayClockAnimation(Application.StartupPath + Constants.CLOCK_ANIMATION_FILENAME_USB);
                 }
@@ -333,8 +333,8 @@ namespace Ralbevan
             }
             else
             {
-                System.IO.DriveInfo di = new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
-                if (di.DriveType == System.IO.DriveType.Removable)
+                System.IO.DriveInfo di = ImportSourceFolder.StartsWith(@"\\") ? null : new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
+                if (di != null && di.DriveType == System.IO.DriveType.Removable)
                 {
                     m_bUseDefaultCursor = DisplayClockAnimation(Application.StartupPath + Constants.CLOCK_ANIMATION_FILENAME_USB);
                 }
@@ -608,8 +608,8 @@ namespace Ralbevan
                         }
                         else
                         {
-                            System.IO.DriveInfo di = new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
-                            if (di.DriveType == System.IO.DriveType.Removable)
+                            System.IO.DriveInfo di = ImportSourceFolder.StartsWith(@"\\") ? null : new System.IO.DriveInfo(System.IO.Directory.GetDirectoryRoot(ImportSourceFolder));
+                            if (di != null && di.DriveType == System.IO.DriveType.Removable)
                             {
                                 ToBitmap = new Bitmap(Application.StartupPath + Constants.CLOCK_ANIMATION_FILENAME_USB);
                             }
