@@ -55,9 +55,8 @@ namespace Ralbevan
                 //Folders do not exist at all, then create them.
                 try
                 {
-                    // Any failure in this block is swallowed, so a partial tree can be left
-                    // behind. The next run then takes the else branch and does not copy the seed
-                    // files again.
+                    // Any failure in this block removes the partial tree, so the next run takes
+                    // this branch again and copies the seed files.
                     DirectoryInfo di = Directory.CreateDirectory(MyDocsFolder + @"\" + Application.ProductName);
                     DirectoryInfo diDocFolder = Directory.CreateDirectory(MyDocsFolder + @"\" + Application.ProductName + @"\Documents");
                     DirectoryInfo diConfigFolder = Directory.CreateDirectory(MyDocsFolder + @"\" + Application.ProductName + @"\TemporaryConfigFiles");
@@ -68,6 +67,13 @@ namespace Ralbevan
                 }
                 catch
                 {
+                    try
+                    {
+                        Directory.Delete(MyDocsFolder + @"\" + Application.ProductName, true);
+                    }
+                    catch
+                    {
+                    }
                 }
 
             }
@@ -83,7 +89,7 @@ namespace Ralbevan
             }
         }
         /// <summary>
-        /// Runs on first start, when the language-specific Documents folder has no
+        /// Runs on first start, when the Documents folder has no
         /// ShowInstruction.xml.
         /// </summary>
         private void ShowFirstRunInstructions()
@@ -95,9 +101,8 @@ namespace Ralbevan
                     @"\Documents\" + caldeRex.CurrentLanguage.ToString();
             g = caldeRex.MyDocumentsFolder + @"\" + Application.ProductName + @"\Documents";
 
-            // The check looks in the language subfolder, but the copy writes to the parent
-            // Documents folder.
-            if (!File.Exists(f + @"\ShowInstruction.xml"))
+            // The check looks in the parent Documents folder, where the copy writes.
+            if (!File.Exists(g + @"\ShowInstruction.xml"))
             {
                 // Overwrites any existing ShowInstruction.xml in Documents, and throws if
                 // UpdateShowInstruction.xml is absent in the language folder.
