@@ -10,17 +10,15 @@ using Support;
 namespace Ralbevan {
     public partial class MainForm : Form {
         private void RunPlaybackWorker(object state) {
-            // The control updates below run on the worker thread, so cross-thread checks are
-            // turned off for just this block.
-            Control.CheckForIllegalCrossThreadCalls = false;
-            displayMode = DisplayMode.Running;
-            rateUpButton.Enabled = false;
-            ApplyState(displayMode);
-            StopTimerIfIdle();
-            positionTrackBar.Value = 0;
-            // Checks are restored before Run, which keeps the relaxed window limited to the setup
-            // steps.
-            Control.CheckForIllegalCrossThreadCalls = true;
+            // The control updates below are run on the UI thread through Invoke.
+            this.Invoke((MethodInvoker)delegate {
+                displayMode = DisplayMode.Running;
+                rateUpButton.Enabled = false;
+                ApplyState(displayMode);
+                StopTimerIfIdle();
+                positionTrackBar.Value = 0;
+            });
+            // Invoke waits for the setup steps to finish before Run starts.
             grabber.Run();
             // Runs only after grabber.Run returns, so capture stops once playback has finished.
             StopCapture();
