@@ -1211,6 +1211,7 @@ namespace Ralbevan
 			try
 			{
 				// Re-read image from file
+				mFS.Seek(0, SeekOrigin.Begin);
 				SetUpImageFromSelectedFile((Bitmap)Image.FromStream(mFS));
 				return true;
 			}
@@ -1332,9 +1333,9 @@ namespace Ralbevan
 					//Label
 					x = System.Convert.ToInt16(theseItemVariables[1]);
 					y = System.Convert.ToInt16(theseItemVariables[2]);
-					string thisLabel = theseItemVariables[3];
+					string thisLabel = string.Join(",", theseItemVariables, 3, theseItemVariables.Length - 9);
 
-					SetFontAndColorForDisplay(theseItemVariables, 4);
+					SetFontAndColorForDisplay(theseItemVariables, theseItemVariables.Length - 6);
 					drawTheText(mGraph, mFontDialog.Font, new Point(x,y), thisLabel, mTextColorAsInteger);
 					break;
 
@@ -1355,8 +1356,8 @@ namespace Ralbevan
 		}
 
 		/// <summary>
-		/// Position is the index of the font name in the record: 4 for circles and labels (after
-		/// the size or text field), 3 for arrows. The five fields after it are size, bold, italic,
+		/// Position is the index of the font name in the record: 4 for circles (after the size
+		/// field), the field after the text for labels, 3 for arrows. The five fields after it are size, bold, italic,
 		/// text colour and graph colour.
 		/// </summary>
 		void SetFontAndColorForDisplay(string[] Args, int Position)
@@ -1658,11 +1659,12 @@ namespace Ralbevan
 				if(mAutoNumber)
 					getTheFileNameAndIncrement();
 
-				// After the Save As dialog the image is also written to mFileName, which that
-				// dialog sets only when it saves successfully.
+				// The Save As dialog writes the image itself and sets the dialog result;
+				// otherwise the image is written to mFileName.
 				if(showAutoNumberSaveDialogue)
 				{
 					saveWithDialogue();
+					return;
 				}
 				else if (File.Exists(mFileName)) 
 				{
@@ -1877,10 +1879,13 @@ namespace Ralbevan
 					int size = getDiameterFromCoordinates(mCurrentLineX, mCurrentLineY, e.X, e.Y);
 
 					// A click with no drag makes a zero-size circle, which is ignored. The press
-					// point is not cleared here, so the next mouse-down does not start a new
-					// circle.
+					// point is cleared so the next mouse-down starts a new circle.
 					if (size == 0)
+					{
+						mCurrentLineX = -1;
+						mCurrentLineY = -1;
 						break;
+					}
 
 					// Store Command in list
 					thisItemString = mSelectedButtonIndex.ToString() + "," + mCurrentLineX + "," + mCurrentLineY + "," +
