@@ -188,14 +188,17 @@ namespace Ralbevan
                             if (userReportCodeText != null)
                             {
                                 // For codes matching both rules, notes are not appended, and
-                                // nothing is written at all when the code has no parameters,
-                                // leaving that placeholder for the next observation's replace.
+                                // the plain code text is written when the code has no parameters.
                                 if (this.MatchedCode.Rule1 == ResourceStrings.StringTable.ReadPackedString(161506) && this.MatchedCode.Rule2 == ResourceStrings.StringTable.ReadPackedString(161515))
                                 {
                                     if (array.Length > 1)
                                     {
                                         userReportString = this.InsertCodeParameters(userReportCodeText, array);
                                         new WordAutomation().FindReplaceWords(this.document, this.wordApp, ResourceStrings.StringTable.ReadPackedString(12324), userReportString, true, this.GetSewerValue(this.observations[i].RDK_ObsGrade));
+                                    }
+                                    else
+                                    {
+                                        new WordAutomation().FindReplaceWords(this.document, this.wordApp, ResourceStrings.StringTable.ReadPackedString(12324), userReportCodeText, true, this.GetSewerValue(this.observations[i].RDK_ObsGrade));
                                     }
                                 }
                                 else if (array.Length > 1)
