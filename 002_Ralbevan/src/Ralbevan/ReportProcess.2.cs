@@ -537,6 +537,7 @@ namespace Ralbevan
                                                     // The observation list is read again, limited to the
                                                     // given observation id.
                                                     xmlUtilities.ReadObservations(reportFolders[folderIndex] + Support.EmbeddedStrings.ReadPackedString(12655), ref observations2, observationId);
+                                                    ObservationCount = observations2.Count;
                                                     double extentStart = 0;
                                                     double extentEnd = 0;
                                                     // When the image records an extent, the observations
@@ -562,6 +563,7 @@ namespace Ralbevan
                                                         {
                                                             CopyRowsIfFound(ObservationCount);
                                                             ObservationCount = observations2.Count;
+                                                            observations = observations2;
                                                             AddLogMessage(remarks);
                                                             InsertObservationsIntoReport(false, reportFolders, folderIndex);
                                                         }
