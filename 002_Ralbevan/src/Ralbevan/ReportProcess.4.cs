@@ -102,7 +102,7 @@ namespace Ralbevan
             object matchCase = true;
             // Case matching is always on here, whatever MatchCase the callers were given, and the
             // replace option sits in the eleventh argument of Execute.
-            return findObject.Execute(ref missingType, ref missingType, ref matchCase, ref missingType, ref missingType,
+            return findObject.Execute(ref missingType, ref matchCase, ref missingType, ref missingType, ref missingType,
                 ref missingType, ref missingType, ref missingType, ref missingType, ref missingType, ref replace);
         }
         #endregion
