@@ -128,8 +128,8 @@ namespace Ralbevan
 
             bookMarkAdded = pointer;
 
-            // A single partial page takes the observations from the pointer up to index yas1 - 1,
-            // as the end argument.
+            // A single partial page takes the observations from the pointer up to index
+            // pointer + yas1 - 1, as the end argument.
             if ((yas1 > 0) && (totalpage == 1))
             {
                 if (FindTextInSelection(Support.EmbeddedStrings.ReadPackedString(153192)) != null)
@@ -140,7 +140,7 @@ namespace Ralbevan
                     // it.
                     reportFont = wordApp.Selection.Font;
                     wordApp.Selection.Delete(ref unit, ref count);
-                    DrawReportSection(rd, bookMarkAdded, yas1 - 1, scale, page);
+                    DrawReportSection(rd, bookMarkAdded, bookMarkAdded + yas1 - 1, scale, page);
                 }
                 return;
             }
@@ -172,7 +172,7 @@ namespace Ralbevan
                     {
                         // In the loop, each DrawReportSection call returns the position where the
                         // next page starts. The last page always runs to the final observation.
-                        bookMarkAdded = DrawReportSection(rd, bookMarkAdded, page, scale, page, DrawStyle.One, totalpage, xx);
+                        bookMarkAdded = DrawReportSection(rd, bookMarkAdded, bookMarkAdded + page, scale, page, DrawStyle.One, totalpage, xx);
                     }
                     else if (xx == (totalpage - 1))
                     {
