@@ -18,7 +18,7 @@ using Microsoft.Office.Core;
 
 namespace Word
 {
-    public enum WdSaveOptions { wdSaveChanges = -1 }
+    public enum WdSaveOptions { wdDoNotSaveChanges = 0, wdSaveChanges = -1 }
     public enum WdSaveFormat { wdFormatDocument = 0 }
     public enum WdUnits { wdCharacter = 1, wdWord = 2, wdParagraph = 4, wdLine = 5, wdStory = 6, wdScreen = 7 }
     public enum WdMovementType { wdMove = 0, wdExtend = 1 }

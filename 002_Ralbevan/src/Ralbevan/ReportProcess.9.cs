@@ -18,9 +18,9 @@ namespace Ralbevan
         /// </summary>
         public string InsertCodeParameters(string CodeText, string[] ObsWithParams)
         {
-            // Split treats this char array as a set of one '.', so every period splits the text.
-            // RemoveEmptyEntries then drops the empty pieces between the dots of "...".
-            char[] separator = new char[] { '.', '.', '.' };
+            // Split uses the whole "..." marker as the separator, so single periods are kept.
+            // RemoveEmptyEntries then drops empty pieces between adjacent markers.
+            string[] separator = new string[] { "..." };
             string codeLimit = "...";
 
             string result = string.Empty;
@@ -168,7 +168,7 @@ namespace Ralbevan
                             // with no separating text.
                             if (i < element.Length)
                             {
-                                result += element[i] + Parameters[i];
+                                result += Parameters[i] + element[i];
                             }
                             else
                             {
@@ -477,9 +477,9 @@ namespace Ralbevan
             {
                 MessageBox.Show(EmbeddedStrings.ReadPackedString(161438) + BLOCK_NAME + EmbeddedStrings.ReadPackedString(161449) + BLOCK_NAME + EmbeddedStrings.ReadPackedString(161441));
                 Object doNotSaveChanges = System.Reflection.Missing.Value;
-                // The first argument asks Word to save changes on quit. Missing.Value leaves the
+                // The first argument tells Word to discard changes on quit. Missing.Value leaves the
                 // format and routing arguments at their defaults.
-                Object wdSaveOptions = Word.WdSaveOptions.wdSaveChanges;
+                Object wdSaveOptions = Word.WdSaveOptions.wdDoNotSaveChanges;
                 try { wordApp.Quit(ref wdSaveOptions, ref doNotSaveChanges, ref doNotSaveChanges); }
                 catch (Exception exp)
                 {
