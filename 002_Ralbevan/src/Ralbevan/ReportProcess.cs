@@ -260,9 +260,9 @@ namespace Ralbevan
             {
                 AddLogMessage(quitMessage);
                 object oMissingWord = System.Reflection.Missing.Value;
-                // Despite the name, this passes wdSaveChanges, so quitting Word saves open
-                // documents rather than discarding them.
-                object oFalse = Word.WdSaveOptions.wdSaveChanges;
+                // This passes wdDoNotSaveChanges, so quitting Word discards open documents rather
+                // than saving them.
+                object oFalse = Word.WdSaveOptions.wdDoNotSaveChanges;
                 try
                 {
                     wordApp.Quit(ref oFalse, ref oMissingWord, ref oMissingWord);
