@@ -15,7 +15,7 @@ namespace Ralbevan
 		private const int INFINITE = -1;
 
 		[DllImport( "kernel32.dll", SetLastError=true )]
-        private static extern int WaitForSingleObject(int hHandle, int dwMilliseconds);
+        private static extern int WaitForSingleObject(IntPtr hHandle, int dwMilliseconds);
 		
 		[DllImport("kernel32.dll", CharSet=CharSet.Auto)]
         public static extern int GetShortPathName(
@@ -23,7 +23,7 @@ namespace Ralbevan
             [MarshalAs(UnmanagedType.LPTStr)] StringBuilder shortPath,
             int shortPathLength);
     
-        [DllImport( "kernel32.dll" )]
+        [DllImport( "kernel32.dll", SetLastError=true )]
         private static extern bool CreateProcess
             (
             string lpApplicationName,   // name of executable module
@@ -41,8 +41,8 @@ namespace Ralbevan
         [StructLayout(LayoutKind.Sequential)]
         public struct PROCESS_INFORMATION
         {
-            public int hProcess;
-            public int hThread;
+            public IntPtr hProcess;
+            public IntPtr hThread;
             public int dwProcessId;
             public int dwThreadId;
         }
@@ -847,7 +847,11 @@ namespace Ralbevan
 		                out pi      // process information
 		               );
 		               
-		    // If CreateProcess fails, pi stays zeroed and the wait gets handle 0.
+		    // If CreateProcess fails, an exception is thrown before the wait.
+		    if (!cret)
+		    {
+		    	throw new System.ComponentModel.Win32Exception();
+		    }
 		    int ret = WaitForSingleObject(pi.hProcess, INFINITE);
 		}		
 		
@@ -952,7 +956,15 @@ namespace Ralbevan
 				
 				// This blocks the UI thread until the script exits, because the staging folder is
 				// deleted straight after and must still exist while the script runs.
-				runProcess(cs);
+				try
+				{
+					runProcess(cs);
+				}
+				catch (System.ComponentModel.Win32Exception err)
+				{
+					MessageBox.Show(err.Message);
+					return;
+				}
 				
 				// The staging folder is temporary. It is wiped before each run and removed once
 				// the script has consumed it.
