@@ -108,9 +108,16 @@ namespace Ralbevan
 
       // Rule2 is indexed per placeholder below, so it needs at least as many comma-separated parts
       // as there are markers.
-      ruleParts = sewercode.Rule2.Split(new char[] { ',' });
-      ApplyRuleVisibility(sewercode.Rule1);
-      UpdateExtraVisibility(sewercode.Rule2);
+      if (sewerCodes2.Exists(delegate(Sewer.SewerCode y) { return y.Code == currentCode; }))
+      {
+        ruleParts = sewercode.Rule2.Split(new char[] { ',' });
+        ApplyRuleVisibility(sewercode.Rule1);
+        UpdateExtraVisibility(sewercode.Rule2);
+      }
+      else
+      {
+        ruleParts = Enumerable.Repeat(string.Empty, characterRanges.Count).ToArray();
+      }
 
       XmlDocument loaddoc = new XmlDocument();
       // With no resolver, external DTDs and entities referenced by code.xml are not fetched.
