@@ -99,7 +99,7 @@ namespace Ralbevan {
                     }
                     string[] Splits;
                     Splits = line.Split('\t');
-                    if (Splits[3] != string.Empty)
+                    if (Splits.Length > 3 && Splits[3] != string.Empty)
                     {
                         LangDef item = new LangDef();
                         item.Var = Splits[0].Trim();
@@ -107,6 +107,13 @@ namespace Ralbevan {
                         newList.Add(item);
                     }
                 }
+            }
+            catch
+            {
+                string sLogFile = "LangEntriesLatest.txt";
+                string txt = string.Format("There was a problem reading the {0} file {1}", sLogFile, caldeRex.MyDocumentsFolder + @"\" + System.Windows.Forms.Application.ProductName + @"\LangEntriesLatest.txt");
+                MessageBox.Show(txt);
+                return;
             }
             finally
             {
