@@ -81,8 +81,12 @@ namespace Ralbevan
 					retVal = node;
 				}
 				// Searching inside a node that matched is skipped. After a miss, retVal is
-				// replaced with the subtree result, which may be null.
-				if (!Found) retVal = FindNodeByTag(node.Nodes, SearchTag);
+				// replaced with the subtree result only when that result is not null.
+				if (!Found)
+				{
+					TreeNode subResult = FindNodeByTag(node.Nodes, SearchTag);
+					if (subResult != null) retVal = subResult;
+				}
 			}
 			return retVal;
 		}
