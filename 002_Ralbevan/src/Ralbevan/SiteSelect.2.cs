@@ -275,7 +275,7 @@ namespace Ralbevan
             {
                 // Every field is passed through WrapXPathString so values containing quotes still
                 // form a valid XPath literal.
-                string s1 = "/ControllerData/details[Waypoint="
+                string s1 = "/ControllerData//details[Waypoint="
                     + xmlUtilities.WrapXPathString(s.Start.ToString())
                     + "]";
                 s1 = s1 + "[Finish="
@@ -311,7 +311,7 @@ namespace Ralbevan
                 string sACl = "/ActiveSitesList/indexOfSurveys" + "[Waypoint=" + xmlUtilities.WrapXPathString(nSIProses.InnerText) + "]";
                 sACl = sACl + "[Finish=" + xmlUtilities.WrapXPathString(nSIPrFinish.InnerText) + "]";
                 expr = nav.Compile(sACl);
-                XPathNavigator expResPreset = nav.SelectSingleNode(expr);
+                XPathNavigator expResPreset = nActivePresets.CreateNavigator();
 
                 XmlNode nIndexOfSurvey = nActivePresets.ParentNode;
                 XmlNode nRefStart = nIndexOfSurvey.SelectSingleNode("Waypoint");
