@@ -257,9 +257,9 @@ namespace Ralbevan
 
 				siteTree.Nodes.Clear();
 
-				// "//node" matches nodes at every depth, so site and report nodes are also read as
-				// customers unless they are missing a customer or tag child.
-				XmlNodeList clientNodes = document.SelectNodes("//node");
+				// "/*/node" matches only the nodes directly under the document element, so site and
+				// report nodes are read only through their parent nodes.
+				XmlNodeList clientNodes = document.SelectNodes("/*/node");
 				foreach (XmlNode clientNode in clientNodes)
 				{
 					XmlNode clientNameNode = clientNode.SelectSingleNode("customer");
