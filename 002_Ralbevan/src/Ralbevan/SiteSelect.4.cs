@@ -228,8 +228,8 @@ namespace Ralbevan
 				xmlUtilities.WrapXPathString(p_NewJobName));
             XmlNodeList l_jobnamenode = l_newXmlnode.SelectNodes(l_xpath); 
 
-            // The new name is written only when no entry already uses it. Otherwise S_FOLDEREXISTS
-            // is returned, and by that point Directory.Move has already run.
+            // The new name is written only when no entry already uses it. Otherwise the folder is
+            // moved back and S_FOLDEREXISTS is returned.
             if (l_jobnamenode.Count == 0) 
             {
                 l_xpath = string.Format("//descendant::jobfolder[@jobname={0}]", 
@@ -255,6 +255,7 @@ namespace Ralbevan
 				    +"\\"+p_NewJobName;
                 return(SAVETYPE.S_OK);
             }
+            Directory.Move(p_selectedNode.Parent.Tag+"\\"+p_NewJobName, p_selectedNode.Tag.ToString());
             return(SAVETYPE.S_FOLDEREXISTS);
         }
 
@@ -337,7 +338,7 @@ namespace Ralbevan
             XmlNodeList l_xmlnodes = p_xmlnode.SelectNodes("//jobpath");
             foreach  (XmlNode l_xmlnode in l_xmlnodes)
                 {
-                XmlNode l_pathxmlnode = l_xmlnode.SelectSingleNode("jobpath");
+                XmlNode l_pathxmlnode = l_xmlnode;
                 string l_jobpath = l_pathxmlnode.InnerText;
                 // string.Replace changes every occurrence of p_OldFolder, including a match in the
                 // middle of a longer path.
