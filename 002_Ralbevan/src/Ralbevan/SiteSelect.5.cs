@@ -278,9 +278,9 @@ namespace Ralbevan
 			clientXmlDocument = new XmlDocument();
 			clientXmlDocument.Load(strFileName);
 
-			// {1} is used twice, so the Folder and SurveySite must both carry the node's tag;
+			// The Location entry must carry both the node's name and tag;
 			// values go through WrapXPathString so quotes in names cannot break the query.
-			string strXPath = string.Format("/SurveySites/Location[LocationName = {0}]/Folder[FolderTag = {1}]/SurveySite[SurveyTag = {1}]",
+			string strXPath = string.Format("/SurveySites/Location[LocationName = {0} and LocationTag = {1}]",
 			JobFileHelper.WrapXPathString(objNode.Text.ToString()),
 			JobFileHelper.WrapXPathString(objNode.Tag.ToString()));
 
