@@ -281,10 +281,10 @@ namespace Ralbevan
                 // necessarily the same survey. Values go through WrapXPathString so quotes inside
                 // them do not break the query.
                 queryString = Support.EmbeddedStrings.ReadPackedString(137422) + xmlUtilities.WrapXPathString(surveys.Start.ToString()) + " ";
-                queryString = queryString + "or String(DFINISH) = " + xmlUtilities.WrapXPathString(surveys.Finish.ToString()) + " ";
-                queryString = queryString + "or String(PATH) = " + xmlUtilities.WrapXPathString(surveys.Path.ToString()) + " ";
-                queryString = queryString + "or String(sDATE) = " + xmlUtilities.WrapXPathString(surveys.sDate.ToString()) + " ";
-                queryString = queryString + "or String(sTIME) = " + xmlUtilities.WrapXPathString(surveys.sTime.ToString()) + "]";
+                queryString = queryString + "or string(DFINISH) = " + xmlUtilities.WrapXPathString(surveys.Finish.ToString()) + " ";
+                queryString = queryString + "or string(PATH) = " + xmlUtilities.WrapXPathString(surveys.Path.ToString()) + " ";
+                queryString = queryString + "or string(sDATE) = " + xmlUtilities.WrapXPathString(surveys.sDate.ToString()) + " ";
+                queryString = queryString + "or string(sTIME) = " + xmlUtilities.WrapXPathString(surveys.sTime.ToString()) + "]";
                 xPathExpression = xmlNav.Compile(queryString);
                 var xmlSiteSurveys = xmlNav.SelectSingleNode(xPathExpression);
                 // A null result here, when no node matches, stops the method with an exception at
