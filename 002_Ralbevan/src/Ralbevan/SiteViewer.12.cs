@@ -54,6 +54,11 @@ namespace Ralbevan
 
         void OnSelectionChanged(object sender, EventArgs e)
         {
+            if (this.DetailGrid.SelectedCells.Count == 0)
+            {
+                return;
+            }
+
             currentFilePath = currentSurveyPath + EmbeddedStrings.ReadPackedString(27) + this.DetailGrid.Rows[this.DetailGrid.SelectedCells[0].RowIndex].Cells[1].Value.ToString() + EmbeddedStrings.ReadPackedString(43);
 
             configDocument.Load(currentFilePath);
@@ -331,7 +336,16 @@ namespace Ralbevan
             // observations stay in the file.
             if (observations.Count > 0)
             {
-                SaveObservationsToXml(observations);
+                try
+                {
+                    SaveObservationsToXml(observations);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    caldeRex.AppendToExceptionFile(ex);
+                    return;
+                }
 
                 SaveChartXmlIfEnabled();
 
@@ -365,7 +379,7 @@ namespace Ralbevan
         /// </summary>
         public void ObsUpdate()
         {
-            if (this.DetailGrid.Rows.Count > 0)
+            if (this.DetailGrid.Rows.Count > 0 && this.DetailGrid.SelectedCells.Count > 0)
             {
                 int selectedRow = this.DetailGrid.SelectedCells[0].RowIndex;
                 if (selectedRow > -1)
@@ -439,6 +453,7 @@ namespace Ralbevan
             }
             catch
             {
+                throw;
             }
         }
         #endregion
