@@ -401,7 +401,7 @@ namespace Ralbevan
                             }
                             else
                             {
-                                 prevgp = currentList[nProfileDataIndex - 1];
+                                 prevgp = currentList[nProfileDataIndex + 1];
                                  // Here the points are passed in the opposite order, and the
                                  // navigation index ends one past the current point.
                                  graphParameter = InterpolateParameter(distance, prevgp, lastGraphparameter);
