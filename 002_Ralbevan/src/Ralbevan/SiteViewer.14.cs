@@ -431,8 +431,8 @@ namespace Ralbevan
 
             if (bImage)
             {
-                dbImperialDistance = Math.Round(gpTemp.metricDistance, 2);
-                dbMetricDistance = Math.Round(gpTemp.imperialDistance, 2);
+                dbImperialDistance = Math.Round(gpTemp.imperialDistance, 2);
+                dbMetricDistance = Math.Round(gpTemp.metricDistance, 2);
 
                 if (gpTemp.iPhoto > 0)
                 {
@@ -641,8 +641,13 @@ namespace Ralbevan
             }
 
             string[] timeIntervalCBStrings = OptionsCombo.Text.Split(':');
-            // Expects "label:number"; text with no colon or a non-numeric second part throws here.
-            PageCount = Convert.ToInt32(timeIntervalCBStrings[1]);
+            // Expects "label:number"; text with no colon or a non-numeric second part is ignored.
+            int parsedCount;
+            if (timeIntervalCBStrings.Length < 2 || !int.TryParse(timeIntervalCBStrings[1], out parsedCount))
+            {
+                return;
+            }
+            PageCount = parsedCount;
             SetImages(currentList, ViewMode, false);
             SetImages(currentList, ViewMode, false);
             AnnotateModeBox.Checked = false;
