@@ -96,7 +96,7 @@ namespace Ralbevan
 
 
             // Survey rows are filled before the side panels are built. PopulateSurveyRows calls
-            // WriteSurveyIndex, and that reads SiteSelector before SiteSelector is created here.
+            // WriteSurveyIndex, which skips writing until SiteSelector is created here.
             if (SurveyList.Count > 0)
             {
                 PopulateSurveyRows();
@@ -503,12 +503,18 @@ namespace Ralbevan
             System.Drawing.Point originalIndex = surveyGrid.CurrentCellAddress;
 
             // This uses the same restore as HandleMainGridRowClick. It assumes PopulateSurveyRows
-            // gives back a row at the same index.
+            // gives back a row at the same index; for a selected row that is gone, nothing is
+            // copied.
             if (surveyGrid.Rows[RowCount].Selected == true)
             {
                 //reload the project data
                 PopulateSurveyRows();
+                if (RowCount >= surveyGrid.Rows.Count)
+                {
+                    return;
+                }
                 //Get our currently selected row
+                surveyGrid.CurrentCell = surveyGrid[originalIndex.X, RowCount];
                 surveyGrid.Rows[RowCount].Selected = true;
             }
             else
@@ -573,12 +579,11 @@ namespace Ralbevan
 
                     RefStr = di.FullName + "\\" + "current.xml";
 
-                    // Subfolders are scanned in the order GetDirectories returns them. The first
-                    // folder with no current.xml stops the search for this line, even when a later
-                    // folder would match.
+                    // Subfolders are scanned in the order GetDirectories returns them. A folder
+                    // with no current.xml is skipped and the search goes on.
                     if (!File.Exists(RefStr))
                     {
-                        break;
+                        continue;
                     }
 
                     NewSite.Start = xmlUtilities.Read(RefStr, "Rlg", "Start");
@@ -726,7 +731,7 @@ namespace Ralbevan
         {
             List<XMLutilities.RDXMLElement> elements = new List<XMLutilities.RDXMLElement>();
 
-            if (SurveyList.Count > 0)
+            if (SurveyList.Count > 0 && SiteSelector != null)
             {
                 TextWriter tw = new StreamWriter(SiteSelector.GetSitePath + Support.EmbeddedStrings.ReadPackedString(55254), false);
 
