@@ -192,8 +192,7 @@ namespace Ralbevan
 				+ ResourceStrings.StringTable.ReadPackedString( 55582 );
 			
 			bool saved = false;
-			// The loop only ends after a successful copy. Cancelling the dialog shows it again, so
-			// the user cannot leave without saving.
+			// The loop ends after a successful copy, or when the user cancels the dialog.
 			while ( !saved )
 			{
 				if ( dialog.ShowDialog() == DialogResult.OK )
@@ -218,7 +217,7 @@ namespace Ralbevan
 						{
 							// The generated file in the documents folder is copied and then
 							// deleted. A second save in the same session would therefore find no
-							// source file and keep looping.
+							// source file and report an error.
 							File.Copy( AppSettings.MyDocumentsFolder + "\\" + Application.ProductName + ResourceStrings.StringTable.ReadPackedString( 55677 ),
 								dialog.FileName, true );
 							File.Delete( AppSettings.MyDocumentsFolder + "\\" + Application.ProductName + ResourceStrings.StringTable.ReadPackedString( 55677 ) );
@@ -230,6 +229,10 @@ namespace Ralbevan
 								ResourceStrings.StringTable.ReadPackedString( 55664 ), MessageBoxButtons.OK, MessageBoxIcon.Exclamation );
 						}
 					}
+				}
+				else
+				{
+					break;
 				}
 			}
 		}
