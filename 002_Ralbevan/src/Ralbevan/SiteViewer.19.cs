@@ -264,25 +264,35 @@ namespace Ralbevan
     {
       RefreshView();
     }  
+      private bool inGridSelectionChanged;
       private void OnGridSelectionChanged( object sender, EventArgs e )
     {
       DataGridViewSelectedRowCollection rows = observationGrid.SelectedRows;
-      if (rows.Count > 0)
+      if (rows.Count > 0 && !inGridSelectionChanged)
       {
+        inGridSelectionChanged = true;
+        try
+        {
         TryLoadObservation( observationGrid.SelectedCells[0].RowIndex  );
         bool res =ShowSewerCodeEditor( observationGrid.SelectedCells[0].RowIndex, IsReviewed );
         // The row index is taken before the reload because reloading rebuilds the rows and clears
         // the selection.
         int rowIndex = observationGrid.SelectedCells[0].RowIndex;
         ReloadObservationRows();
-        // Re-selecting the row here raises selection change again, so this handler runs again for
-        // the same row.
-        observationGrid.Rows[rowIndex].Selected = true;
 
         // Observations are sorted in the survey file after the edit, and the grid is reloaded so
         // it shows the sorted order.
         xmlUtilities.SortObservations( currentSurveyPath ); 
         ReloadObservationRows( );
+
+        // Re-selecting the row here raises selection change again; the guard makes that nested
+        // call return at once.
+        observationGrid.Rows[rowIndex].Selected = true;
+        }
+        finally
+        {
+          inGridSelectionChanged = false;
+        }
       }
     }
   }
