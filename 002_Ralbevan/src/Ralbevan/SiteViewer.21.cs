@@ -131,7 +131,7 @@ namespace Ralbevan
                             succeeded = AddDefectToSite();
                         }
                     }
-                    else if (SortCombo.SelectedIndex != 0)
+                    else if (SortCombo.SelectedIndex > 0)
                     {
                         featureCode = SortCombo.Text;
                         succeeded = AddDefectToPicture(currentSurveyPath + "\\" + featureCode);
