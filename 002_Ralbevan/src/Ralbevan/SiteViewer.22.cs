@@ -262,6 +262,7 @@ namespace Ralbevan
             DataGridViewRow Rowdgv = surveyGrid.CurrentRow;
             surveyGrid.Rows.Remove(Rowdgv);
             surveyGrid.Rows.Insert(b, Rowdgv);
+            surveyGrid.CurrentCell = surveyGrid.Rows[b].Cells[0];
            
             // Selection is cleared twice so that only row b ends up selected, both the cell and
             // the whole row, before the next move reads CurrentCell.
