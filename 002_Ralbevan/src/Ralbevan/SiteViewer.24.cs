@@ -429,7 +429,7 @@ namespace Ralbevan
                         }
                     }
                 }
-                System.Windows.Forms.Help.ShowHelp(this, Help, HelpNavigator.TopicId, "0000.htm");
+                System.Windows.Forms.Help.ShowHelp(this, Help, HelpNavigator.Topic, "0000.htm");
             }
             catch
             {
