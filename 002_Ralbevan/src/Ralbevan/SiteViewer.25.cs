@@ -47,19 +47,19 @@ namespace Ralbevan
         }
 
         /// <summary>
-        /// Opens the file picked in SortCombo from the survey's Logs folder and shows its path in
+        /// Opens the file picked in SortCombo from the survey folder and shows its path in
         /// the title bar. Nothing happens if the file is missing, including when the empty first
         /// entry is picked.
         /// </summary>
         private void OpenSelectedFile(object sender, EventArgs e)
         {
-            // currentSurveyPath already ends with a separator here, because other places append
-            // "Logs\\" directly. The path therefore contains a doubled backslash, which Windows
-            // file APIs accept.
-            if (File.Exists(currentSurveyPath + @"\Logs\" + SortCombo.Text))
+            // A backslash is added, as OnOpenSelectedVideoClick does for the same combo. Where
+            // currentSurveyPath already ends with a separator, the path contains a doubled
+            // backslash, which Windows file APIs accept.
+            if (File.Exists(currentSurveyPath + "\\" + SortCombo.Text))
             {
-                LoadImageFile(currentSurveyPath + @"\Logs\" + SortCombo.Text);
-                this.Text = baseTitle + currentSurveyPath + @"\Logs\" + SortCombo.Text;
+                LoadImageFile(currentSurveyPath + "\\" + SortCombo.Text);
+                this.Text = baseTitle + currentSurveyPath + "\\" + SortCombo.Text;
             }
         }
 
@@ -211,7 +211,7 @@ namespace Ralbevan
                         // Toggling include on a row that is not open puts the current cell back on
                         // the open survey's row. It also restores the scroll position, so the grid
                         // does not jump to the clicked row.
-                        if (SewerCount != e.RowIndex)
+                        if (SewerCount != e.RowIndex && SewerCount >= 0)
                         {
                             int iFirstdisplayedIndexMain = surveyGrid.FirstDisplayedCell.RowIndex;
                             surveyGrid.CurrentCell = surveyGrid[0, SewerCount];
@@ -391,8 +391,7 @@ namespace Ralbevan
                             }
                             int existIndex;
                             // If no survey matches GetSurveyPath, existIndex ends at
-                            // SurveyList.Count. The calls below would then index past the grid's
-                            // rows.
+                            // SurveyList.Count. The calls below are then skipped.
                             for (existIndex = 0; existIndex < SurveyList.Count; existIndex++)
                             {
                                 SiteViewer.SiteSurvey survey1 = SurveyList[existIndex];
@@ -402,11 +401,14 @@ namespace Ralbevan
                                 }
 
                             }
-                            OpenSurvey(existIndex);
-                            surveyGrid.CurrentCell = surveyGrid[0, existIndex];
-                            surveyGrid.FirstDisplayedScrollingRowIndex = existIndex;
-                            surveyGrid.ClearSelection();
-                            surveyGrid.Rows[existIndex].Selected = true;
+                            if (existIndex < SurveyList.Count)
+                            {
+                                OpenSurvey(existIndex);
+                                surveyGrid.CurrentCell = surveyGrid[0, existIndex];
+                                surveyGrid.FirstDisplayedScrollingRowIndex = existIndex;
+                                surveyGrid.ClearSelection();
+                                surveyGrid.Rows[existIndex].Selected = true;
+                            }
                             editButton.Enabled = true;
                         }
                         this.Invalidate();
