@@ -40,8 +40,12 @@ namespace Ralbevan
                 }
                 else
                 { 
-                    // Uses the first selected cell's row; with no selection SelectedCells[0]
-                    // throws. Column 1 holds the value passed to EditXML for that row.
+                    // Uses the first selected cell's row; with no selection nothing is
+                    // deleted. Column 1 holds the value passed to EditXML for that row.
+                    if (observationGrid.SelectedCells.Count == 0)
+                    {
+                        return;
+                    }
                     EditXML e2 = new EditXML(currentSurveyPath + xmlUtilities.xmlSiteDone, xmlUtilities.x_SITEID, xmlUtilities.surveyField[2], observationGrid.Rows[observationGrid.SelectedCells[0].RowIndex].Cells[1].Value.ToString(), observationGrid.RowCount, observationGrid.SelectedCells[0].RowIndex);
                     e2.ObservationDelete(observationGrid.SelectedCells[0].RowIndex);
                     // The grid is reloaded from the edited file after the delete so row indices
@@ -457,7 +461,7 @@ namespace Ralbevan
 
 
                     ConnectToSite();
-                    ApplyViewState(ViewStateValue);
+                    ApplyViewState(panel);
                     CatalogSource.currentPosition = LastPosition;
                     ApplySpeed();
                     UpdateProgressDisplay(CatalogSource.currentPosition);
