@@ -340,7 +340,7 @@ namespace Ralbevan
                         string surveyPath = SurveyList[e.RowIndex].Path;
                         if (surveyGrid.Rows.Count > 0)
                         {
-                            if (ResultGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString() == bool.TrueString)
+                            if (surveyGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString() == bool.TrueString)
                             {
                                 surveyGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = false;
                                 if (caldeRex.PitchProfileEnabled)
