@@ -139,8 +139,7 @@ namespace Ralbevan
                 PointF refTimeStampPoint = new PointF();
 
                 // currentList and chart.Series[0].Points are read with the same index, so both
-                // must have the same count and order. Point 0 seeds the min and max X used to
-                // close a stretch that is still open after the loop.
+                // must have the same count and order. Point 0 seeds the min and max X.
                 for (int i = 0; i < currentList.Count; i++)
                 {
                     if (i == 0)
@@ -203,8 +202,7 @@ namespace Ralbevan
                         else
                         {
                             // When not zoomed, the min and max X are only widened while a stretch
-                            // is open. They are used only if the stretch never meets a point
-                            // without video.
+                            // is open.
                             if (isDrawingRect)
                             {
                                 if (maxScrollPoint < chart.Series[0].Points[i].XValue)
@@ -274,13 +272,16 @@ namespace Ralbevan
                     }
                 }
 
-                // The last stretch reached the end of the data. Its ends come from the tracked min
-                // and max, so Y is the minimum and X is the maximum. In that case Y is not greater
-                // than X, and the bar is drawn in the lower row.
+                // The last stretch reached the end of the data. It keeps its start in X and ends
+                // at the last data point, clamped to the view edge when zoomed.
                 if (isDrawingRect)
                 {
-                    PointE.Y = (float)e.ChartGraphics.GetPositionFromAxis("ChartArea1", AxisName.X, minScrollPoint);
-                    PointE.X = (float)e.ChartGraphics.GetPositionFromAxis("ChartArea1", AxisName.X, maxScrollPoint);
+                    double lastX = chart.Series[0].Points[currentList.Count - 1].XValue;
+                    if (chart.ChartAreas["ChartArea1"].AxisX.ScaleView.IsZoomed && lastX > ScaleX)
+                    {
+                        lastX = ScaleX;
+                    }
+                    PointE.Y = (float)e.ChartGraphics.GetPositionFromAxis("ChartArea1", AxisName.X, lastX);
 
                     VList VmeX = new VList();
                     VmeX.Indexes = PointE;
