@@ -248,7 +248,7 @@ namespace Ralbevan
                                 bStart                          = true;
                         }
 
-                        if (pLine != string.Empty)
+                        if (pLine.Trim() != string.Empty)
                         {
                             if (bStart)
                             {
