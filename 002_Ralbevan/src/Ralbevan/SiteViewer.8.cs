@@ -94,15 +94,15 @@ namespace Ralbevan
                     // to MouseClickUp.
                     if (chart.Series[0].Name == PostCode)
                     {
-                        tempNode = configDocument.SelectSingleNode("MouseTracking");
+                        tempNode = configDocument.DocumentElement.SelectSingleNode("MouseTracking");
                     }
                     else if (chart.Series[0].Name == AddressLine)
                     {
-                        tempNode = configDocument.SelectSingleNode("MouseClickDown");
+                        tempNode = configDocument.DocumentElement.SelectSingleNode("MouseClickDown");
                     }
                     else
                     {
-                        tempNode = configDocument.SelectSingleNode("MouseClickUp");
+                        tempNode = configDocument.DocumentElement.SelectSingleNode("MouseClickUp");
                     }
 
                     XmlNode tempNode2 = tempNode.SelectSingleNode("CursorLocations");
