@@ -87,9 +87,9 @@ namespace Ralbevan
 				// An empty video path gives an empty VideoID. Otherwise VideoID takes the current
 				// counter value, which is the ID of the last Video added.
 				node3 = configDocument.CreateNode(XmlNodeType.Element, "VideoID", "");
-				if (Files[i].Video == string.Empty)
+				if (string.IsNullOrEmpty(Files[i].Video))
 				{
-					node3.InnerText = Files[i].Video;
+					node3.InnerText = string.Empty;
 				}
 				else
 				{
@@ -110,9 +110,9 @@ namespace Ralbevan
 				}
 				// Same rule as VideoID, using the photo counter.
 				node3 = configDocument.CreateNode(XmlNodeType.Element, "PhotoID", "");
-				if (Files[i].Photo == string.Empty)
+				if (string.IsNullOrEmpty(Files[i].Photo))
 				{
-					node3.InnerText = Files[i].Photo;
+					node3.InnerText = string.Empty;
 				}
 				else
 				{
