@@ -562,8 +562,8 @@ namespace Ralbevan
         }
         /// <summary>
         /// Asks for a file name until it is one of the fixed language page names, then writes the
-        /// page. Returns false only if the dialog is cancelled; callers use that to abort their own
-        /// action.
+        /// page. Returns false if the dialog is cancelled or the write fails; callers use that to
+        /// abort their own action.
         /// </summary>
         private bool SaveTextPageFile()
         {
@@ -691,10 +691,10 @@ namespace Ralbevan
                         }//try
                         catch (Exception ex)
                         {
-                            // A write error is shown and logged, but the loop still ends and the
-                            // method returns true.
+                            // A write error is shown and logged, and the method returns false.
                             DialogResult dr = MessageBox.Show(ex.ToString());
                             mBase.AppendToExceptionFile(ex);
+                            return false;
                         }
                     }
                 }
@@ -815,6 +815,7 @@ namespace Ralbevan
                 // This may change the radio buttons, and a change rebuilds and clears the grid. It
                 // must run before the file bytes are written into the buffer.
                 SetTextGridManagerTextSize(loadTextFileDialog.FileName);
+                FillTextLookUpArray();
                 mBase.TextpageFileFolder = Path.GetDirectoryName(loadTextFileDialog.FileName);
                 messageStringManager.SaveSettings();
                 byte[] file = FileToArray(loadTextFileDialog.FileName);
