@@ -98,6 +98,9 @@ namespace Ralbevan
                 }
             }
 
+            if (destinationData.Count != importData.Count)
+                contentsIdentical = false;
+
             // Show filenames
             importFileLabel.Text = ImportFilename;
             destinationFileLabel.Text = DestinationFilename;
