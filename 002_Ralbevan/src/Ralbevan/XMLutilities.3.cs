@@ -569,6 +569,7 @@ namespace Ralbevan
             XMLwriter.Indentation = 4;
 
             XMLwriter.WriteStartDocument();
+            XMLwriter.WriteStartElement("RapidFireMessage");
             XMLwriter.WriteStartElement("SETTINGS");
             foreach (XmlNode node in OutList)
             {
@@ -576,6 +577,7 @@ namespace Ralbevan
                 // structure of each setting are not carried over.
                 XMLwriter.WriteElementString(node.Name, node.InnerText);
             }
+            XMLwriter.WriteEndElement();
             XMLwriter.WriteEndElement();
             XMLwriter.Close();
         }
