@@ -16,8 +16,6 @@ namespace Ralbevan
             // With no resolver, DTDs and external entities named in the file are not fetched while
             // loading.
             xmldoc.XmlResolver = null;
-            xmldoc.Load(FileName);
-            XmlElement root = xmldoc.DocumentElement;
             bool Sitebool = false;
             bool Jobbool = false;
 
@@ -33,6 +31,8 @@ namespace Ralbevan
 
             try
             {
+                xmldoc.Load(FileName);
+                XmlElement root = xmldoc.DocumentElement;
                 // Each child of the root that is not named "Job" is read as one job. Its children
                 // named "Site" become sites and all its other children become client fields.
                 foreach (XmlNode TopNode in root.ChildNodes)
@@ -78,6 +78,9 @@ namespace Ralbevan
                                     }
                                 }
                                 theJob.SiteList.Add(aSite);
+                                aSite = new JobSite();
+                                aSite.Site = new List<RDXMLElement>();
+                                aSite.SurveyList = new List<JobSurvey>();
                                 Sitebool = false;
                             }
                             else//Client
