@@ -313,10 +313,9 @@ namespace Ralbevan
                 return (true);
             }
 
-            // Both files are opened with FileMode.Open and default access, which asks for
-            // read-write access.
-            FileStream MyFileStream1 = new FileStream(file1, System.IO.FileMode.Open);
-            FileStream MyFileStream2 = new FileStream(file2, System.IO.FileMode.Open);
+            // Both files are opened with FileMode.Open and read-only access.
+            FileStream MyFileStream1 = new FileStream(file1, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+            FileStream MyFileStream2 = new FileStream(file2, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 
             if (MyFileStream1.Length != MyFileStream2.Length)
             {
@@ -572,8 +571,10 @@ namespace Ralbevan
                     {
                         if (reader.Name == Section)
                         {
-                            while (reader.Read())
+                            bool bAdvanced = false;
+                            while (bAdvanced || reader.Read())
                             {
+                                bAdvanced = false;
                                 if (reader.Name == Section)
                                 {
                                     break;
@@ -598,8 +599,9 @@ namespace Ralbevan
                                             ele.Maxlen = reader.GetAttribute("Maxlen").ToString();
                                             ele.Description = reader.GetAttribute("Description").ToString();
                                             // ReadElementString moves the reader past the element,
-                                            // so the next Read continues after it.
+                                            // so the loop handles the node it lands on without another Read.
                                             ele.Value = reader.ReadElementString();
+                                            bAdvanced = true;
                                         }
 
                                         Info.Add(ele);
