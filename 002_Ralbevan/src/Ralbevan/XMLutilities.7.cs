@@ -346,13 +346,24 @@ namespace Ralbevan
                 // Normaise properties.xml checking the encoding method is correct
                 string[] allLines = File.ReadAllLines(filename, Encoding.GetEncoding(1252)); // ANSI
 
-                // Only line 0 is checked and replaced, so a file whose first line holds anything
-                // besides this header loses that line; an empty file makes allLines[0] throw,
-                // which the catch below swallows.
+                // Only line 0 is checked: an existing declaration there is replaced and anything
+                // after it kept, otherwise the header is inserted above; an empty file makes
+                // allLines[0] throw, which the catch below swallows.
                 if (allLines[0].IndexOf("<?xml version=\"1.0\" encoding=\"Windows-1252\"?>") < 0)
                 {
                     // Ensure document headinf is correct
-                    allLines[0] = "<?xml version=\"1.0\" encoding=\"Windows-1252\"?>";
+                    string header = "<?xml version=\"1.0\" encoding=\"Windows-1252\"?>";
+                    if (allLines[0].TrimStart().StartsWith("<?xml"))
+                    {
+                        int end = allLines[0].IndexOf("?>");
+                        allLines[0] = header + (end < 0 ? "" : allLines[0].Substring(end + 2));
+                    }
+                    else
+                    {
+                        List<string> lines = new List<string>(allLines);
+                        lines.Insert(0, header);
+                        allLines = lines.ToArray();
+                    }
                     // The file is rewritten only when the header is absent, so repeat scans leave
                     // an already normalised file untouched.
                     File.WriteAllLines(filename, allLines, Encoding.GetEncoding(1252)); // ANSI
