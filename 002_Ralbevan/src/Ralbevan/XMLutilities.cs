@@ -64,7 +64,7 @@ namespace Ralbevan
                                     if (textReader.HasAttributes)
                                         Value = textReader.GetAttribute(Attribute).ToString();
                                     else
-                                        Value = textReader.ToString();
+                                        Value = textReader.ReadElementString();
 
                                     textReader.Close();
                                     return Value;
