@@ -30,7 +30,7 @@ namespace RubberbandCircle
         private static extern IntPtr GetStockObject(int fnObject);
 
         private PenStyles m_penStyle;
-        private int m_color = 0;
+        private int m_color = RGB(255, 255, 255);
         private int m_OldROP = 5;
         private int m_ROP = 7; //R2_XOR
 
