@@ -320,19 +320,19 @@ namespace Support
                     for (; line.IndexOf("\'") >= 0; line = line.Replace("\'", ""))
                     { }
 
-                    matcher.Parts = line.Split('\t');
+                    matcher.Parts = line.Replace("\"", "").Split('\t');
 
                     // The lookup list is rebuilt for every line of the file.
                     Ralbevan.Sewer sewer = new Ralbevan.Sewer("INIfile");
                     System.Collections.Generic.List<Ralbevan.Sewer.SewerCode> sewerCodes = sewer.SewerCodes;
 
-                    // Matching uses the second tab field while double quotes are still in the
+                    // Matching uses the second tab field with double quotes removed from the
                     // line. The default value's null Code means no match.
                     Ralbevan.Sewer.SewerCode existingCode = sewerCodes.Find(matcher.MatchesDefinition);
 
                     if (existingCode.Code == null)
                     {
-                        // Double quotes are removed only for codes that are not already known.
+                        // A new code is built from the line with double quotes removed.
                         line = line.Replace("\"", "");
 
                         matcher.Parts = line.Split('\t');
