@@ -49,7 +49,7 @@ namespace Support
                 Dip1D = Dip1D * 0.3048;
                 // Rounded to four decimals before the parse below, so feet values compare at that
                 // precision.
-                Northing1 = Dip1D.ToString("0.0000");
+                Northing1 = Dip1D.ToString("0.0000", CultureInfo.InvariantCulture);
             }
             else if (ZgNom_Northing1.InnerText == string.Empty)
             {
@@ -70,7 +70,7 @@ namespace Support
                 Northing2 = Northing2.Trim();
                 Dip2D = System.Convert.ToDouble(Northing2, CultureInfo.InvariantCulture);
                 Dip2D = Dip2D * 0.3048;
-                Northing2 = Dip2D.ToString("0.0000");
+                Northing2 = Dip2D.ToString("0.0000", CultureInfo.InvariantCulture);
             }
             else if (ZgNom_Northing2.InnerText == string.Empty)
             {
