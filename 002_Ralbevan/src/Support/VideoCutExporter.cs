@@ -64,9 +64,9 @@ namespace Support
 		public bool ExportClipList(ArrayList clips, string targetFile)
 		{
 			StringBuilder sb = new StringBuilder(255);
-			if (!Directory.Exists(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\"))
+			if (!Directory.Exists(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp\\"))
 			{
-				DirectoryInfo di = Directory.CreateDirectory(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\");
+				DirectoryInfo di = Directory.CreateDirectory(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp\\");
 			}
 			GetShortPathName(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp", sb, sb.Capacity);
 			tempFolder = sb.ToString();
@@ -172,9 +172,9 @@ namespace Support
         public bool ExportCuts(System.Collections.Generic.List<Ralbevan.VideoEditor.CutType> cuts, string sourceFile)
 		{
 			StringBuilder sb = new StringBuilder(255);
-			if (!Directory.Exists(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\"))
+			if (!Directory.Exists(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp\\"))
 			{
-				Directory.CreateDirectory(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\");
+				Directory.CreateDirectory(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp\\");
 			}
 			GetShortPathName(caldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\Temp", sb, sb.Capacity);
 			tempFolder = sb.ToString();
