@@ -407,7 +407,10 @@ namespace MelvoLin.LanguageData
                     if (String.Compare(row[0].ToString(), szName, true) == 0)
                     {
                         // return the text from the row.
-                        szRetVal = row[nColumnIndex].ToString();
+                        if (!row.IsNull(nColumnIndex))
+                        {
+                            szRetVal = row[nColumnIndex].ToString();
+                        }
                         bRowIndexFound = true;
                         break;
                     }
