@@ -38,7 +38,8 @@ namespace MelvoLin.WebServiceInterface
         static bool mbDisposed = false;
         public void Dispose() 
         {
-            mWebService.Dispose();
+            if (mWebService != null)
+                mWebService.Dispose();
             mWebService = null;
             mInstance = null;
             mbDisposed = true;
