@@ -45,8 +45,8 @@ namespace Ralbevan
         [StructLayout(LayoutKind.Sequential)]
         public struct PROCESS_INFORMATION
         {
-            public Int32 hProcess;
-            public Int32 hThread;
+            public IntPtr hProcess;
+            public IntPtr hThread;
             public Int32 dwProcessId;
             public Int32 dwThreadId;
         }
@@ -56,7 +56,7 @@ namespace Ralbevan
         /// WaitForSingleObject accepts INFINITE to block with no timeout.
         /// </summary>
         [DllImport("kernel32.dll", SetLastError=true)]
-        private static extern int WaitForSingleObject(int hHandle, int
+        private static extern int WaitForSingleObject(IntPtr hHandle, int
             dwMilliseconds);
         [DllImport("kernel32.dll", SetLastError=true)]
         private static extern bool CreateProcess(string lpApplicationName,
