@@ -25,7 +25,7 @@ namespace Support
         private string sourceName;
 
         [DllImport("kernel32.dll", EntryPoint = "WaitForSingleObject", SetLastError = true)]
-        private static extern int WaitForSingleObject(int handle, int milliseconds);
+        private static extern int WaitForSingleObject(IntPtr handle, int milliseconds);
 
         [DllImport("kernel32.dll", EntryPoint = "CreateProcess")]
         private static extern bool CreateProcess(string applicationName, string commandLine, IntPtr processAttributes, IntPtr threadAttributes, bool inheritHandles, uint creationFlags, IntPtr environment, string currentDirectory, ref ProcessStartupOptions startupInfo, out ProcessHandles processInformation);
@@ -482,8 +482,8 @@ namespace Support
 		/// </summary>
 		public struct ProcessHandles
 		{
-			public int ProcessHandle;
-			public int ThreadHandle;
+			public IntPtr ProcessHandle;
+			public IntPtr ThreadHandle;
 			public int ProcessId;
 			public int ThreadId;
 		}
