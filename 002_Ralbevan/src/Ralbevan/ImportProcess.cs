@@ -192,10 +192,10 @@ namespace Ralbevan
         /// </summary>
         public void Run()
         {
-            DriveInfo dInfo = new DriveInfo(sourcePath);
+            DriveInfo dInfo = sourcePath.StartsWith(@"\\") ? null : new DriveInfo(sourcePath);
             // The files below TM-Data are only taken from removable drives, and each one
             // overwrites the copy in BaseFolder.
-            if (dInfo.DriveType == DriveType.Removable)
+            if (dInfo != null && dInfo.DriveType == DriveType.Removable)
             {
                 // Get the Bluetooth PIN
                 if (System.IO.File.Exists(dInfo.RootDirectory.ToString() + @"TM-Data\BTPIN.txt"))
