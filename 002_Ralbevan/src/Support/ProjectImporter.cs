@@ -422,8 +422,8 @@ namespace Support
         /// </summary>
         public void RunImport()
         {
-            DriveInfo drive = new DriveInfo(sourcePath);
-            if (drive.DriveType == DriveType.Removable)
+            DriveInfo drive = sourcePath.StartsWith(@"\\") ? null : new DriveInfo(sourcePath);
+            if (drive != null && drive.DriveType == DriveType.Removable)
             {
                 LoadDefectCodes(drive.RootDirectory.ToString());
             }
