@@ -1295,8 +1295,8 @@ namespace Ralbevan
                 LBX_Folders.SelectedItems.Clear();
                 // The drive is taken from the root of the source path. Clearing the source is
                 // offered only for removable drives, and the No button is the default.
-                DriveInfo diDrive = new DriveInfo(Directory.GetDirectoryRoot(strFolderPath));
-                if (diDrive.DriveType == DriveType.Removable)
+                DriveInfo diDrive = strFolderPath.StartsWith(@"\\") ? null : new DriveInfo(Directory.GetDirectoryRoot(strFolderPath));
+                if (diDrive != null && diDrive.DriveType == DriveType.Removable)
                 {
                     string strMessage = string.Format(EmbeddedStrings.ReadPackedString(39732), strRemovableDriveText, strFolderPath);
                     if (MessageBox.Show(strMessage, strRemovableDriveCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
