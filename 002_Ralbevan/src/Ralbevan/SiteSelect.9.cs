@@ -380,9 +380,9 @@ namespace Ralbevan
                     else
                     {
                         DIfbd = new DirectoryInfo(fbd.SelectedPath);
-                        DriveInfo di = new DriveInfo(DIfbd.Root.ToString());
+                        DriveInfo di = fbd.SelectedPath.StartsWith(@"\\") ? null : new DriveInfo(DIfbd.Root.ToString());
                         //
-                        if (di.DriveType == DriveType.Removable)
+                        if (di != null && di.DriveType == DriveType.Removable)
                         {
                             xmlUtilities.delDirFile(fbd.SelectedPath, @"Users.xml");
                         }
