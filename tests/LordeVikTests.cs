@@ -177,7 +177,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AccountDetailsSaveIsRefusedByTheServiceThenKeptAndShown()
+        public void AccountDetailsSaveIsRefusedByTheServiceAndNothingIsKept()
         {
             MakeLanguages("English");
             FSMRegistry.Instance.SetUsername("");
@@ -185,20 +185,26 @@ namespace Tests
             try
             {
                 Messages(() => { form.Show(); Application.DoEvents(); });
+                string shownName = Field<Label>(form, "mRealNameValueLabel").Text;
+                bool stayedOpen = false;
                 List<string> messages = Messages(() => Field<ToolStripButton>(form, "mEditToolStripButton").PerformClick(), f =>
                 {
                     if (!(f is LordeVik.UserDetailsForm.UserDetailsForm)) return false;
                     Fill(f, "mUsernameRichTextBox", "Someone@Example.com", "mPasswordTextBox", "abc123", "mConfirmPasswordTextBox", "abc123",
                         "mRealNameRichTextBox", "Ann Example", "mCompanyRichTextBox", "Example Ltd", "mAddressLine1RichTextBox", "1 High Street",
                         "mPostCodeRichTextBox", "AB1 2CD", "mCountyRichTextBox", "Kent", "mCountryRichTextBox", "UK");
-                    f.BeginInvoke(new Action(() => Field<Button>(f, "mRegisterButton").PerformClick()));
+                    f.BeginInvoke(new Action(() =>
+                    {
+                        Field<Button>(f, "mRegisterButton").PerformClick();
+                        stayedOpen = f.Visible;
+                        Field<Button>(f, "mExitButton").PerformClick();
+                    }));
                     return true;
                 });
                 Assert.Equal(new[] { "Unable to communicate with FS Manager Web Service" }, messages);
-                Assert.Empty(Application.OpenForms.OfType<LordeVik.UserDetailsForm.UserDetailsForm>());
-                Assert.Equal("someone@example.com", RegistryValue(@"FSM\User\Username"));
-                Assert.Equal("Ann Example", Field<Label>(form, "mRealNameValueLabel").Text);
-                Assert.Equal("1 High Street\nKent\nUK\nAB1 2CD", Field<Label>(form, "mAddressValueLabel").Text.Replace(Environment.NewLine, "\n"));
+                Assert.True(stayedOpen);
+                Assert.Equal("", RegistryValue(@"FSM\User\Username"));
+                Assert.Equal(shownName, Field<Label>(form, "mRealNameValueLabel").Text);
             }
             finally
             {
