@@ -112,6 +112,34 @@ namespace Tests
         }
 
         [Fact]
+        public void APageOpenedOverALongerOneSavesOnlyItsOwnText()
+        {
+            CaldeRex.Instance.MyDocumentsFolder = Ui.MyDocuments;
+            CaldeRex.Instance.TextPageFontLarge = false;
+            CaldeRex.Instance.TextPageFontModeNormal = false;
+            string first = Path.Combine(Ui.NewFolder(), "english1.txt"), second = Path.Combine(Ui.NewFolder(), "english1.txt");
+            string saved = Path.Combine(Ui.NewFolder(), "english1.txt");
+            File.WriteAllBytes(first, new byte[] { 65, 66, 67, 68, 10 });
+            File.WriteAllBytes(second, new byte[] { 88, 89, 10 });
+            var form = new TextPage();
+            form.Show();
+            try
+            {
+                foreach (string page in new[] { first, second })
+                {
+                    Ui.Answer(f => AnswerFile(f, page) || f != form && f.Controls.OfType<Button>().Any() && Press(f, DialogResult.OK),
+                        () => ((Button)Field(form, "buttonCancel")).PerformClick());
+                }
+                Ui.Answer(f => AnswerFile(f, saved), () => ((Button)Field(form, "buttonOk")).PerformClick());
+                Assert.Equal(new byte[] { 88, 89, 10 }, File.ReadAllBytes(saved).Take(3));
+            }
+            finally
+            {
+                form.Dispose();
+            }
+        }
+
+        [Fact]
         public void APageLongerAndWiderThanTheSmallGridOpensInTheLargeBoldGrid()
         {
             CaldeRex.Instance.MyDocumentsFolder = Ui.MyDocuments;
