@@ -173,6 +173,20 @@ namespace Tests
             import.Dispose();
         }
 
+        [Fact]
+        public void CompareCountsAnEntryOnlyTheDestinationHoldsAsADifference()
+        {
+            string root = Setup();
+            string import = Path.Combine(root, "import.info"), destination = Path.Combine(root, "destination.info");
+            Info(import, "Acme", "Leeds");
+            Info(destination, "Acme", "Leeds");
+            File.WriteAllText(destination, File.ReadAllText(destination).Replace("</RDFormData>",
+                "<fitvxStreet Type=\"Text\" Maxlen=\"40\">High Street</fitvxStreet></RDFormData>"));
+            var compare = new XMLCompare(import, destination);
+            Assert.False(compare.ContentsIdentical);
+            compare.Dispose();
+        }
+
         static bool Click(Form form, string text)
         {
             form.BeginInvoke(new Action(() => Ui.All(form).OfType<Button>().First(b => b.Text == text).PerformClick()));
