@@ -231,7 +231,7 @@ namespace Tests
             dialogs.Reverse();
             dialogs.ForEach(dialog => dialog.Dispose());
 
-            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Invalid Code Value: 'c i'" }, messages);
+            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Invalid Code Value: 'C I'" }, messages);
             var saved = new XmlDocument();
             saved.Load(Path.Combine(Settings.SewerTemplateFolder, "DefectCodes.xml"));
             Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" },
