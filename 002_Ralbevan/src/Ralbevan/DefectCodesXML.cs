@@ -1796,7 +1796,7 @@ namespace Ralbevan
 								invalidCode = true;
 								return DialogResult.Cancel;
 							}
-
+							continue;
 						}
 						if (!myCaldeRex.IsAlphaNumericUnderscore(textBoxCode.Text))
 						{
