@@ -560,18 +560,23 @@ private void EditSelectedRow(object sender, EventArgs e)
             textBoxCode.Text = textBoxCode.Text.ToUpper();
             while (!done)
             {
+                textBoxCode.Text = textBoxCode.Text.ToUpper();
                 if (textBoxCode.Text != def.Code || textBoxCode.Text == string.Empty)
                 {
                     textBoxCode.Text = textBoxCode.Text.Trim();
-                    if (defectList.FindIndex(d => d.Code == textBoxCode.Text) >= 0)
+                    if (defectList.FindIndex(d => d.Code != def.Code && string.Equals(d.Code, textBoxCode.Text, StringComparison.OrdinalIgnoreCase)) >= 0)
                     {
                         MessageBox.Show("Code '" + textBoxCode.Text + "' already exists. " + codeSetLabel, errorTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         dialogResult = form.ShowDialog();
                         done = dialogResult == DialogResult.Cancel;
                         continue;
                     }
-                    if (textBoxCode.Text == string.Empty && form.ShowDialog() == DialogResult.Cancel)
-                        return DialogResult.Cancel;
+                    if (textBoxCode.Text == string.Empty)
+                    {
+                        if (form.ShowDialog() == DialogResult.Cancel)
+                            return DialogResult.Cancel;
+                        continue;
+                    }
                     if (!caldeRex.IsAlphaNumericUnderscore(textBoxCode.Text))
                     {
                         MessageBox.Show(string.Format("{0}: '{1}'", errorMessage, textBoxCode.Text));
@@ -627,8 +632,12 @@ private void EditSelectedRow(object sender, EventArgs e)
                         done = dialogResult == DialogResult.Cancel;
                         continue;
                     }
-                    if (textBoxCode.Text == string.Empty && form.ShowDialog() == DialogResult.Cancel)
-                        return DialogResult.Cancel;
+                    if (textBoxCode.Text == string.Empty)
+                    {
+                        if (form.ShowDialog() == DialogResult.Cancel)
+                            return DialogResult.Cancel;
+                        continue;
+                    }
                     if (!caldeRex.IsAlphaNumericUnderscore(textBoxCode.Text))
                     {
                         MessageBox.Show(string.Format("{0}: '{1}'", errorMessage, textBoxCode.Text));
