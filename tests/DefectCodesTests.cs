@@ -237,6 +237,51 @@ namespace Tests
             Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" },
                 saved.SelectNodes("/PACP/Material/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText));
         }
+        [Fact]
+        public void ACodeTypedAgainAfterAnEmptyOrTakenOneIsCheckedAsTheFirst()
+        {
+            InstallCodeSet();
+            var messages = new List<string>();
+            var entries = new Queue<string>(new[] { "", "co", "vc", "ci" });
+            var dialogs = new List<Form>();
+            Ui.Answer(form =>
+            {
+                if (Message(form, messages)) return true;
+                dialogs.Add(form);
+                if (form is DefectCodesXML)
+                {
+                    Later(form, () =>
+                    {
+                        Get<RadioButton>(form, "BD").Checked = true;
+                        Get<Button>(form, "add").PerformClick();
+                        Get<Button>(form, "OK").PerformClick();
+                    });
+                    return true;
+                }
+                EventHandler enter = (s, e) =>
+                {
+                    if (!form.Visible) return;
+                    Later(form, () =>
+                    {
+                        List<TextBox> boxes = Ui.All(form).OfType<TextBox>().OrderBy(b => b.Top).ToList();
+                        boxes[0].Text = entries.Dequeue();
+                        boxes[1].Text = "Cast iron";
+                        Ui.Press(form, DialogResult.OK);
+                    });
+                };
+                form.VisibleChanged += enter;
+                enter(form, EventArgs.Empty);
+                return true;
+            }, () => new DefectCodesXML().ShowDialog());
+            dialogs.Reverse();
+            dialogs.ForEach(dialog => dialog.Dispose());
+
+            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Code 'VC' already exists. Please enter a different code." }, messages);
+            var saved = new XmlDocument();
+            saved.Load(Path.Combine(Settings.SewerTemplateFolder, "DefectCodes.xml"));
+            Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" },
+                saved.SelectNodes("/PACP/Material/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText));
+        }
 
         /// <summary>
         /// A survey folder as the observation dialog reads it: the code lists (code.xml), the form
