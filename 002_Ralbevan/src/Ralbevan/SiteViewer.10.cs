@@ -45,11 +45,11 @@ namespace Ralbevan
                                 XmlNode appendedNode = ourNewGraph.AppendChild(newGraphNode);
                                 XmlNode newGraphNode2 = this.configDocument.CreateNode(XmlNodeType.Element, EmbeddedStrings.ReadPackedString(53269), "");
                                 // Only the text after the first colon of the combo entry is
-                                // stored, so the entry must contain a colon or indexing [1]
-                                // throws. For example, "Option:7" stores "7". Loading prepends a
-                                // fixed prefix to rebuild the combo text.
+                                // stored; an entry without a colon stores empty text. For
+                                // example, "Option:7" stores "7". Loading prepends a fixed prefix
+                                // to rebuild the combo text.
                                 string[] strArray = this.OptionsCombo.Text.Split(new char[] { ':' });
-                                newGraphNode2.InnerText = strArray[1];
+                                newGraphNode2.InnerText = strArray.Length > 1 ? strArray[1] : string.Empty;
                                 ourNewGraph.AppendChild(newGraphNode2);
                                 XmlNode newGraphNode3 = this.configDocument.CreateNode(XmlNodeType.Element, EmbeddedStrings.ReadPackedString(53282), "");
                                 bool bIsViewable = this.OptionOneCheck.Checked && this.AnnotateModeBox.Checked;
@@ -197,10 +197,10 @@ namespace Ralbevan
 
                                                 //view mode
                                                 singleNode.SelectSingleNode(EmbeddedStrings.ReadPackedString(52494)).InnerText = Convert.ToString(ViewMode);
-                                                // Like the add path, this needs a colon in the combo
-                                                // text.
+                                                // Like the add path, combo text without a colon
+                                                // stores empty text.
                                                 string[] parts = OptionsCombo.Text.Split(new char[] { ':' });
-                                                singleNode.SelectSingleNode(EmbeddedStrings.ReadPackedString(53269)).InnerText = parts[1];
+                                                singleNode.SelectSingleNode(EmbeddedStrings.ReadPackedString(53269)).InnerText = parts.Length > 1 ? parts[1] : string.Empty;
                                                 bool bIsViewable = this.OptionOneCheck.Checked && this.AnnotateModeBox.Checked;
                                                 singleNode.SelectSingleNode(EmbeddedStrings.ReadPackedString(53282)).InnerText = Convert.ToString(bIsViewable);
 
