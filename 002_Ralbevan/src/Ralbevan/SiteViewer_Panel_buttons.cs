@@ -52,9 +52,9 @@ namespace Ralbevan
 
                                 XmlNode rntype = configDocument.CreateNode(XmlNodeType.Element, Strings.type, "");
                                 // Keeps the part after the first colon of the combo text; text
-                                // without a colon makes index 1 throw IndexOutOfRangeException.
+                                // without a colon keeps empty text.
                                 string[] fsType = OptionsCombo.Text.Split(new char[] { ':' });
-                                rntype.InnerText = fsType[1];
+                                rntype.InnerText = fsType.Length > 1 ? fsType[1] : string.Empty;
                                 XmlNode ritype = rreNew.AppendChild(rntype);
 
                                 XmlNode rnstore = configDocument.CreateNode(XmlNodeType.Element, Strings.store, "");
@@ -201,7 +201,7 @@ namespace Ralbevan
                                                 // set. Fields already updated stay changed.
                                                 rzzXML.SelectSingleNode(Strings.compType).InnerText = ViewMode.ToString();
                                                 string[] fsType = OptionsCombo.Text.Split(new char[] { ':' });
-                                                rzzXML.SelectSingleNode(Strings.type).InnerText = fsType[1];
+                                                rzzXML.SelectSingleNode(Strings.type).InnerText = fsType.Length > 1 ? fsType[1] : string.Empty;
                                                 bool fstore = (OptionOneCheck.Checked && AnnotateModeBox.Checked);
                                                 rzzXML.SelectSingleNode(Strings.store).InnerText = fstore.ToString();
 
