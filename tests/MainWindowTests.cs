@@ -49,6 +49,39 @@ namespace Tests
             viewer.Dispose();
         }
 
+        static SiteViewer NewViewer()
+        {
+            SiteViewer viewer = null;
+            Ui.Answer(f =>
+            {
+                f.Close();
+                return true;
+            }, () => viewer = new SiteViewer(Ui.NewFolder(), new List<SiteViewer.SiteSurvey>()));
+            // The settings that the viewer's start-up hands it.
+            typeof(SiteViewer).GetField("caldeRex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(viewer, CaldeRex.Instance);
+            return viewer;
+        }
+
+        static object Call(object target, string name, params object[] args)
+        {
+            return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        /// <summary>
+        /// A survey file whose last line holds only blanks still loads its readings.
+        /// </summary>
+        [Fact]
+        public void SurveyFileEndingInABlankLineLoads()
+        {
+            string file = Path.Combine(Ui.NewFolder(), "site.txt");
+            File.WriteAllText(file, "m\t%\n0\t1\n1.5\t2\n \t \n");
+            SiteViewer viewer = NewViewer();
+            object[] args = { file, null };
+            Assert.True((bool)Call(viewer, "LoadProfiles", args));
+            Assert.Equal(2, ((List<Profile>)args[1]).Count);
+            viewer.Dispose();
+        }
+
         /// <summary>
         /// R1: the program started with no file opens its main window, SiteViewer, whose start-up
         /// runs to the first-run branch (the blank store makes every start a first run): the
