@@ -83,6 +83,28 @@ namespace Tests
         }
 
         /// <summary>
+        /// A reading with a photo but no video time (so no video) gets an empty VideoID in the
+        /// profile XML, not the ID of the video before it.
+        /// </summary>
+        [Fact]
+        public void ReadingWithoutVideoGetsNoVideoId()
+        {
+            string file = Path.Combine(Ui.NewFolder(), "site.xml");
+            SiteViewer viewer = NewViewer();
+            var points = new List<GraphParameter> { new GraphParameter(), new GraphParameter() };
+            var rows = new List<Profile>
+            {
+                new Profile { Video = "survey.mpg", Photo = string.Empty, Timestamp = "1" },
+                new Profile { Photo = "pipe.jpg" }
+            };
+            Call(viewer, "SaveGraphXml", points, rows, file);
+            var document = new System.Xml.XmlDocument();
+            document.Load(file);
+            Assert.Equal(new[] { "1", "" }, document.SelectNodes("//ItemData/VideoID").Cast<System.Xml.XmlNode>().Select(n => n.InnerText));
+            viewer.Dispose();
+        }
+
+        /// <summary>
         /// R1: the program started with no file opens its main window, SiteViewer, whose start-up
         /// runs to the first-run branch (the blank store makes every start a first run): the
         /// Language dialog (its flag clicked), the splash, then the copy of the language's
