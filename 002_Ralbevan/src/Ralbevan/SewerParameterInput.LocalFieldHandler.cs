@@ -77,10 +77,9 @@ namespace Ralbevan {
       this.LoadDefinitions();
       this.comboBoxes = new ComboBoxArray((System.Windows.Forms.Form)this);
       this.Invalidate();
-      if (this.currentCode != "")
+      // A code that names no entry in sewerCodes2 has no rules, so no parameter controls are built.
+      if (this.currentCode != "" && this.sewerCodes2.Exists(p => p.Code == this.currentCode))
       {
-        // Find returns null when no code has this name, and the Rule1 access on the next line then
-        // throws. currentCode must therefore name an existing entry in sewerCodes2.
         this.selectedCode = this.sewerCodes2.Find(p => p.Code == this.currentCode);
 
         this.ApplyRuleVisibility(selectedCode.Rule1);
