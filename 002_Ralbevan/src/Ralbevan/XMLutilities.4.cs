@@ -657,10 +657,11 @@ namespace Ralbevan
                       if (disposable != null)
                         disposable.Dispose();
                     }
-                    // The same jobSite object is added once per sites_List child, so several
-                    // sites_List elements under one job share one instance that holds the last
-                    // one's data.
+                    // Each sites_List child is added as its own jobSite; the next one starts
+                    // from a new instance.
                     job.SiteList.Add(jobSite);
+                    jobSite = new MakeSchedule.JobSite();
+                    jobSite.SurveyList = new List<MakeSchedule.JobSurvey>();
                   }
                 }
               }
