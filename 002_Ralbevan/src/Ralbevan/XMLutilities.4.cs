@@ -523,8 +523,6 @@ namespace Ralbevan
       xmlUtilities.GetFileDataInfo(path1 + "\\site_XML_Names.txt", ref RDXMLElements2);
       XmlDocument xmlDocument = new XmlDocument();
       xmlDocument.XmlResolver = null;
-      xmlDocument.Load(FileName);
-      XmlElement documentElement = xmlDocument.DocumentElement;
       bool flag = false;
       MakeSchedule.Job job = new MakeSchedule.Job();
       RDXMLElements1 = new List<XMLutilities.RDXMLElement>();
@@ -536,6 +534,8 @@ namespace Ralbevan
       jobSite.SurveyList = new List<MakeSchedule.JobSurvey>();
       try
       {
+        xmlDocument.Load(FileName);
+        XmlElement documentElement = xmlDocument.DocumentElement;
         IEnumerator enumerator1 = documentElement.ChildNodes.GetEnumerator();
         try
         {
