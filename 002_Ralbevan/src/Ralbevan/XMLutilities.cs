@@ -183,8 +183,10 @@ namespace Ralbevan
                     {
                         if (textReader.Name == section)
                         {
-                            while (textReader.Read())
+                            bool bAdvanced = false;
+                            while (bAdvanced || textReader.Read())
                             {
+                                bAdvanced = false;
                                 if (textReader.Name == section)
                                     break;
 
@@ -198,11 +200,10 @@ namespace Ralbevan
                                         element.Type = textReader.GetAttribute("Type").ToString();
                                         element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
                                         // ReadElementString leaves the reader on the node after
-                                        // the end tag, and the loop's Read then moves one node
-                                        // further. Files from WriteFile are indented, so the node
-                                        // skipped this way is the whitespace between two field
-                                        // elements.
+                                        // the end tag, so the loop handles that node without
+                                        // another Read.
                                         element.Value = textReader.ReadElementString();
+                                        bAdvanced = true;
                                     }
 
                                     Info.Add(element);
@@ -244,8 +245,10 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            while (textReader.Read())
+                            bool bAdvanced = false;
+                            while (bAdvanced || textReader.Read())
                             {
+                                bAdvanced = false;
                                 // The end tag of the section has the same name as its start tag,
                                 // so a name match here means the section has closed.
                                 if (textReader.Name == Section)
@@ -265,6 +268,7 @@ namespace Ralbevan
                                         element.Type = textReader.GetAttribute("Type").ToString();
                                         element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
                                         element.Value = textReader.ReadElementString();
+                                        bAdvanced = true;
                                     }
 
                                     // An element with no attributes is still added, with only its
@@ -308,8 +312,10 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            while (textReader.Read())
+                            bool bAdvanced = false;
+                            while (bAdvanced || textReader.Read())
                             {
+                                bAdvanced = false;
                                 if (textReader.Name == Section)
                                     break;
 
@@ -329,6 +335,7 @@ namespace Ralbevan
                                             element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
                                             element.OptID = textReader.GetAttribute("OptID").ToString();
                                             element.Value = textReader.ReadElementString();
+                                            bAdvanced = true;
                                         }
 
                                         Info.Add(element);
@@ -370,8 +377,10 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            while (textReader.Read())
+                            bool bAdvanced = false;
+                            while (bAdvanced || textReader.Read())
                             {
+                                bAdvanced = false;
                                 if (textReader.Name == Section)
                                     break;
 
@@ -387,6 +396,7 @@ namespace Ralbevan
                                             element.Type = textReader.GetAttribute("Type").ToString();
                                             element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
                                             element.Value = textReader.ReadElementString();
+                                            bAdvanced = true;
                                         }
 
                                         Info.Add(element);
@@ -428,8 +438,10 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            while (textReader.Read())
+                            bool bAdvanced = false;
+                            while (bAdvanced || textReader.Read())
                             {
+                                bAdvanced = false;
                                 if (textReader.Name == Section)
                                     break;
 
@@ -445,6 +457,7 @@ namespace Ralbevan
                                             element.Type = textReader.GetAttribute("Type").ToString();
                                             element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
                                             element.Value = textReader.ReadElementString();
+                                            bAdvanced = true;
                                         }
 
                                         Info.Add(element);
@@ -486,8 +499,10 @@ namespace Ralbevan
                     // same as in the other readers.
                     if (nType == XmlNodeType.Element && textReader.Name == Section)
                     {
-                        while (textReader.Read())
+                        bool bAdvanced = false;
+                        while (bAdvanced || textReader.Read())
                         {
+                            bAdvanced = false;
                             if (textReader.Name == Section)
                                 break;
 
@@ -506,6 +521,7 @@ namespace Ralbevan
                                         // ToString throw. Elements added before it stay in Info.
                                         element.Description = textReader.GetAttribute("Description").ToString();
                                         element.Value = textReader.ReadElementString();
+                                        bAdvanced = true;
                                     }
 
                                     Info.Add(element);
