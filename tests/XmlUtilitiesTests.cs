@@ -249,6 +249,19 @@ namespace Tests
         }
 
         [Fact]
+        public void NormaliseKeepsWhatFollowsTheDeclarationOnTheFirstLine()
+        {
+            string file = Path.Combine(Ui.NewFolder(), "XMLDescriptor.xml");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?><file><caption>North side</caption></file>");
+
+            new XMLutilities().NormaliseXML(file);
+
+            var doc = new XmlDocument();
+            doc.Load(file);
+            Assert.Equal("North side", doc.SelectSingleNode("file/caption").InnerText);
+        }
+
+        [Fact]
         public void ReportObservationsOrderByPositionThenCode()
         {
             var comparer = (IComparer<ReportProcess.ReportObservation>)Activator.CreateInstance(
