@@ -262,6 +262,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TemplateSectionWithoutWhitespaceKeepsEveryEntry()
+        {
+            string file = Path.Combine(Ui.NewFolder(), "template.xml");
+            string field = "<SVS_{0} Type=\"TEXT\" Maxlen=\"8\" Description=\"{0}\">{0}</SVS_{0}>";
+            File.WriteAllText(file, "<root><Site>" + string.Format(field, "a") + string.Format(field, "b") + string.Format(field, "c") + "</Site></root>");
+            var info = new List<CreateStructure.RDXMLTemplateElement>();
+            List<string> messages = Quiet(() => new XMLutilities().ReadFileRDK(file, "Site", ref info, true));
+
+            Assert.Empty(messages);
+            Assert.Equal(new[] { "a", "b", "c" }, info.Select(e => e.Value));
+        }
+
+        [Fact]
         public void ReportObservationsOrderByPositionThenCode()
         {
             var comparer = (IComparer<ReportProcess.ReportObservation>)Activator.CreateInstance(
