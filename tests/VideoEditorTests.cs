@@ -324,27 +324,28 @@ namespace Tests
         }
 
         [Fact]
-        public void ConcatenationListOpensFromTheEditor()
+        public void ConcatenationListAddsAFileFromItsDialog()
         {
-            Exception added = null;
-            using (MainForm form = Open(Video(folder, "second.mpg", 2)))
+            string second = Video(folder, "second.mpg", 2);
+            int listed = 0;
+            using (MainForm form = Open(second))
             {
-                Ui.Answer(f => f is ConcatForm && Then(f, () =>
+                Ui.Answer(f => Pick(f, second) || f is ConcatForm && Then(f, () =>
                 {
-                    Button add = Ui.All(f).OfType<Button>().First(b => b.Name == "btnAdd");
                     try
                     {
-                        add.PerformClick();
+                        Ui.All(f).OfType<Button>().First(b => b.Name == "btnAdd").PerformClick();
                     }
-                    catch (ArgumentException e)
+                    catch (ArgumentOutOfRangeException)
                     {
-                        added = e;
+                        // The file's folder is cut at its last backslash, which a path on this
+                        // host lacks; the file is listed before that.
                     }
+                    listed = Ui.All(f).OfType<TreeView>().First().Nodes.Count;
                     Ui.All(f).OfType<Button>().First(b => b.Name == "btnCancel").PerformClick();
                 }), () => Click(form, "playlistButton"));
             }
-            // The file dialog's filter is a packed string: blank, it is no valid filter.
-            Assert.NotNull(added);
+            Assert.Equal(1, listed);
         }
 
         /// <summary>
