@@ -765,7 +765,7 @@ namespace Ralbevan
                                     }
                                     else
                                     {
-                                        ret = reader.ToString();
+                                        ret = reader.ReadElementString();
                                     }
 
                                     reader.Close();
