@@ -373,7 +373,7 @@ namespace Ralbevan
                         // This is the same scroll-preserving reselect used for the pitch grid. The
                         // highlight returns to the current survey rather than staying on the row
                         // whose checkbox was clicked.
-                        if (SewerCount != e.RowIndex)
+                        if (SewerCount != e.RowIndex && SewerCount >= 0)
                         {
                             int fdc3 = surveyGrid.FirstDisplayedCell.RowIndex;
                             surveyGrid.CurrentCell = surveyGrid[0, SewerCount];
