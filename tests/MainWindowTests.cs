@@ -170,5 +170,27 @@ namespace Tests
             }, () => typeof(MainForm).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { video } }));
             Assert.Contains("00:00:02.000", status);
         }
+
+        /// <summary>
+        /// Delete in the observation grid with no observation selected, confirmed: nothing is
+        /// deleted and the key handler does not throw.
+        /// </summary>
+        [Fact]
+        public void DeleteKeyWithNoObservationSelectedDoesNothing()
+        {
+            SiteViewer viewer = new SiteViewer(Ui.NewFolder(), new List<SiteViewer.SiteSurvey>());
+            MethodInfo handler = typeof(SiteViewer).GetMethod("HandlePreviewKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+            Ui.Answer(f =>
+            {
+                // The confirmation is a plain Form; a splash left by an earlier start is not.
+                if (f.GetType() != typeof(Form))
+                {
+                    return false;
+                }
+                Ui.Press(f, DialogResult.OK);
+                return true;
+            }, () => handler.Invoke(viewer, new object[] { null, new PreviewKeyDownEventArgs(Keys.Delete) }));
+            viewer.Dispose();
+        }
     }
 }
