@@ -192,5 +192,31 @@ namespace Tests
             }, () => handler.Invoke(viewer, new object[] { null, new PreviewKeyDownEventArgs(Keys.Delete) }));
             viewer.Dispose();
         }
+
+        /// <summary>
+        /// Moving the current survey down twice takes the same survey from the first place to the
+        /// third.
+        /// </summary>
+        [Fact]
+        public void MovingASurveyDownTwiceMovesTheSameSurvey()
+        {
+            var surveys = new List<SiteViewer.SiteSurvey>();
+            foreach (string name in new[] { "A", "B", "C" })
+            {
+                surveys.Add(new SiteViewer.SiteSurvey { Start = name, Path = name });
+            }
+            SiteViewer viewer = new SiteViewer(Ui.NewFolder(), surveys);
+            var grid = (DataGridView)typeof(SiteViewer).GetField("surveyGrid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer);
+            foreach (string name in new[] { "A", "B", "C" })
+            {
+                grid.Rows.Add(name, "", "", "", "", "", "0", false);
+            }
+            grid.CurrentCell = grid.Rows[0].Cells[0];
+            var down = (ToolStripButton)typeof(SiteViewer).GetField("CopyButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer);
+            down.PerformClick();
+            down.PerformClick();
+            Assert.Equal(new[] { "B", "C", "A" }, grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
+            viewer.Dispose();
+        }
     }
 }
