@@ -560,6 +560,7 @@ namespace Ralbevan
             DataGridViewRow row = DetailGrid.CurrentRow;
             this.DetailGrid.Rows.Remove(row);
             this.DetailGrid.Rows.Insert(targetRow, row);
+            DetailGrid.CurrentCell = DetailGrid.Rows[targetRow].Cells[0];
             // Selection is cleared before each select so the moved row ends up as the only
             // selection.
             DetailGrid.ClearSelection();
