@@ -220,7 +220,7 @@ namespace Ralbevan
                         for (int j = 1; j < qualities.Count; j++)
                         {
                             if (j < pCode2.Length)
-                                sDescription += pCode2[j] + qualities[j];
+                                sDescription += qualities[j] + pCode2[j];
                             else
                                 sDescription += qualities[j];
                         }
