@@ -370,5 +370,33 @@ namespace Tests
             Assert.Equal(DialogResult.OK, result);
             Assert.Equal("N0004", dialog.ContCode);
         }
+
+        [Fact]
+        public void CodesLoadedFromTextKeepTheRulesOfKnownCodesWhoseFieldsAreQuoted()
+        {
+            Settings.MyDocumentsFolder = Ui.NewFolder();
+            Settings.CurrentLanguage = 0;
+            Settings.SewerTemplateFolder = Ui.NewFolder();
+            var catalog = new Support.DefectCodeCatalog();
+            // The text file's codes are matched by definition against the code set the program
+            // names "INIfile"; a known code keeps its rules.
+            string product = Path.Combine(Settings.MyDocumentsFolder, Application.ProductName);
+            Directory.CreateDirectory(Path.Combine(product, "0"));
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Sewer).Assembly.Location), "s_SewersParamXML.xml"), Path.Combine(product, "s_SewersParamXML.xml"));
+            string codeSet = "<schema><name>INIfile</name><ID>7</ID><Lang>0</Lang><Edit>True</Edit><MaterialOps>"
+                + "<x><Code>CL</Code><Definition>Crack</Definition><Rule1>NA</Rule1><Rule2/></x></MaterialOps><MaterialOpts>"
+                + "<one/><two/><three/><four/><five/><six/><seven/><eight/><nine/><ten/></MaterialOpts></schema>";
+            File.WriteAllText(Path.Combine(product, "0", "INIfile.xml"), codeSet);
+            File.WriteAllText(Path.Combine(Settings.SewerTemplateFolder, "INIfile.xml"), codeSet);
+            string folder = Ui.NewFolder();
+            File.WriteAllText(Path.Combine(folder, "PAC_CODING_MANAGER_PX2.txt"), "\"CC\"\t\"Crack\"\n");
+
+            var messages = new List<string>();
+            bool loaded = false;
+            Ui.Answer(form => Message(form, messages), () => loaded = catalog.LoadCodesFromText(folder));
+            Assert.Empty(messages);
+            Assert.True(loaded);
+            Assert.Equal(new[] { "CC Crack NA" }, catalog.Codes.Select(c => c.Code + " " + c.Definition + " " + c.Rule1));
+        }
     }
 }
