@@ -4,7 +4,7 @@ using System.IO;
 
 namespace Ralbevan
   {
-  // The form's handlers that stood in CreateStructure.9.cs beside the structures; the structures
+  // The form's handlers that stood in CreateStructure.Structures.cs beside the structures; the structures
   // build with the core classes, these with the rest of the form.
   public partial class CreateStructure
     {
