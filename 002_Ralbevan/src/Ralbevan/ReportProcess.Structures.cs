@@ -1,6 +1,6 @@
 namespace Ralbevan
 {
-    // The report's data structures, which stood in ReportProcess.10.cs before its methods; the core
+    // The report's data structures, which stood in ReportProcess.Observations.cs before its methods; the core
     // classes (XMLutilities) read observations into them.
     public partial class ReportProcess
     {
