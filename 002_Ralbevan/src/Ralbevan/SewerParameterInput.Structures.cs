@@ -1,6 +1,6 @@
 namespace Ralbevan
 {
-    // The structures that stood at the top of SewerParameterInput.8.cs; Sewer.SplitParameters reads
+    // The structures that stood at the top of SewerParameterInput.ElementPredicates.cs; Sewer.SplitParameters reads
     // observation options into ObservationIDStruct, so they build with the core classes.
     public partial class SewerParameterInput
     {
