@@ -4,8 +4,8 @@ using System.IO;
 
 namespace Ralbevan
   {
-  // The form's handlers that stood in CreateStructure.Structures.cs beside the structures; the structures
-  // build with the core classes, these with the rest of the form.
+  // The form's handlers that stood in CreateStructure.Structures.cs beside the structures; the
+  // structures build with the core classes, these with the rest of the form.
   public partial class CreateStructure
     {
     private void OnGridCellClick2(object sender, System.Windows.Forms.DataGridViewCellEventArgs e)

@@ -1,7 +1,7 @@
 namespace Ralbevan
 {
-    // The report's data structures, which stood in ReportProcess.Observations.cs before its methods; the core
-    // classes (XMLutilities) read observations into them.
+    // The report's data structures, which stood in ReportProcess.Observations.cs before its
+    // methods; the core classes (XMLutilities) read observations into them.
     public partial class ReportProcess
     {
         public struct ReportData

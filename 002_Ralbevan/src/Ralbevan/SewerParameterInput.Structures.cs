@@ -1,7 +1,8 @@
 namespace Ralbevan
 {
-    // The structures that stood at the top of SewerParameterInput.ElementPredicates.cs; Sewer.SplitParameters reads
-    // observation options into ObservationIDStruct, so they build with the core classes.
+    // The structures that stood at the top of SewerParameterInput.ElementPredicates.cs;
+    // Sewer.SplitParameters reads observation options into ObservationIDStruct, so they build with
+    // the core classes.
     public partial class SewerParameterInput
     {
         #region Sewer Codes Structures
