@@ -15,7 +15,7 @@ if [ -n "$missing" ]; then
 fi
 
 rm -f bin/test-results.xml
-for project in 003_Remove/Remove.csproj 002_Ralbevan/Ralbevan.csproj 001_LordeVik/LordeVik.csproj tests/Tests.csproj; do
+for project in Remove/Remove.csproj Ralbevan/Ralbevan.csproj LordeVik/LordeVik.csproj tests/Tests.csproj; do
     dotnet build -nologo -v q "$project"
 done
 
