@@ -105,7 +105,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// R1: the program started with no file opens its main window, SiteViewer, whose start-up
+        /// The program started with no file opens its main window, SiteViewer, whose start-up
         /// runs to the first-run branch (the blank store makes every start a first run): the
         /// Language dialog (its flag clicked), the splash, then the copy of the language's
         /// instruction file, whose packed names (27, 2504, 31466) are blank, throws out of the
@@ -149,7 +149,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// R8: started on a video file, the program opens the video editor on it, whose status bar
+        /// Started on a video file, the program opens the video editor on it, whose status bar
         /// shows the video's length (a 2-second video made by ffmpeg); closing it ends Main.
         /// </summary>
         [Fact]

@@ -144,7 +144,7 @@ namespace Ralbevan
 
             if ( System.IO.File.Exists( Filename ) )
             {
-                string extIn = Path.GetExtension( Filename ); // #190 extenstion of the given file!$
+                string extIn = Path.GetExtension( Filename ); // extenstion of the given file!$
 
                 // Only files ending in .MPG are opened here, in any letter case; other existing
                 // files leave the form empty with nothing loaded.
@@ -179,7 +179,7 @@ namespace Ralbevan
 
             if (File.Exists(Filename))
             {
-                string extIn = Path.GetExtension( Filename ); // #190 extenstion of the given file!$
+                string extIn = Path.GetExtension( Filename ); // extenstion of the given file!$
 
                 if (extIn.ToUpper() == ".MPG")
                 {
