@@ -3,12 +3,13 @@ using Support;
 namespace Ralbevan
 {
     /// <summary>
-    /// The file, tag, element and unit names the survey report reads (ReportProcess.8). Where the
-    /// code reads the same thing elsewhere through a packed string, that string is used: the
-    /// survey file (SiteViewer.23, ReportProcess.2), its section tag (there and EditXML), its start,
-    /// finish and date elements (SiteViewer.23), the blank (ReportProcess.2/.10), the feet and
-    /// metre suffixes (ReportProcess.9, SewerParameterInput.5). The others are read nowhere else,
-    /// so their values are unknown and left empty.
+    /// The file, tag, element and unit names the survey report reads (ReportProcess.ReportData.cs).
+    /// Where the code reads the same thing elsewhere through a packed string, that string is used:
+    /// the survey file (SiteViewer.SurveyFiles.cs, ReportProcess.Generation.cs), its section tag
+    /// (there and EditXML), its start, finish and date elements (SiteViewer.SurveyFiles.cs), the
+    /// blank (ReportProcess.Generation.cs and .Observations.cs), the feet and metre suffixes
+    /// (ReportProcess.CodeTextAndImages.cs, SewerParameterInput.Pictures.cs). The others are read
+    /// nowhere else, so their values are unknown and left empty.
     /// </summary>
     internal static class Polaris
     {
@@ -40,10 +41,10 @@ namespace Ralbevan
 namespace Common
 {
     /// <summary>
-    /// The placeholders of the detail rows page and of the descriptive report (ReportProcess.3).
-    /// The observation table's position and code placeholders are packed strings in
-    /// ReportProcess.10; the others are used nowhere else, so their values are unknown and left
-    /// empty.
+    /// The placeholders of the detail rows page and of the descriptive report
+    /// (ReportProcess.ReportCodes.cs). The observation table's position and code placeholders are
+    /// packed strings in ReportProcess.Observations.cs; the others are used nowhere else, so their
+    /// values are unknown and left empty.
     /// </summary>
     internal static class ParameterText
     {
@@ -76,7 +77,7 @@ namespace Common
         internal static readonly string ReportTag = EmbeddedStrings.ReadPackedString(2300);
     }
 
-    /// <summary>The report unit that ReportProcess.8 sets for metres.</summary>
+    /// <summary>The report unit that ReportProcess.ReportData.cs sets for metres.</summary>
     internal static class Units
     {
         internal static readonly string MetersAndCentimeters = EmbeddedStrings.ReadPackedString(5349);

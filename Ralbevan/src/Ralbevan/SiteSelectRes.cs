@@ -3,10 +3,10 @@ using Support;
 namespace Ralbevan
 {
     /// <summary>
-    /// The resource strings SiteSelect.11 reads (their .resx files are not in the tree). Each is
-    /// the packed string that the same step reads in SiteSelect's and SiteViewer's other parts
-    /// (job list and backup, site index, survey file and its fields, separators); Q22 to Q28 have
-    /// no such counterpart and are empty.
+    /// The resource strings SiteSelect.SurveyTreeHandlers.cs reads (their .resx files are not in
+    /// the tree). Each is the packed string that the same step reads in SiteSelect's and
+    /// SiteViewer's other parts (job list and backup, site index, survey file and its fields,
+    /// separators); Q22 to Q28 have no such counterpart and are empty.
     /// </summary>
     internal static class SiteSelectRes
     {
