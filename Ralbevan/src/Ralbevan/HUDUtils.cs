@@ -7,11 +7,11 @@ namespace Ralbevan
     /// </summary>
     public static class HUDUtils
     {
-        public sealed class c
+        public sealed class ReportNames
         {
-            private static readonly c instance = new c();
+            private static readonly ReportNames instance = new ReportNames();
 
-            public static c Instance()
+            public static ReportNames Instance()
             {
                 return instance;
             }

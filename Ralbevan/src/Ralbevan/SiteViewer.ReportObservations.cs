@@ -28,8 +28,8 @@ namespace Ralbevan
                 GraphParameter gpNew = new GraphParameter();
 
 
-                XmlNode childPath = configDocument.SelectSingleNode(HUDUtils.c.Instance().qName_Path_Path);
-                XmlNode childPhoto= configDocument.SelectSingleNode(HUDUtils.c.Instance().qName_PhotoSource_PhotoSource);
+                XmlNode childPath = configDocument.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_Path_Path);
+                XmlNode childPhoto= configDocument.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_PhotoSource_PhotoSource);
 
 
 
@@ -56,12 +56,12 @@ namespace Ralbevan
                     node.InnerText = string.Empty;
                 }
 
-                XmlNode pIndex_Include = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_Include_Select);
+                XmlNode pIndex_Include = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_Include_Select);
                 pIndex_Include.InnerText = bool.TrueString;
                 gpNew.bObservation = true;
 
                 gpNew.iVideo = 0;
-                XmlNode pIndex_Path = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_Path_Select);
+                XmlNode pIndex_Path = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_Path_Select);
                 pIndex_Path.InnerText = "0";
 
                 if (observationVideo != string.Empty)
@@ -75,11 +75,11 @@ namespace Ralbevan
 
                 }
 
-                XmlNode pIndex_VideoTime = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_VideoTime_Select);
+                XmlNode pIndex_VideoTime = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_VideoTime_Select);
 
                 if (observationVideoTime != string.Empty) // Set video time
                 {
-                    pIndex_VideoTime =  nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_VideoTime_Select);
+                    pIndex_VideoTime =  nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_VideoTime_Select);
                     pIndex_VideoTime.InnerText = observationVideoTime;
                     // The video time is parsed with the invariant culture, so "1.5" is accepted
                     // and "1,5" throws. The throw is swallowed by the empty catch, and the
@@ -88,13 +88,13 @@ namespace Ralbevan
                 }
 
                 gpNew.iPhoto = 0;
-                XmlNode pIndex_PhotoSource = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_PhotoSource_Select);
+                XmlNode pIndex_PhotoSource = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_PhotoSource_Select);
                 pIndex_PhotoSource.InnerText = "0";
 
                 if (observationPhoto != string.Empty)
                 {
                     indexPhotoPath = NextPhotoNumber(observationPhoto, ref childPhoto);
-                    pIndex_PhotoSource = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_PhotoSource_Select);
+                    pIndex_PhotoSource = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_PhotoSource_Select);
                     pIndex_PhotoSource.InnerText = indexPhotoPath.ToString();
 
                     gpNew.iPhoto = indexPhotoPath;
@@ -115,7 +115,7 @@ namespace Ralbevan
                     
                 }
 
-                XmlNode pIndex_Include2 = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_Include_Select);
+                XmlNode pIndex_Include2 = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_Include_Select);
                 pIndex_Include2.InnerText = bool.TrueString;
                 gpNew.bInclude = true;
                 // Include defaults to true. Only "no" in any letter case turns it off, and any
@@ -132,7 +132,7 @@ namespace Ralbevan
                 }
 
                 //Metric Distance
-                XmlNode pIndex_mDistance = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_mDistance_Select);
+                XmlNode pIndex_mDistance = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_mDistance_Select);
 
                 // Distances are rounded to 2 decimals before they are written, so the text used in
                 // the duplicate lookup is in the same form as the stored values. For example,
@@ -143,20 +143,20 @@ namespace Ralbevan
 
                 //Imperial Distance
 
-                XmlNode pIndex_iDistance = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_iDistance_Select);
+                XmlNode pIndex_iDistance = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_iDistance_Select);
                 gp.imperialDistance = Math.Round(gp.imperialDistance, 2);
                 pIndex_iDistance.InnerText = gp.imperialDistance.ToString(CultureInfo.InvariantCulture);
                 gpNew.imperialDistance = gp.imperialDistance;
 
                 //Metric Elevation
 
-                XmlNode pIndexE_mCHeight = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_mElevation_Select);
+                XmlNode pIndexE_mCHeight = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_mElevation_Select);
                 gp.metricCumulativeHeight = Math.Round(gp.metricCumulativeHeight, 6);
                 pIndexE_mCHeight.InnerText = gp.metricCumulativeHeight.ToString(CultureInfo.InvariantCulture);
                 gpNew.metricCumulativeHeight = gp.metricCumulativeHeight;
                 //Imperial Elevation
 
-                XmlNode pIndexE_iCHeight = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_iElevation_Select);
+                XmlNode pIndexE_iCHeight = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_iElevation_Select);
                 gp.imperialCumulativeHeight = Math.Round(gp.imperialCumulativeHeight, 6);
                 pIndexE_iCHeight.InnerText = gp.imperialCumulativeHeight.ToString(CultureInfo.InvariantCulture);
 
@@ -164,13 +164,13 @@ namespace Ralbevan
 
                 //slopePercent
 
-                XmlNode pIndexE_slopePercent = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_slopePercent_Select);
+                XmlNode pIndexE_slopePercent = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_slopePercent_Select);
                 gp.slopePercent = Math.Round(gp.slopePercent, 6);
                 pIndexE_slopePercent.InnerText = gp.slopePercent.ToString(CultureInfo.InvariantCulture);
                 gpNew.slopePercent = gp.slopePercent;
 
                 //slopeDegrees
-                XmlNode pIndexE_slopeDegrees = nodeNewCopy.SelectSingleNode(HUDUtils.c.Instance().qName_slopeDegrees_Select);
+                XmlNode pIndexE_slopeDegrees = nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_slopeDegrees_Select);
                 gp.slopeDegrees = Math.Round(gp.slopeDegrees, 6);
                 pIndexE_slopeDegrees.InnerText = gp.slopeDegrees.ToString(CultureInfo.InvariantCulture);
                 gpNew.slopeDegrees = gp.slopeDegrees;
@@ -186,7 +186,7 @@ namespace Ralbevan
                 qName_Site_Site = qName_Site_Site + "[RDK_ObsVideoTime=" + xmlUtilities.WrapXPathString(pIndex_VideoTime.InnerText) + "]";
                 qName_Site_Site = qName_Site_Site + "[RDK_Cumulative_m=" + xmlUtilities.WrapXPathString(pIndex_mDistance.InnerText) + "]";
                 qName_Site_Site = qName_Site_Site + "[PhotoSource=" + xmlUtilities.WrapXPathString(pIndex_PhotoSource.InnerText) + "]";
-                qName_Site_Site = qName_Site_Site + "[RDK_Include=" + xmlUtilities.WrapXPathString(pIndex_Include2.InnerText) + HUDUtils.c.Instance().qName_PhotoSourceNode_End;
+                qName_Site_Site = qName_Site_Site + "[RDK_Include=" + xmlUtilities.WrapXPathString(pIndex_Include2.InnerText) + HUDUtils.ReportNames.Instance().qName_PhotoSourceNode_End;
 
                 XPathExpression compiledExpression9 = naviNode.Compile(qName_Site_Site);
 
@@ -235,18 +235,18 @@ namespace Ralbevan
             }
            
 
-            photoSourceNode = parent.SelectSingleNode(HUDUtils.c.Instance().qName_PhotoSourceNode_Start + xmlUtilities.WrapXPathString(strPhoto) + HUDUtils.c.Instance().qName_PhotoSourceNode_End);
+            photoSourceNode = parent.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_PhotoSourceNode_Start + xmlUtilities.WrapXPathString(strPhoto) + HUDUtils.ReportNames.Instance().qName_PhotoSourceNode_End);
             
 
             if (photoSourceNode == null)
             {
                 iID++;
-                nodeCopy = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.c.Instance().qName_FlexiPath, "");
+                nodeCopy = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.ReportNames.Instance().qName_FlexiPath, "");
 
-                nodeId = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.c.Instance().qName_PhotoSourceId_Start, "");
+                nodeId = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.ReportNames.Instance().qName_PhotoSourceId_Start, "");
                 nodeId.InnerText = iID.ToString();
                 XmlNode nodeIDCopy = nodeCopy.AppendChild(nodeId);
-                NodePath = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.c.Instance().qName_PhotoSource_Node, "");
+                NodePath = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.ReportNames.Instance().qName_PhotoSource_Node, "");
                 NodePath.InnerText = strPhoto;
                 XmlNode childCopy = nodeCopy.AppendChild(NodePath);
                 XmlNode parentCopy = parent.AppendChild(nodeCopy);
@@ -255,7 +255,7 @@ namespace Ralbevan
 
             else
             {
-                XmlNode nodeID = photoSourceNode.SelectSingleNode(HUDUtils.c.Instance().qName_PhotoSourceId_Start);
+                XmlNode nodeID = photoSourceNode.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_PhotoSourceId_Start);
                 iID = Convert.ToInt32(nodeID.InnerText);
             }
 
@@ -282,18 +282,18 @@ namespace Ralbevan
             }
 
 
-            photoSourceNode = parent.SelectSingleNode(HUDUtils.c.Instance().qName_Path_Node + xmlUtilities.WrapXPathString(str) + HUDUtils.c.Instance().qName_PhotoSourceNode_End);
+            photoSourceNode = parent.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_Path_Node + xmlUtilities.WrapXPathString(str) + HUDUtils.ReportNames.Instance().qName_PhotoSourceNode_End);
 
 
             if (photoSourceNode == null)
             {
                 iID++;
-                nodeCopy = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.c.Instance().qName_FlexiPath, "");
-                nodeId = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.c.Instance().qName_PhotoSourceId_Start, "");
+                nodeCopy = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.ReportNames.Instance().qName_FlexiPath, "");
+                nodeId = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.ReportNames.Instance().qName_PhotoSourceId_Start, "");
                 nodeId.InnerText = iID.ToString();
                 nodeCopy.AppendChild(nodeId);
                 
-                NodePath = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.c.Instance().qName_PhotoSource_Node, "");
+                NodePath = configDocument.CreateNode(XmlNodeType.Element, HUDUtils.ReportNames.Instance().qName_PhotoSource_Node, "");
                 NodePath.InnerText = str;
                 XmlNode childCopy = nodeCopy.AppendChild(NodePath);
                 XmlNode parentCopy = parent.AppendChild(nodeCopy);
@@ -302,7 +302,7 @@ namespace Ralbevan
 
             else
             {
-                XmlNode nodeID      = photoSourceNode.SelectSingleNode(HUDUtils.c.Instance().qName_PhotoSourceId_Start);
+                XmlNode nodeID      = photoSourceNode.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_PhotoSourceId_Start);
                 iID = Convert.ToInt32(nodeID.InnerText);
             }
 
@@ -327,11 +327,11 @@ namespace Ralbevan
             {
                 try
                 {
-                    XmlNode childPath = configDocument.SelectSingleNode(HUDUtils.c.Instance().qName_Node_Path + xmlUtilities.WrapXPathString(strPath) + HUDUtils.c.Instance().qName_PathID);
+                    XmlNode childPath = configDocument.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_Node_Path + xmlUtilities.WrapXPathString(strPath) + HUDUtils.ReportNames.Instance().qName_PathID);
 
                     if (childPath != null)
                     {
-                        XmlNode nodeId = childPath.SelectSingleNode(HUDUtils.c.Instance().qName_PathID_Id);
+                        XmlNode nodeId = childPath.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_PathID_Id);
                         int videoId = Convert.ToInt32(nodeId.InnerText);
                         listViewIndex = videoId;
                         lower = currentList.FindIndex(delegate(GraphParameter gp) { return gp.iVideo == videoId; });
@@ -345,7 +345,7 @@ namespace Ralbevan
                 catch (Exception ex)
                 {
                     // Errors are shown to the user and logged, and the method then returns false.
-                    DialogResult result1 = MessageBox.Show(HUDUtils.c.Instance().qName_Exception + ex.Message);
+                    DialogResult result1 = MessageBox.Show(HUDUtils.ReportNames.Instance().qName_Exception + ex.Message);
                     caldeRex.AppendToExceptionFile(ex);
                 }
             }
@@ -460,7 +460,7 @@ namespace Ralbevan
             }
             catch (Exception ex)
             {
-                MessageBox.Show(HUDUtils.c.Instance().qName_Exception + ex.Message);
+                MessageBox.Show(HUDUtils.ReportNames.Instance().qName_Exception + ex.Message);
                 caldeRex.AppendToExceptionFile(ex);
             }
 
