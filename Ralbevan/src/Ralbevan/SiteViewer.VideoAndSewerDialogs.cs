@@ -166,7 +166,7 @@ namespace Ralbevan
         DialogResult result = MessageBox.Show( InfoText, "", MessageBoxButtons.OK, MessageBoxIcon.Hand );
         return bRet;
       }
-      SnapHandler snaphandler = new SnapHandler( OnHandle1 );
+      SnapHandler snaphandler = new SnapHandler( OnSewerEditorAdd );
       // Opens the editor in library mode; TryShowSewerDialog differs only in user mode and in
       // catching exceptions.
       SewerParameterInput si = new SewerParameterInput( currentSurveyPath, ElementGrid, ElementList, row, bResultsValue, (int)enumProjectType.Library,currentLabelText);
@@ -191,7 +191,7 @@ namespace Ralbevan
                     DialogResult result = MessageBox.Show(InfoText, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return bRet;
                 }
-                SnapHandler snaphandler = new SnapHandler(OnHandle1);
+                SnapHandler snaphandler = new SnapHandler(OnSewerEditorAdd);
                 SewerParameterInput si = new SewerParameterInput(currentSurveyPath, ElementGrid, ElementList, row, bResultsValue, (int)enumProjectType.user, currentLabelText);
                 si.AddEvent += snaphandler;
                 if (si.ShowDialog() == DialogResult.OK)
@@ -220,7 +220,7 @@ namespace Ralbevan
                   DialogResult result = MessageBox.Show(InfoText, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                   return bRet;
               }
-              SnapHandler snaphandler = new SnapHandler(OnHandle1);
+              SnapHandler snaphandler = new SnapHandler(OnSewerEditorAdd);
 
               // No matching code gives an entry whose Code is null, and the else branch takes it.
               Sewer.SewerCode s = sewerCodes.Find(x => x.Code == SegmentCode);
@@ -260,7 +260,7 @@ namespace Ralbevan
       /// Raised by the sewer editor's AddEvent so the main view refreshes while the dialog is still
       /// open.
       /// </summary>
-      public void OnHandle1( object sender, ButtonEventArgs e )
+      public void OnSewerEditorAdd( object sender, ButtonEventArgs e )
     {
       RefreshView();
     }  
