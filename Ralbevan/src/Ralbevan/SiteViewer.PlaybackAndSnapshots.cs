@@ -271,19 +271,19 @@ namespace Ralbevan
 				// Save the bitmap as photo.bmp and photo.jpg
 				Bitmap frame = CatalogSource.CreateBitmap( hDCBitmap );
 
-				string tpht = AppSettings.MyDocumentsFolder + 
+				string snapshotPath = AppSettings.MyDocumentsFolder + 
 					"\\" + Application.ProductName + "\\photo.bmp";
 
 				// Attributes are reset before deleting, so a read-only leftover photo.bmp does not
 				// block the new frame.
-				if ( File.Exists( tpht ) == true ) 
+				if ( File.Exists( snapshotPath ) == true ) 
 				{
 					FileAttributes attributes = FileAttributes.Normal;
-					File.SetAttributes(  tpht, attributes  );
-					File.Delete( tpht );
+					File.SetAttributes(  snapshotPath, attributes  );
+					File.Delete( snapshotPath );
 				}
 	
-				frame.Save( tpht );
+				frame.Save( snapshotPath );
 
 				// These two assignments are overwritten a few lines later. Only the jpg name built
 				// below is kept.
@@ -316,7 +316,7 @@ namespace Ralbevan
 						
 				// The jpg is re-encoded from the saved bmp on disk rather than from the frame in
 				// memory.
-				FileStream fstrm = new FileStream( tpht, FileMode.Open, FileAccess.Read );
+				FileStream fstrm = new FileStream( snapshotPath, FileMode.Open, FileAccess.Read );
 				Image theImage = Image.FromStream( fstrm );
 						
 				theImage.Save( MapSource, System.Drawing.Imaging.ImageFormat.Jpeg );
