@@ -459,8 +459,8 @@ namespace Ralbevan {
         }
 
         private void OnHelpClicked(object sender, EventArgs e) {
-            string dllz = caldeRex.StartupPath + EmbeddedStrings.ReadPackedString(66262) + libraryStore.ReadWord((EmbeddedStrings.ReadPackedString(137) + caldeRex.CurrentLanguage.ToString()), EmbeddedStrings.ReadPackedString(66213), EmbeddedStrings.ReadPackedString(162443));
-            Help.ShowHelp(this, dllz, HelpNavigator.TopicId, EmbeddedStrings.ReadPackedString(66308));
+            string helpFile = caldeRex.StartupPath + EmbeddedStrings.ReadPackedString(66262) + libraryStore.ReadWord((EmbeddedStrings.ReadPackedString(137) + caldeRex.CurrentLanguage.ToString()), EmbeddedStrings.ReadPackedString(66213), EmbeddedStrings.ReadPackedString(162443));
+            Help.ShowHelp(this, helpFile, HelpNavigator.TopicId, EmbeddedStrings.ReadPackedString(66308));
         }
 
         private void OnLanguageClicked(object sender, System.EventArgs e) {
