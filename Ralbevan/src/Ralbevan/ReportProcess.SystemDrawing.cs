@@ -19,8 +19,8 @@ namespace Ralbevan
         private void DrawReportSection(ReportData reportData, int firstObsIndex, int lastObsIndex, float lengthScale, int positionCount)
         {
             float systemLength;
-            float yPos = (float)4;
-            float distanceToNextNode = (float)1;
+            float yPos = 4;
+            float distanceToNextNode = 1;
             WordAutomation wordAutomation = new WordAutomation();
 
             // read the language dependent labels and the origin of the pipe
@@ -157,13 +157,13 @@ namespace Ralbevan
                     wordAutomation.DrawLine(wordApp, wordApp.CentimetersToPoints((float)xPosObsText + (float)(0.9)),
                         wordApp.CentimetersToPoints(yPosObsText + 0.2F), wordApp.CentimetersToPoints((float)(0.1)), false);
 
-                    ReportObservation obs = (ReportObservation)observations[i];
+                    ReportObservation obs = observations[i];
                     int showWaterLevelIndicator = GetSewerValue(obs.RDK_ObsGrade);
 
                     // draw text box with the position of the next observation
                     if (observationType.UnitString == "m")
                     {
-                        string s = FormatFeetInches(((ReportObservation)observations[i]).RDK_ObsPosition);
+                        string s = FormatFeetInches(observations[i].RDK_ObsPosition);
 
                         wordAutomation.DrawTextBox(wordApp, s,
                             wordApp.CentimetersToPoints((float)xPosObsText + (float)(1.1)),
@@ -173,7 +173,7 @@ namespace Ralbevan
                     }
                     else
                     {
-                        wordAutomation.DrawTextBox(wordApp, ((ReportObservation)observations[i]).RDK_ObsPosition,
+                        wordAutomation.DrawTextBox(wordApp, observations[i].RDK_ObsPosition,
                             wordApp.CentimetersToPoints((float)xPosObsText + (float)(1.1)),
                             wordApp.CentimetersToPoints(yPosObsText - (float)0.1), wordApp.CentimetersToPoints((float)(0.5)),
                             wordApp.CentimetersToPoints((float)(1.5)),
@@ -216,7 +216,7 @@ namespace Ralbevan
                             break;
                         }
 
-                        ReportObservation o = (ReportObservation)observations2[nextIndex];
+                        ReportObservation o = observations2[nextIndex];
                         if (o.RDK_ObsCode == String.Empty)
                         {
                             string strTemp = "";
@@ -224,7 +224,7 @@ namespace Ralbevan
                             // strCodeList[0] is always readable below.
                             strCodeList = strTemp.Split(',');
                         } else {
-                            strCodeList = parameterSplitter.SplitParameters(basePath + "_" + "P210", observations2[nextIndex].RDK_ObsCode, ((ReportObservation)observations2[nextIndex]).Index);
+                            strCodeList = parameterSplitter.SplitParameters(basePath + "_" + "P210", observations2[nextIndex].RDK_ObsCode, observations2[nextIndex].Index);
                         }
 
                         // If no user text is defined for the code, only the raw code is printed.
@@ -240,22 +240,22 @@ namespace Ralbevan
                                 wordApp.CentimetersToPoints((float)xPosObsText + (float)(3.1)),
                                 wordApp.CentimetersToPoints(yPosObsText -  (float)0.1 + k * textSpacer), (float)wordApp.CentimetersToPoints((float)(0.5)),
                                 (float)((Word._Document)(wordApp.ActiveDocument)).PageSetup.PageWidth - wordApp.CentimetersToPoints((float)xPosObsText + (float)(3.1)) - wordApp.CentimetersToPoints((float)(1)),
-                            WordAutomation.MsoTextOrientation.msoTextOrientationHorizontal, GetSewerValue(((ReportObservation)observations[nextIndex]).RDK_ObsGrade));
+                            WordAutomation.MsoTextOrientation.msoTextOrientationHorizontal, GetSewerValue(observations[nextIndex].RDK_ObsGrade));
                            } else {
-                                wordAutomation.DrawTextBox(wordApp, ((ReportObservation)observations[nextIndex]).RDK_ObsCode + " - " + GetUserReportCodeText(((ReportObservation)observations[nextIndex]).RDK_ObsCode),
+                                wordAutomation.DrawTextBox(wordApp, observations[nextIndex].RDK_ObsCode + " - " + GetUserReportCodeText(observations[nextIndex].RDK_ObsCode),
                                 wordApp.CentimetersToPoints((float)xPosObsText + (float)(3.1)),
                                 wordApp.CentimetersToPoints(yPosObsText -  (float)0.1 + k * textSpacer), (float)wordApp.CentimetersToPoints((float)(0.5)),
                                 (float)((Word._Document)(wordApp.ActiveDocument)).PageSetup.PageWidth - wordApp.CentimetersToPoints((float)xPosObsText + (float)(3.1)) - wordApp.CentimetersToPoints((float)(1)),
-                            WordAutomation.MsoTextOrientation.msoTextOrientationHorizontal, GetSewerValue(((ReportObservation)observations[nextIndex]).RDK_ObsGrade));
+                            WordAutomation.MsoTextOrientation.msoTextOrientationHorizontal, GetSewerValue(observations[nextIndex].RDK_ObsGrade));
                             }
                         }
                         else
                         {
-                            wordAutomation.DrawTextBox(wordApp, ((ReportObservation)observations[nextIndex]).RDK_ObsCode,
+                            wordAutomation.DrawTextBox(wordApp, observations[nextIndex].RDK_ObsCode,
                                 wordApp.CentimetersToPoints((float)xPosObsText + (float)(3.1)),
                                 wordApp.CentimetersToPoints(yPosObsText - (float)0.1 + k * textSpacer), (float)wordApp.CentimetersToPoints((float)(0.5)),
                                 (float)((Word._Document)(wordApp.ActiveDocument)).PageSetup.PageWidth - wordApp.CentimetersToPoints((float)xPosObsText + (float)(3.1)) - wordApp.CentimetersToPoints((float)(1)),
-                                WordAutomation.MsoTextOrientation.msoTextOrientationHorizontal, GetSewerValue(((ReportObservation)observations[nextIndex]).RDK_ObsGrade));
+                                WordAutomation.MsoTextOrientation.msoTextOrientationHorizontal, GetSewerValue(observations[nextIndex].RDK_ObsGrade));
 
                         }
                     }
