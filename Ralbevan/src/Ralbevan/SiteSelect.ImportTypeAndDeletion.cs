@@ -192,7 +192,7 @@ namespace Ralbevan
 					string strSurveys = "";
 					for (int i = 0; i < lstSurveys.Count; i++) {
 						try {
-							SiteSurvey _item = (SiteSurvey)lstSurveys[i];
+							SiteSurvey _item = lstSurveys[i];
 							string[] dtSurveys = _item.sDate.Split(new char[] { '-' });
 							// sDate is expected as year-month-day split on '-'; a date that does
 							// not parse falls to the catch and is shown raw.

@@ -83,7 +83,7 @@ namespace Ralbevan
 			SelectedRow = row_index;
 			editButton.Enabled = true;
 		    SewerCount = row_index;
-			SiteSurvey sitesurvey =  (SiteSurvey)SurveyList[row_index];
+			SiteSurvey sitesurvey =  SurveyList[row_index];
 			currentSurveyPath = sitesurvey.Path;
 			// The connection string is cleared before ResetConnection so the connection is rebuilt
 			// for the new survey path.
@@ -162,7 +162,7 @@ namespace Ralbevan
 				switch (col)
 				{
                     case SurveyColumn.Level3:
-                        currentSurveyPath = ((SiteSurvey)SurveyList[e.RowIndex]).Path;
+                        currentSurveyPath = SurveyList[e.RowIndex].Path;
                         ReloadObservationRows();
                         PopulateObservationList(currentSurveyPath);
                         mainTabs.SelectedTab = ChartTab;
@@ -170,7 +170,7 @@ namespace Ralbevan
 						LoadSurveyDetails(e.RowIndex);
 						break;
                     case SurveyColumn.Level4:
-                        currentSurveyPath = ((SiteSurvey)SurveyList[e.RowIndex]).Path;
+                        currentSurveyPath = SurveyList[e.RowIndex].Path;
                         ReloadObservationRows();
                         PopulateObservationList(currentSurveyPath);
                         mainTabs.SelectedTab = ChartTab;
@@ -178,7 +178,7 @@ namespace Ralbevan
 						LoadSurveyDetails(e.RowIndex);
 						break;
 					case SurveyColumn.Level5:
-                        currentSurveyPath = ((SiteSurvey) SurveyList[e.RowIndex]).Path;
+                        currentSurveyPath = SurveyList[e.RowIndex].Path;
                         ReloadObservationRows();
                         PopulateObservationList(currentSurveyPath);
                         mainTabs.SelectedTab = MapTab;
