@@ -125,7 +125,7 @@ namespace Ralbevan
                 else
                     this.dataGrid.Rows.Add(dataElements[i].Value);
 
-                this.dataGrid.Rows[i].HeaderCell.Value = (string)formatElements[i].Value;
+                this.dataGrid.Rows[i].HeaderCell.Value = formatElements[i].Value;
 
                 ValidateCell2(i);
             }

@@ -255,8 +255,8 @@ namespace Ralbevan
 				try
 				{	
 					CloseCurrentVideo();
-					caldeRex.ClassicActiveVideo = (string)filename;
-					Mfilename = (string)filename;
+					caldeRex.ClassicActiveVideo = filename;
+					Mfilename = filename;
 					currentTitle = GetParentFolder(filename);
 					
 					CloseSource();
