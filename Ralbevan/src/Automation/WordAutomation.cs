@@ -1029,8 +1029,7 @@ namespace Automation
 			xside = wordDocs.GetType();
             object curDoc = xside.InvokeMember(EmbeddedStrings.ReadPackedString(22546), BindingFlags.GetProperty, null, wordDocs, null);
 			xside = curDoc.GetType();
-			Type wrld = xside;
-            object Sel = wrld.InvokeMember(EmbeddedStrings.ReadPackedString(21863), BindingFlags.InvokeMethod, 
+            object Sel = xside.InvokeMember(EmbeddedStrings.ReadPackedString(21863), BindingFlags.InvokeMethod, 
 				null, curDoc, new object[]{xPage});
 			xside = Sel.GetType();
             object font = xside.InvokeMember(EmbeddedStrings.ReadPackedString(21872), BindingFlags.GetProperty, null, Sel, null);
