@@ -637,7 +637,7 @@ namespace Ralbevan
             xmldecl = xmlDocument.CreateXmlDeclaration("1.0", null, null);
             XmlElement rootNode = xmlDocument.CreateElement("root");
 
-            XmlNode xmldcln = xmlDocument.InsertBefore(xmldecl, xmlDocument.DocumentElement);
+            xmlDocument.InsertBefore(xmldecl, xmlDocument.DocumentElement);
             XmlNode xmlroot = xmlDocument.AppendChild(rootNode);
 
             foreach (var Dir in DirLst)
@@ -691,7 +691,7 @@ namespace Ralbevan
             xmldecl = xmlDocument.CreateXmlDeclaration("1.0", null, null);
             XmlElement rootNode = xmlDocument.CreateElement("root");
 
-            XmlNode xmldcln = xmlDocument.InsertBefore(xmldecl, xmlDocument.DocumentElement);
+            xmlDocument.InsertBefore(xmldecl, xmlDocument.DocumentElement);
             XmlNode xmlroot = xmlDocument.AppendChild(rootNode);
 
             foreach (var Dir in DirLst)
