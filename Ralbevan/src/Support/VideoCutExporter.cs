@@ -291,7 +291,7 @@ namespace Support
 					out processInfo);  // Pointer to PROCESS_INFORMATION structure.
 			// The wait has no time limit, so the calling thread, the UI thread included, blocks
 			// until the child process exits.
-			int ret = WaitForSingleObject(processInfo.ProcessHandle,-1);
+			int ret = WaitForSingleObject(processInfo.ProcessHandle,INFINITE);
 		}
 
 		public void RunCommandHidden(string commandLine)
@@ -315,7 +315,7 @@ namespace Support
 				null, // Setup directory
 				ref startupInfo, // Pointer to STARTUPINFO structure.
 				out processInfo);  // Pointer to PROCESS_INFORMATION structure.
-			int ret = WaitForSingleObject(processInfo.ProcessHandle,-1);
+			int ret = WaitForSingleObject(processInfo.ProcessHandle,INFINITE);
 		}
 		
 		private void DeleteTempFiles(bool deleteOutput)
