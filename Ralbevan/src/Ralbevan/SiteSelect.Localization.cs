@@ -106,7 +106,7 @@ namespace Ralbevan
             this.pendingName = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143276), EmbeddedStrings.ReadPackedString(38135));
             this.draftPath = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143327), EmbeddedStrings.ReadPackedString(73536));
             this.archivePath = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143372), EmbeddedStrings.ReadPackedString(73616));
-            lastOpenedClient = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143425), EmbeddedStrings.ReadPackedString(9817));
+            okButtonText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143425), EmbeddedStrings.ReadPackedString(9817));
             // The fallback for this stored text is separate from the one used for the cancel
             // button's caption. The two can therefore differ when no translation is present.
             cancelButtonText = Translator.Translate(str, EmbeddedStrings.ReadPackedString(143458), EmbeddedStrings.ReadPackedString(1311));

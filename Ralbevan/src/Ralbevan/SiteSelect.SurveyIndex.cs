@@ -28,7 +28,7 @@ namespace Ralbevan
             label.Text = promptText;
             textBox.Text = value;
 
-            buttonOk.Text = lastOpenedClient;
+            buttonOk.Text = okButtonText;
             buttonCancel.Text = cancelButtonText;
             buttonOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;

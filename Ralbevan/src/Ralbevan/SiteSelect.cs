@@ -100,7 +100,7 @@ namespace Ralbevan
         private string sourcePath;
         private string targetPath;
         private string workPath;
-        private static string lastOpenedClient;
+        private static string okButtonText;
         private static string cancelButtonText;
 
         private string cachedText01;
