@@ -176,8 +176,8 @@ namespace Ralbevan
                                 // WrapXPathString quotes the name so quotes inside it cannot break
                                 // the XPath expression.
                                 string XPath = Strings.ResultXPathStart + xmlUtilities.WrapXPathString(comparonName) + Strings.ResultXPathEnd;
-                                XmlNode rzzXML = SSR.SelectSingleNode(XPath);
-                                if (rzzXML != null)
+                                XmlNode viewNode = SSR.SelectSingleNode(XPath);
+                                if (viewNode != null)
                                 {
                                     string compName = Path.GetFileNameWithoutExtension(currentFilePath);
                                     // A name matching the open file (ignoring case) cannot be
@@ -199,37 +199,37 @@ namespace Ralbevan
                                                 // child, so an entry lacking one of these elements
                                                 // throws NullReferenceException on the InnerText
                                                 // set. Fields already updated stay changed.
-                                                rzzXML.SelectSingleNode(Strings.compType).InnerText = ViewMode.ToString();
+                                                viewNode.SelectSingleNode(Strings.compType).InnerText = ViewMode.ToString();
                                                 string[] fsType = OptionsCombo.Text.Split(new char[] { ':' });
-                                                rzzXML.SelectSingleNode(Strings.type).InnerText = fsType.Length > 1 ? fsType[1] : string.Empty;
+                                                viewNode.SelectSingleNode(Strings.type).InnerText = fsType.Length > 1 ? fsType[1] : string.Empty;
                                                 bool fstore = (OptionOneCheck.Checked && AnnotateModeBox.Checked);
-                                                rzzXML.SelectSingleNode(Strings.store).InnerText = fstore.ToString();
+                                                viewNode.SelectSingleNode(Strings.store).InnerText = fstore.ToString();
 
                                                 // Same mode split as for a new entry; any other mode
                                                 // keeps the old stored value.
                                                 if (ViewMode == 0 || ViewMode == 4 || ViewMode == 2)
                                                 {
-                                                    rzzXML.SelectSingleNode(Strings.nnoiseType).InnerText = lineWidth.ToString();
+                                                    viewNode.SelectSingleNode(Strings.nnoiseType).InnerText = lineWidth.ToString();
                                                 }
                                                 if (ViewMode == 1 || ViewMode == 5 || ViewMode == 3)
                                                 {
-                                                    rzzXML.SelectSingleNode(Strings.nnoiseType).InnerText = modeOneValue.ToString();
+                                                    viewNode.SelectSingleNode(Strings.nnoiseType).InnerText = modeOneValue.ToString();
                                                 }
-                                                rzzXML.SelectSingleNode(Strings.noiseoffset).InnerText = TotalItems.ToString();
+                                                viewNode.SelectSingleNode(Strings.noiseoffset).InnerText = TotalItems.ToString();
 
                                                 if (chart.ChartAreas[Strings.AxesName].AxisX.ScaleView.IsZoomed)
                                                 {
-                                                    rzzXML.SelectSingleNode(Strings.AxisMinX).InnerText = OffsetX.ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.AxisMaxX).InnerText = ScaleX.ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.AxisMinY).InnerText = OffsetY.ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.AxisMaxY).InnerText = ScaleY.ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMinX).InnerText = OffsetX.ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMaxX).InnerText = ScaleX.ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMinY).InnerText = OffsetY.ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMaxY).InnerText = ScaleY.ToString(CultureInfo.InvariantCulture);
                                                 }
                                                 else
                                                 {
-                                                    rzzXML.SelectSingleNode(Strings.AxisMinX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.AxisMaxX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.AxisMinY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.AxisMaxY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMinX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMaxX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMinY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.AxisMaxY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
                                                 }
                                                 if (chart.Series.Count > 1)
                                                 {
@@ -238,28 +238,28 @@ namespace Ralbevan
 
                                                     if (dp1.XValue == dp2.XValue && dp1.YValues[0] == dp2.YValues[0])
                                                     {
-                                                        rzzXML.SelectSingleNode(Strings.RefMinX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.RefMaxX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.RefMinY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.RefMaxY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.sensorlocation).InnerText = string.Empty;
+                                                        viewNode.SelectSingleNode(Strings.RefMinX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.RefMaxX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.RefMinY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.RefMaxY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.sensorlocation).InnerText = string.Empty;
                                                     }
                                                     else
                                                     {
-                                                        rzzXML.SelectSingleNode(Strings.RefMinX).InnerText = dp1.XValue.ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.RefMaxX).InnerText = dp1.YValues[0].ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.RefMinY).InnerText = dp2.XValue.ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.RefMaxY).InnerText = dp2.YValues[0].ToString(CultureInfo.InvariantCulture);
-                                                        rzzXML.SelectSingleNode(Strings.sensorlocation).InnerText = labelTextBox.Text;
+                                                        viewNode.SelectSingleNode(Strings.RefMinX).InnerText = dp1.XValue.ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.RefMaxX).InnerText = dp1.YValues[0].ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.RefMinY).InnerText = dp2.XValue.ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.RefMaxY).InnerText = dp2.YValues[0].ToString(CultureInfo.InvariantCulture);
+                                                        viewNode.SelectSingleNode(Strings.sensorlocation).InnerText = labelTextBox.Text;
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    rzzXML.SelectSingleNode(Strings.RefMinX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.RefMaxX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.RefMinY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.RefMaxY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
-                                                    rzzXML.SelectSingleNode(Strings.sensorlocation).InnerText = string.Empty;
+                                                    viewNode.SelectSingleNode(Strings.RefMinX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.RefMaxX).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.RefMinY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.RefMaxY).InnerText = (0.0F).ToString(CultureInfo.InvariantCulture);
+                                                    viewNode.SelectSingleNode(Strings.sensorlocation).InnerText = string.Empty;
                                                 }
                                                 SaveChartImage(comparonName, false);
                                                 fdone = true;
