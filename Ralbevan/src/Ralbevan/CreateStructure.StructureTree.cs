@@ -230,8 +230,6 @@ namespace Ralbevan
                 }
                 node3.Text = id.Value;
 
-                Predicate<RDXMLTemplateElement> match2 = RDXMLTemplateElement => RDXMLTemplateElement.Id == id.Id;
-                RDXMLTemplateElement ttxx2 = rdxmlTemplateList.Find(match2);
                 int ii = TN1.Nodes.Add(node3);
 
                 // Matching is by exact, case-sensitive text, so "checkList" and "CheckListNI" are
@@ -279,8 +277,6 @@ namespace Ralbevan
             }
             node1.Text = element.Value;
 
-            Predicate<RDXMLTemplateElement> match2 = RDXMLTemplateElement => RDXMLTemplateElement.Id == element.Id;
-            RDXMLTemplateElement ttxx2 = rdxmlTemplateList.Find(match2);
             int ii = node.Nodes.Add(node1);
             // The new node is the last child because Add appends, so LastNode selects the node
             // just added.
