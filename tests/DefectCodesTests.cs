@@ -193,56 +193,25 @@ namespace Tests
         [Fact]
         public void ListEntriesMustHaveANewCodeOfLettersAndDigits()
         {
-            InstallCodeSet();
-            var messages = new List<string>();
-            var entries = new Queue<string[]>(new[] { new[] { "co", "Concrete" }, new[] { "c i", "Cast iron" }, new[] { "ci", "Cast iron" } });
-            var dialogs = new List<Form>();
-            Ui.Answer(form =>
-            {
-                if (Message(form, messages)) return true;
-                dialogs.Add(form);
-                if (form is DefectCodesXML)
-                {
-                    Later(form, () =>
-                    {
-                        Get<RadioButton>(form, "BD").Checked = true;
-                        Get<Button>(form, "add").PerformClick();
-                        Get<Button>(form, "add").PerformClick();
-                        Get<Button>(form, "OK").PerformClick();
-                    });
-                    return true;
-                }
-                EventHandler enter = (s, e) =>
-                {
-                    if (!form.Visible) return;
-                    Later(form, () =>
-                    {
-                        string[] entry = entries.Dequeue();
-                        List<TextBox> boxes = Ui.All(form).OfType<TextBox>().OrderBy(b => b.Top).ToList();
-                        boxes[0].Text = entry[0];
-                        boxes[1].Text = entry[1];
-                        Ui.Press(form, DialogResult.OK);
-                    });
-                };
-                form.VisibleChanged += enter;
-                enter(form, EventArgs.Empty);
-                return true;
-            }, () => new DefectCodesXML().ShowDialog());
-            dialogs.Reverse();
-            dialogs.ForEach(dialog => dialog.Dispose());
-
-            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Invalid Code Value: 'C I'" }, messages);
-            var saved = new XmlDocument();
-            saved.Load(Path.Combine(Settings.SewerTemplateFolder, "DefectCodes.xml"));
-            Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" },
-                saved.SelectNodes("/PACP/Material/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText));
+            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Invalid Code Value: 'C I'" }, AddMaterialCodes(2, "co", "c i", "ci"));
+            Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" }, SavedMaterials());
         }
         [Fact]
         public void ACodeTypedAgainAfterAnEmptyOrTakenOneIsCheckedAsTheFirst()
         {
+            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Code 'VC' already exists. Please enter a different code." }, AddMaterialCodes(1, "", "co", "vc", "ci"));
+            Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" }, SavedMaterials());
+        }
+
+        /// <summary>
+        /// Presses Add on the material list the given number of times, types the codes one by one
+        /// (each as "Cast iron") into each code box shown, then OK; returns the messages shown.
+        /// </summary>
+        static List<string> AddMaterialCodes(int adds, params string[] codes)
+        {
             InstallCodeSet();
             var messages = new List<string>();
-            var entries = new Queue<string>(new[] { "", "co", "vc", "ci" });
+            var entries = new Queue<string>(codes);
             var dialogs = new List<Form>();
             Ui.Answer(form =>
             {
@@ -253,7 +222,10 @@ namespace Tests
                     Later(form, () =>
                     {
                         Get<RadioButton>(form, "BD").Checked = true;
-                        Get<Button>(form, "add").PerformClick();
+                        for (int i = 0; i < adds; i++)
+                        {
+                            Get<Button>(form, "add").PerformClick();
+                        }
                         Get<Button>(form, "OK").PerformClick();
                     });
                     return true;
@@ -275,12 +247,14 @@ namespace Tests
             }, () => new DefectCodesXML().ShowDialog());
             dialogs.Reverse();
             dialogs.ForEach(dialog => dialog.Dispose());
+            return messages;
+        }
 
-            Assert.Equal(new[] { "Code 'CO' already exists. Please enter a different code.", "Code 'VC' already exists. Please enter a different code." }, messages);
+        static IEnumerable<string> SavedMaterials()
+        {
             var saved = new XmlDocument();
             saved.Load(Path.Combine(Settings.SewerTemplateFolder, "DefectCodes.xml"));
-            Assert.Equal(new[] { "CO Concrete", "VC Vitrified clay", "CI Cast iron" },
-                saved.SelectNodes("/PACP/Material/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText));
+            return saved.SelectNodes("/PACP/Material/Component").Cast<XmlNode>().Select(c => c["Code"].InnerText + " " + c["Definition"].InnerText);
         }
 
         /// <summary>
