@@ -120,9 +120,6 @@ namespace Ralbevan
         /// </summary>
         private void PaintVideoRanges(object sender, ChartPaintEventArgs e)
         {
-            double maxScrollPoint = double.MinValue;
-            double minScrollPoint = double.MaxValue;
-
             try
             {
                 OffsetX = chart.ChartAreas["ChartArea1"].AxisX.ScaleView.ViewMinimum;
@@ -139,15 +136,9 @@ namespace Ralbevan
                 PointF refTimeStampPoint = new PointF();
 
                 // currentList and chart.Series[0].Points are read with the same index, so both
-                // must have the same count and order. Point 0 seeds the min and max X.
+                // must have the same count and order.
                 for (int i = 0; i < currentList.Count; i++)
                 {
-                    if (i == 0)
-                    {
-                        maxScrollPoint = chart.Series[0].Points[i].XValue;
-                        minScrollPoint = maxScrollPoint;
-                    }
-
                     if (currentList[i].iVideo > 0)
                     {
                         // When zoomed, the first video point inside the view opens a stretch, and
@@ -201,21 +192,6 @@ namespace Ralbevan
                         }
                         else
                         {
-                            // When not zoomed, the min and max X are only widened while a stretch
-                            // is open.
-                            if (isDrawingRect)
-                            {
-                                if (maxScrollPoint < chart.Series[0].Points[i].XValue)
-                                {
-                                    maxScrollPoint = chart.Series[0].Points[i].XValue;
-                                }
-
-                                if (minScrollPoint > chart.Series[0].Points[i].XValue)
-                                {
-                                    minScrollPoint = chart.Series[0].Points[i].XValue;
-                                }
-                            }
-
                             if (!isDrawingRect)
                             {
                                 PointE.X = (float)e.ChartGraphics.GetPositionFromAxis("ChartArea1", AxisName.X, chart.Series[0].Points[i].XValue);
