@@ -332,11 +332,6 @@ namespace Support
 
                     if (existingCode.Code == null)
                     {
-                        // A new code is built from the line with double quotes removed.
-                        line = line.Replace("\"", "");
-
-                        matcher.Parts = line.Split('\t');
-
                         // Lines with fewer than two tab fields add nothing. Extra fields past the
                         // second are ignored.
                         if (matcher.Parts.Length >= 2)
