@@ -108,7 +108,7 @@ namespace Ralbevan
 
       // Rule2 is indexed per placeholder below, so it needs at least as many comma-separated parts
       // as there are markers.
-      if (sewerCodes2.Exists(delegate(Sewer.SewerCode y) { return y.Code == currentCode; }))
+      if (sewercode.Code != null)
       {
         ruleParts = sewercode.Rule2.Split(new char[] { ',' });
         ApplyRuleVisibility(sewercode.Rule1);
