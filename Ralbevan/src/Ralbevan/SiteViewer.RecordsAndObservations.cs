@@ -402,59 +402,52 @@ namespace Ralbevan
             int position;
             int offset = -1;
 
-            try
+            // remove previously generated observations
+            XmlNodeList oldNodes = configDocument.SelectNodes(EmbeddedStrings.ReadPackedString(53724) + xmlUtilities.WrapXPathString(bool.TrueString) + EmbeddedStrings.ReadPackedString(36911));
+            // Walks the node list backwards so every node is detached from its parent while
+            // the loop still holds it; each removal touches only that node's own parent.
+            for (int n = oldNodes.Count - 1; n >= 0; n--)
             {
-                // remove previously generated observations
-                XmlNodeList oldNodes = configDocument.SelectNodes(EmbeddedStrings.ReadPackedString(53724) + xmlUtilities.WrapXPathString(bool.TrueString) + EmbeddedStrings.ReadPackedString(36911));
-                // Walks the node list backwards so every node is detached from its parent while
-                // the loop still holds it; each removal touches only that node's own parent.
-                for (int n = oldNodes.Count - 1; n >= 0; n--)
+                oldNodes[n].ParentNode.RemoveChild(oldNodes[n]);
+            }
+
+            // The removals are saved, and the parameters reloaded, before any observation is
+            // placed, so the search works against a graph with no earlier generated points.
+            configDocument.Save(currentFilePath);
+            LoadParameters();
+
+            foreach (ReportProcess.ReportObservation obs in reportObservations)
+            {
+                GraphParameter parameter = new GraphParameter();
+                XmlNode parentNode = configDocument.SelectSingleNode(EmbeddedStrings.ReadPackedString(53511));
+                position = 0;
+
+                int start;
+                int end;
+                double distance;
+                bool located;
+
+                // offset is passed by ref and carries over from one observation to the next;
+                // it starts at -1 for the first observation only.
+                if (TryFindGraphRange(obs.RDK_ObsVideo, out start, out end, ref offset))
                 {
-                    oldNodes[n].ParentNode.RemoveChild(oldNodes[n]);
+                    located = TryLocateObservation(obs, start, end, ref position, ref parameter, out distance, offset);
+                }
+                else
+                {
+                    // no range found - search the whole graph
+                    located = TryLocateObservation(obs, 0, currentList.Count - 1, ref position, ref parameter, out distance, 0);
                 }
 
-                // The removals are saved, and the parameters reloaded, before any observation is
-                // placed, so the search works against a graph with no earlier generated points.
-                configDocument.Save(currentFilePath);
-                LoadParameters();
-
-                foreach (ReportProcess.ReportObservation obs in reportObservations)
+                // position is passed both by value and by ref here, so the interpolation reads
+                // the located index and may then move it to where the point is inserted.
+                if (located && TryInterpolateHeight(distance, position, ref position, out x, out y, ref parameter))
                 {
-                    GraphParameter parameter = new GraphParameter();
-                    XmlNode parentNode = configDocument.SelectSingleNode(EmbeddedStrings.ReadPackedString(53511));
-                    position = 0;
-
-                    int start;
-                    int end;
-                    double distance;
-                    bool located;
-
-                    // offset is passed by ref and carries over from one observation to the next;
-                    // it starts at -1 for the first observation only.
-                    if (TryFindGraphRange(obs.RDK_ObsVideo, out start, out end, ref offset))
-                    {
-                        located = TryLocateObservation(obs, start, end, ref position, ref parameter, out distance, offset);
-                    }
-                    else
-                    {
-                        // no range found - search the whole graph
-                        located = TryLocateObservation(obs, 0, currentList.Count - 1, ref position, ref parameter, out distance, 0);
-                    }
-
-                    // position is passed both by value and by ref here, so the interpolation reads
-                    // the located index and may then move it to where the point is inserted.
-                    if (located && TryInterpolateHeight(distance, position, ref position, out x, out y, ref parameter))
-                    {
-                        AddReportObservation(parentNode, x, y, obs, position, parameter);
-                    }
+                    AddReportObservation(parentNode, x, y, obs, position, parameter);
                 }
+            }
 
-                configDocument.Save(currentFilePath);
-            }
-            catch
-            {
-                throw;
-            }
+            configDocument.Save(currentFilePath);
         }
         #endregion
     }
