@@ -571,10 +571,8 @@ namespace Ralbevan
                     {
                         if (reader.Name == Section)
                         {
-                            bool bAdvanced = false;
-                            while (bAdvanced || reader.Read())
+                            while (reader.Read())
                             {
-                                bAdvanced = false;
                                 if (reader.Name == Section)
                                 {
                                     break;
@@ -598,10 +596,9 @@ namespace Ralbevan
                                             ele.Type = reader.GetAttribute("Type").ToString();
                                             ele.Maxlen = reader.GetAttribute("Maxlen").ToString();
                                             ele.Description = reader.GetAttribute("Description").ToString();
-                                            // ReadElementString moves the reader past the element,
-                                            // so the loop handles the node it lands on without another Read.
-                                            ele.Value = reader.ReadElementString();
-                                            bAdvanced = true;
+                                            // ReadString leaves the reader on the end tag, so the
+                                            // loop's Read moves on to the next node.
+                                            ele.Value = reader.ReadString();
                                         }
 
                                         Info.Add(ele);

@@ -183,10 +183,8 @@ namespace Ralbevan
                     {
                         if (textReader.Name == section)
                         {
-                            bool bAdvanced = false;
-                            while (bAdvanced || textReader.Read())
+                            while (textReader.Read())
                             {
-                                bAdvanced = false;
                                 if (textReader.Name == section)
                                     break;
 
@@ -199,11 +197,9 @@ namespace Ralbevan
                                     {
                                         element.Type = textReader.GetAttribute("Type").ToString();
                                         element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
-                                        // ReadElementString leaves the reader on the node after
-                                        // the end tag, so the loop handles that node without
-                                        // another Read.
-                                        element.Value = textReader.ReadElementString();
-                                        bAdvanced = true;
+                                        // ReadString leaves the reader on the end tag, so the
+                                        // loop's Read moves on to the next node.
+                                        element.Value = textReader.ReadString();
                                     }
 
                                     Info.Add(element);
@@ -245,10 +241,8 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            bool bAdvanced = false;
-                            while (bAdvanced || textReader.Read())
+                            while (textReader.Read())
                             {
-                                bAdvanced = false;
                                 // The end tag of the section has the same name as its start tag,
                                 // so a name match here means the section has closed.
                                 if (textReader.Name == Section)
@@ -267,8 +261,7 @@ namespace Ralbevan
                                         // keeps only the entries added before the failing element.
                                         element.Type = textReader.GetAttribute("Type").ToString();
                                         element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
-                                        element.Value = textReader.ReadElementString();
-                                        bAdvanced = true;
+                                        element.Value = textReader.ReadString();
                                     }
 
                                     // An element with no attributes is still added, with only its
@@ -312,10 +305,8 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            bool bAdvanced = false;
-                            while (bAdvanced || textReader.Read())
+                            while (textReader.Read())
                             {
-                                bAdvanced = false;
                                 if (textReader.Name == Section)
                                     break;
 
@@ -334,8 +325,7 @@ namespace Ralbevan
                                             element.Type = textReader.GetAttribute("Type").ToString();
                                             element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
                                             element.OptID = textReader.GetAttribute("OptID").ToString();
-                                            element.Value = textReader.ReadElementString();
-                                            bAdvanced = true;
+                                            element.Value = textReader.ReadString();
                                         }
 
                                         Info.Add(element);
@@ -377,10 +367,8 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            bool bAdvanced = false;
-                            while (bAdvanced || textReader.Read())
+                            while (textReader.Read())
                             {
-                                bAdvanced = false;
                                 if (textReader.Name == Section)
                                     break;
 
@@ -395,8 +383,7 @@ namespace Ralbevan
                                         {
                                             element.Type = textReader.GetAttribute("Type").ToString();
                                             element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
-                                            element.Value = textReader.ReadElementString();
-                                            bAdvanced = true;
+                                            element.Value = textReader.ReadString();
                                         }
 
                                         Info.Add(element);
@@ -438,10 +425,8 @@ namespace Ralbevan
                     {
                         if (textReader.Name == Section)
                         {
-                            bool bAdvanced = false;
-                            while (bAdvanced || textReader.Read())
+                            while (textReader.Read())
                             {
-                                bAdvanced = false;
                                 if (textReader.Name == Section)
                                     break;
 
@@ -456,8 +441,7 @@ namespace Ralbevan
                                         {
                                             element.Type = textReader.GetAttribute("Type").ToString();
                                             element.Maxlen = textReader.GetAttribute("Maxlen").ToString();
-                                            element.Value = textReader.ReadElementString();
-                                            bAdvanced = true;
+                                            element.Value = textReader.ReadString();
                                         }
 
                                         Info.Add(element);
@@ -499,10 +483,8 @@ namespace Ralbevan
                     // same as in the other readers.
                     if (nType == XmlNodeType.Element && textReader.Name == Section)
                     {
-                        bool bAdvanced = false;
-                        while (bAdvanced || textReader.Read())
+                        while (textReader.Read())
                         {
-                            bAdvanced = false;
                             if (textReader.Name == Section)
                                 break;
 
@@ -520,8 +502,7 @@ namespace Ralbevan
                                         // An element with attributes but no Description makes
                                         // ToString throw. Elements added before it stay in Info.
                                         element.Description = textReader.GetAttribute("Description").ToString();
-                                        element.Value = textReader.ReadElementString();
-                                        bAdvanced = true;
+                                        element.Value = textReader.ReadString();
                                     }
 
                                     Info.Add(element);
