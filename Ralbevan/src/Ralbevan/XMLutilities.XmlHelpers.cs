@@ -349,10 +349,10 @@ namespace Ralbevan
                 // Only line 0 is checked: an existing declaration there is replaced and anything
                 // after it kept, otherwise the header is inserted above; an empty file makes
                 // allLines[0] throw, which the catch below swallows.
-                if (allLines[0].IndexOf("<?xml version=\"1.0\" encoding=\"Windows-1252\"?>") < 0)
+                string header = "<?xml version=\"1.0\" encoding=\"Windows-1252\"?>";
+                if (allLines[0].IndexOf(header) < 0)
                 {
                     // Ensure document headinf is correct
-                    string header = "<?xml version=\"1.0\" encoding=\"Windows-1252\"?>";
                     if (allLines[0].TrimStart().StartsWith("<?xml"))
                     {
                         int end = allLines[0].IndexOf("?>");
