@@ -179,7 +179,6 @@ namespace Tests
         public void DeleteKeyWithNoObservationSelectedDoesNothing()
         {
             SiteViewer viewer = new SiteViewer(Ui.NewFolder(), new List<SiteViewer.SiteSurvey>());
-            MethodInfo handler = typeof(SiteViewer).GetMethod("HandlePreviewKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
             Ui.Answer(f =>
             {
                 // The confirmation is a plain Form; a splash left by an earlier start is not.
@@ -189,7 +188,7 @@ namespace Tests
                 }
                 Ui.Press(f, DialogResult.OK);
                 return true;
-            }, () => handler.Invoke(viewer, new object[] { null, new PreviewKeyDownEventArgs(Keys.Delete) }));
+            }, () => Call(viewer, "HandlePreviewKeyDown", null, new PreviewKeyDownEventArgs(Keys.Delete)));
             viewer.Dispose();
         }
 
