@@ -219,6 +219,7 @@ namespace Tests
             string name = "Set " + Guid.NewGuid().ToString("N");
             string codeSet = "<schema><name>" + name + "</name><ID>7</ID><Lang>0</Lang><Edit>True</Edit><MaterialOps>"
                 + "<x><Code>CL</Code><Definition>Crack XXX at XXX</Definition><Rule1>R:1,5</Rule1><Rule2>optid1?optid1,optid5?optid5</Rule2></x>"
+                + "<x><Code>DP</Code><Definition>Dip XXX</Definition><Rule1>R:5</Rule1><Rule2>optdpndoptid1?optid5</Rule2></x>"
                 + "<x><Code>JD</Code><Definition>Joint displaced</Definition><Rule1>NA</Rule1><Rule2/></x></MaterialOps><MaterialOpts>"
                 + "<one><x><Code>1</Code><Definition>10 percent</Definition></x></one><two/>"
                 + "<three><x><Code>03</Code><Definition>3 o'clock</Definition></x></three><four/><five/><six/><seven/><eight/><nine/><ten/>"
@@ -238,6 +239,7 @@ namespace Tests
                     results.Add(sewer.SplitParameters(observations, "CL", 1));
                     results.Add(sewer.SplitParameters(observations, "JD", 0));
                     results.Add(sewer.SplitParameters(observations, "ZZ", 0));
+                    results.Add(sewer.SplitParameters(observations, "DP", 1));
                 }
             });
 
@@ -246,6 +248,7 @@ namespace Tests
             Assert.Equal(new[] { "CL", "", "3 o'clock" }, results[1]);
             Assert.Equal(new[] { "JD" }, results[2]);
             Assert.Equal(new[] { "NA", "NA" }, results[3]);
+            Assert.Equal(new[] { "DP", "3 o'clock" }, results[4]);
         }
 
         [Fact]

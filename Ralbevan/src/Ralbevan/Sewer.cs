@@ -238,13 +238,13 @@ namespace Ralbevan
             {
                 int res1= cbSewerCodes.Items.Add(item.Code);
             }
-            ReadDefinitionXMLNodes(SelectedXMLParamFile, "MaterialOpts/four", ref SewerPercent);
-            foreach (var item in SewerPercent)
+            ReadDefinitionXMLNodes(SelectedXMLParamFile, "MaterialOpts/four", ref SewerShapes);
+            foreach (var item in SewerShapes)
             {
                 cbShape1.Items.Add(item.Definition);
             }
-            ReadDefinitionXMLNodes(SelectedXMLParamFile, "MaterialOpts/six", ref SewerGrade);
-            foreach (var item in SewerGrade)
+            ReadDefinitionXMLNodes(SelectedXMLParamFile, "MaterialOpts/six", ref SewerLining);
+            foreach (var item in SewerLining)
             {
                 int res1 = cbShape1.Items.Add(item.Definition);
             }
@@ -721,9 +721,9 @@ namespace Ralbevan
                             // has a value. In both cases the other branch adds an empty string.
                             if (Rule2string[i].StartsWith("optdpnd"))
                             {
-                                // Substring(1) drops the first character of the part before '?',
+                                // Substring(7) drops the "optdpnd" prefix of the part before '?',
                                 // and the rest is used as the option ID to look up.
-                                string regexPattern = results10[0].Substring(1);
+                                string regexPattern = results10[0].Substring(7);
                                 tmpfound = observationOptions.Find(y => y.OptID == regexPattern);
 
                                 // An option ID that is not found yields a default struct with a
