@@ -84,12 +84,13 @@ namespace Ralbevan
                     pos = pos + str.Length;
                 }
 
-                // This is the ordinal of the macro found at indexQ among all macros in the
-                // template. The three checks below read slots codeMacroPos to codeMacroPos + 2, so
-                // qualities needs at least that many entries.
+                // This is the ordinal of the macro found at indexQ of the help text, which starts
+                // at indexCode of the template, among all macros in the template. The three checks
+                // below read slots codeMacroPos to codeMacroPos + 2, so qualities needs at least
+                // that many entries.
                 int codeMacroPos = codeMacroPosList.FindIndex(delegate(int index)
                 {
-                    return index == indexQ;
+                    return index == indexCode + indexQ;
                 });
 
                 // All three slots of the group filled is rejected with confirmText.
@@ -164,7 +165,7 @@ namespace Ralbevan
                         {
                             qualities.RemoveAt(codeMacroPos);
                             code = pText;
-                            code = code.Replace(helpText, helpText.Substring(indexSpaceQ, helpText.Length - indexSpaceQ - 1));
+                            code = code.Replace(helpText, helpText.Substring(indexSpaceQ + 1, helpText.Length - indexSpaceQ - 1));
 
                         }
                     }
