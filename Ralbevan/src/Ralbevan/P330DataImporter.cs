@@ -741,11 +741,10 @@ namespace Ralbevan
                                 string strShortDate = string.Format(EmbeddedStrings.ReadPackedString(36688), aryDateParts[0].Substring(2), aryDateParts[1], aryDateParts[2]);
                                 strSurveyFolder = strOriginalName + EmbeddedStrings.ReadPackedString(36707) + strSurveyId + EmbeddedStrings.ReadPackedString(36707) + strShortDate + EmbeddedStrings.ReadPackedString(36707) + strNote;
                             }
-                            // When the name is unchanged (no id), no new folder is created here
-                            // and strImportPath is not updated. The templates below are then
-                            // copied into a folder named after the bare name, which must already
-                            // exist.
-                            if (strOriginalName != strSurveyFolder)
+                            // When the name is unchanged (no id) and a folder of the bare name
+                            // already exists, no new folder is created here and strImportPath is
+                            // not updated; the templates below are copied into that folder.
+                            if (strOriginalName != strSurveyFolder || !Directory.Exists(strLocationPath + "\\" + strSurveyFolder))
                             {
                                 // An existing folder is reported and the edit dialog opens again,
                                 // because saved stays false; cancelling that dialog deletes the
@@ -1104,17 +1103,15 @@ namespace Ralbevan
 
         private void CMB_Survey_SelectedIndexChanged(System.Object sender, System.EventArgs e)
         {
-            // This tests the location box, not the survey box, so clearing the survey list does
-            // not reset the import path.
             if (CMB_Location.Text != string.Empty)
             {
                 // Surveys are matched by their display text, so two surveys with identical text
-                // resolve to the first one. If nothing matches, Find returns a default struct with
-                // a null Path.
+                // resolve to the first one. If nothing matches (the survey box was cleared), Find
+                // returns a default struct with a null Path, and copy and move stay off.
                 SurveyStruct survey = listSurveys.Find(item => item.Name == CMB_Survey.Text);
                 strImportPath = survey.Path;
-                BTN_Move.Enabled = true;
-                BTN_Copy.Enabled = true;
+                BTN_Move.Enabled = strImportPath != null;
+                BTN_Copy.Enabled = strImportPath != null;
             }
         }
 
