@@ -45,6 +45,13 @@ namespace Tests
             Assert.True(Directory.Exists(settings.BaseFolder));
             Assert.Single(Ui.All(select).OfType<TreeView>());
             Assert.Equal(4, Ui.All(viewer).OfType<DataGridView>().Count());
+            // The job tree's close button rewrites the P330 sites file; a line of fewer than four
+            // fields is copied as it is.
+            string sites = Path.Combine(settings.MyDocumentsFolder, Application.ProductName);
+            Directory.CreateDirectory(sites);
+            File.WriteAllText(Path.Combine(sites, "P330Sites.ini"), "a\tb\tc\td\nx\ty\n");
+            Call(select, "ConvertFileFormat", select, System.EventArgs.Empty);
+            Assert.Equal(new[] { "a\t0b\t1c\t2d", "x\ty" }, File.ReadAllLines(Path.Combine(sites, "P330Sites.tmp")));
             select.Dispose();
             viewer.Dispose();
         }

@@ -260,9 +260,9 @@ namespace Ralbevan
                     str = sr.ReadLine();
                     if (string.IsNullOrEmpty(str)) break;
                     string[] S = str.Split(new char[] { '\t' });
-                    // A line needs at least four tab fields or indexing throws; only lines with a
-                    // non-empty fourth field are rewritten.
-                    if (S[3] != string.Empty)
+                    // Only lines with a non-empty fourth tab field are rewritten; shorter lines are
+                    // copied as they are.
+                    if (S.Length > 3 && S[3] != string.Empty)
                     {
                         string sLine = S[0];
                         int xC = 0;
@@ -387,14 +387,13 @@ namespace Ralbevan
                             xmlUtilities.delDirFile(fbd.SelectedPath, @"Users.xml");
                         }
                         //
-                        xmlUtilities.delDirFile(fbd.SelectedPath, @"Users.xml");
                         ImportForm fImp = new ImportForm(fbd.SelectedPath, BaseFolder, importType, false);
                         fImp.StartPosition = FormStartPosition.CenterParent;
                         DialogResult dialogResult = fImp.ShowDialog();
                         //
                         // 09/05/2022 : New routine - cleanup, remove all sites and phantom clients and users
                         //
-                        if (di.DriveType == DriveType.Removable)
+                        if (di != null && di.DriveType == DriveType.Removable)
                         {
                             // Only JOB and CLIENT imports from a removable drive get the cleanup
                             // pass, and it runs on the client list that ImportForm gathered during
