@@ -150,6 +150,8 @@ namespace Tests
             string root = Setup();
             string baseFolder = Path.Combine(root, "base");
             string survey = Job(baseFolder, "Leeds");
+            // A client subfolder that is no site leaves the client's sites to be merged.
+            Directory.CreateDirectory(Path.Combine(baseFolder, "Acme", "Notes"));
             File.WriteAllText(Path.Combine(Job(Path.Combine(root, "job"), "York", "<observations><Position>5</Position></observations>"), "2.DAT"), "2");
             var compared = new List<string>();
             ImportForm import = Import(Path.Combine(root, "job"), baseFolder, f =>

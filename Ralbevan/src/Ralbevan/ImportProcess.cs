@@ -864,9 +864,8 @@ namespace Ralbevan
                 }
                 else
                 {
-                    // One subfolder without Site.info makes the whole client count as having no
-                    // sites, and callers then take the copy-everything path.
-                    return false;
+                    // A subfolder without Site.info is no site, and is passed over.
+                    continue;
                 }
             }
             if (CrntClientSite.Count == 0)
