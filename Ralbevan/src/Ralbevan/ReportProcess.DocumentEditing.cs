@@ -42,9 +42,8 @@ namespace Ralbevan
             findObject.Replacement.ClearFormatting();
             findObject.Replacement.Text = Text;
             bool Execute = ExecuteFind(findObject, Replace);
-            // Returns the selected text whether or not the find matched, so callers testing for
-            // null depend on what Word returns for an empty selection.
-            return wordApp.Selection.Range.Text;
+            // A find that did not match returns null, which is what callers test for.
+            return Execute ? wordApp.Selection.Range.Text : null;
         }
 
         private void ReplaceWord(string BookmarkName, string ReplaceString)

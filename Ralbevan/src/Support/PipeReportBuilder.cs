@@ -1156,9 +1156,9 @@ namespace Support
 		}
 
 		/// <summary>
-		/// Finds the first match from the start of the document and leaves it selected. If nothing
-		/// matches, the selection stays collapsed at the start. The return value is whatever text
-		/// is then selected, so even a miss can be non-null; callers only test for null.
+		/// Finds the first match from the start of the document and leaves it selected, returning
+		/// the selected text. If nothing matches, the selection stays collapsed at the start and
+		/// the result is null; callers only test for null.
 		/// </summary>
 		private string FindText(string bookmark)
 		{
@@ -1179,7 +1179,7 @@ namespace Support
 			
 			bool found = this.ExecuteFind(find, replace);
 			
-			return this.wordApp.Selection.Range.Text;
+			return found ? this.wordApp.Selection.Range.Text : null;
 		}
 		
 		
@@ -1862,9 +1862,9 @@ namespace Support
 						}
 						else if (page == pageCount)
 						{
-							// The last page draws only the remainder. When the rows fill every
-							// page exactly, the remainder is 0 and this range is empty.
-							this.DrawPipePage(header, firstIndex, firstIndex + remainder - 1,
+							// The last page draws only the remainder, or a full page when the rows
+							// fill every page exactly.
+							this.DrawPipePage(header, firstIndex, firstIndex + (remainder > 0 ? remainder : pageSize) - 1,
 							                                       rowHeight, pageSize, PipeReportBuilder.PageBlockKind.Finish);
 						}
 						else
