@@ -60,12 +60,15 @@ namespace Tests
         [Fact]
         public void CompleteRowsAreTextsPerLanguageAndTheOthersSettings()
         {
-            SettingsFolder("Key\tEnglish\tFrench\nTitle\tHello\tBonjour\nFontSize\t12\t\n");
+            // A blank line and a row short of a language's column are passed over for that language.
+            SettingsFolder("Key\tEnglish\tFrench\nTitle\tHello\tBonjour\n\nOk\tOK\nClose\tClose\tFermer\nFontSize\t12\t\n");
             SettingsManager settings = new SettingsManager();
             settings.InitialiseSettings();
 
             Assert.Equal(2, Settings.Languages);
             Assert.Equal("Bonjour", settings.ReadSetting("LanguageTag1", "Title", ""));
+            Assert.Equal("OK", settings.ReadSetting("LanguageTag0", "Ok", ""));
+            Assert.Equal("Fermer", settings.ReadSetting("LanguageTag1", "Close", ""));
             Assert.Equal("", settings.ReadSetting("LanguageTag1", "FontSize", ""));
             Assert.Equal(12, Settings.FontSize);
         }

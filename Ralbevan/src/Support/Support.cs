@@ -298,9 +298,10 @@ namespace Support
 								}
 							}
 							
-							// Only rows with text in every column are written. Shorter or
-							// incomplete rows are left to CreateSettingsFile.
-							if (complete) {
+							// Only rows with text in every column are written, each to the
+							// languages whose column it holds. Incomplete rows are left to
+							// CreateSettingsFile.
+							if (complete && column < columns.Length) {
 								writer.WriteElementString(columns[0], columns[column]);
 							}
 							lineNumber+=1;
