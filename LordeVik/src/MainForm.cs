@@ -415,9 +415,10 @@ namespace LordeVik
             {
                 string clickToEnable = LanguageData.Instance.GetTagFromName("LordeVik.MainForm.FeatureDataGridView.ClickToEnable", "Click To Enable");
 
-                // The button cell's Tag keeps the English caption, so the check still matches
-                // after the visible text has been translated. Only a cell reading "Click To
-                // Enable" spends a credit; clicks on any other column or state do nothing.
+                // The button cell's Tag holds the caption in the language the table was built in,
+                // and a language switch rebuilds the table, so the check matches in every
+                // language. Only an enabled button spends a credit; clicks on any other column or
+                // state do nothing.
                 if (e.ColumnIndex == mFeatureGridButtonColumn && String.Compare(mFeatureDataGridView[e.ColumnIndex, e.RowIndex].Tag.ToString(), clickToEnable) == 0) //Tag is Used to Compare Original English Values to Find the associated credit entry in the USER_FEATURE table
                 {
                     User user = new User();

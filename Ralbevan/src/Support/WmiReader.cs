@@ -50,9 +50,8 @@ namespace Support
         public int GetWmiIntValue()
         {
             string value = QueryWmiProperty("WMI_CLASS", "PROPERTY_D");
-            // Convert.ToInt32 returns 0 for null but throws for an empty string, so the call fails
-            // if no instance gives a value.
-            return Convert.ToInt32(value);
+            // No instance giving a value returns 0.
+            return value == "" ? 0 : Convert.ToInt32(value);
         }
     }
 }
