@@ -39,12 +39,15 @@ namespace Tests
             Assert.Equal(10, Settings.FontSize);
 
             Settings.TextPageFontLarge = false;
+            Settings.FilterSetting = true;
             Settings.CurrentLanguage = 1;
             new SettingsManager().SaveSettings();
             Settings.TextPageFontLarge = true;
+            Settings.FilterSetting = false;
             SettingsManager settings = new SettingsManager();
             Assert.True(settings.InitialiseSettings());
             Assert.False(Settings.TextPageFontLarge);
+            Assert.True(Settings.FilterSetting);
             Assert.Equal(1, Settings.CurrentLanguage);
 
             // A single value: stored in the section ReadSetting looks in, added or replaced.
@@ -128,8 +131,15 @@ namespace Tests
             }
             Assert.Equal("00008", Settings.GetNextFileNumberString(folder));
             Assert.Equal(folder + "\\pic-005.jpg", Settings.GetNextJPGNumberString(Path.Combine(folder, "pic.jpg")));
-            // A name already numbered ("-" and two digits) is numbered again from its stem.
-            Assert.Equal(folder + "\\pic-005.jpg", Settings.GetNextJPGNumberString(Path.Combine(folder, "pic-04.jpg")));
+            // A name already numbered ("-" and three digits) is numbered again from its stem.
+            Assert.Equal(folder + "\\pic-005.jpg", Settings.GetNextJPGNumberString(Path.Combine(folder, "pic-004.jpg")));
+
+            // Past 999 surveys and 99 pictures, every digit counts.
+            File.WriteAllText(Path.Combine(folder, "01000.flexi"), "");
+            File.WriteAllText(Path.Combine(folder, "pic-100.jpg"), "");
+            Assert.Equal("01001", Settings.GetNextFileNumberString(folder));
+            Assert.Equal(folder + "\\pic-101.jpg", Settings.GetNextJPGNumberString(Path.Combine(folder, "pic.jpg")));
+            Assert.Equal(folder + "\\pic-101.jpg", Settings.GetNextJPGNumberString(Path.Combine(folder, "pic-004.jpg")));
         }
     }
 }

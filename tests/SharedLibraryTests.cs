@@ -71,6 +71,23 @@ namespace Tests
             var control = new XmlDocument();
             control.Load(Path.Combine(languages, "Control.xml"));
             Assert.Equal("French", control.SelectSingleNode("/Fields/Current").InnerText);
+
+            // Exported and imported again where the list separator is not a comma.
+            string csv = Path.Combine(data, "Languages.csv");
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            try
+            {
+                LanguageData.Instance.WriteCSV(csv);
+                LanguageData.Instance.ReadCSV(csv);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            System.Data.DataTable table = LanguageData.Instance.DataTable;
+            Assert.Equal(3, table.Columns.Count);
+            Assert.Equal("Titre", table.Rows.Find("Main.Title")["French"]);
         }
 
         [Fact]

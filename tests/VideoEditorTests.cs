@@ -183,9 +183,26 @@ namespace Tests
                 Assert.Equal(VideoPlayer.PlaybackState.Paused, Player(form).State);
                 Assert.InRange(Player(form).currentPosition, 0.7, 1.6);
 
+                // A new source while playing leaves the player stopped, and played it runs to its end.
+                Player(form).Play();
+                Player(form).ChangeSource(Field<Panel>(form, "videoPanel"), Video(folder, "next.mpg", 1));
+                Assert.Equal(VideoPlayer.PlaybackState.Stopped, Player(form).State);
+                Player(form).Play();
+                Wait(2000);
+                Assert.Equal(VideoPlayer.PlaybackState.Stopped, Player(form).State);
+
                 Field<ToolStripMenuItem>(form, "toolsMenuItem").PerformClick();
                 Assert.Null(Player(form));
                 Assert.Equal("", form.Mfilename);
+
+                // A source that can't be opened closes the player, as a failed Open does.
+                using (var player = new VideoPlayer(Field<Panel>(form, "videoPanel"), video))
+                {
+                    Ui.Answer(f => { if (Ui.IsMessageBox(f)) Ui.Press(f, DialogResult.OK); return Ui.IsMessageBox(f); },
+                        () => player.ChangeSource(Field<Panel>(form, "videoPanel"), Path.Combine(folder, "missing.mpg")));
+                    player.Play();
+                    Assert.Equal(VideoPlayer.PlaybackState.Closed, player.State);
+                }
             }
         }
 
@@ -296,8 +313,17 @@ namespace Tests
                 // The frame goes to the JPEG through a bitmap that Bitmap.Save writes at
                 // currentTitle + "\MP_Capture.bmp" (currentTitle is blank: GetParentFolder looks
                 // for the packed separator). Mono's System.Drawing does not map that path
-                // (MONO_IOMAP is for System.IO), so the JPEG is not written; the folder is kept.
-                Ui.Answer(f => Pick(f, picture), () => Click(form, "openButton"));
+                // (MONO_IOMAP is for System.IO), so the JPEG is not written and the user is told;
+                // the folder is kept.
+                var messages = new System.Collections.Generic.List<string>();
+                Ui.Answer(f =>
+                {
+                    if (!Ui.IsMessageBox(f)) return Pick(f, picture);
+                    messages.Add(Ui.MessageText(f));
+                    Ui.Press(f, DialogResult.OK);
+                    return true;
+                }, () => Click(form, "openButton"));
+                Assert.Contains("MP_Capture.bmp", Assert.Single(messages));
                 Assert.Equal(folder, Settings.ClassicPictureFolder);
                 Click(form, "addButton");
                 Bitmap frame = (Bitmap)Copied();

@@ -220,7 +220,8 @@ namespace Tests
             string codeSet = "<schema><name>" + name + "</name><ID>7</ID><Lang>0</Lang><Edit>True</Edit><MaterialOps>"
                 + "<x><Code>CL</Code><Definition>Crack XXX at XXX</Definition><Rule1>R:1,5</Rule1><Rule2>optid1?optid1,optid5?optid5</Rule2></x>"
                 + "<x><Code>DP</Code><Definition>Dip XXX</Definition><Rule1>R:5</Rule1><Rule2>optdpndoptid1?optid5</Rule2></x>"
-                + "<x><Code>JD</Code><Definition>Joint displaced</Definition><Rule1>NA</Rule1><Rule2/></x></MaterialOps><MaterialOpts>"
+                + "<x><Code>JD</Code><Definition>Joint displaced</Definition><Rule1>NA</Rule1><Rule2/></x>"
+                + "<x><Code>CX</Code><Definition>Crack XXX at XXX</Definition><Rule1>R:1,5</Rule1><Rule2>optid1,optid5?optid5</Rule2></x></MaterialOps><MaterialOpts>"
                 + "<one><x><Code>1</Code><Definition>10 percent</Definition></x></one><two/>"
                 + "<three><x><Code>03</Code><Definition>3 o'clock</Definition></x></three><four/><five/><six/><seven/><eight/><nine/><ten/>"
                 + "</MaterialOpts></schema>";
@@ -240,15 +241,31 @@ namespace Tests
                     results.Add(sewer.SplitParameters(observations, "JD", 0));
                     results.Add(sewer.SplitParameters(observations, "ZZ", 0));
                     results.Add(sewer.SplitParameters(observations, "DP", 1));
+                    results.Add(sewer.SplitParameters(observations, "CX", 0));
                 }
             });
 
-            Assert.Empty(messages);
+            // A rule without its '?' is told, and its place is kept empty.
+            Assert.Equal("Error in :Code:CX Rule:optid1", Assert.Single(messages).Split('\n')[0]);
             Assert.Equal(new[] { "CL", "10 percent", "07" }, results[0]);
             Assert.Equal(new[] { "CL", "", "3 o'clock" }, results[1]);
             Assert.Equal(new[] { "JD" }, results[2]);
             Assert.Equal(new[] { "NA", "NA" }, results[3]);
             Assert.Equal(new[] { "DP", "3 o'clock" }, results[4]);
+            Assert.Equal(new[] { "CX", "", "07" }, results[5]);
+
+            // A parameter file that can't be copied to the documents folder leaves no codes.
+            settings.MyDocumentsFolder = Ui.NewFolder();
+            messages = Quiet(() =>
+            {
+                using (var sewer = new Sewer(name))
+                {
+                    results.Add(sewer.SplitParameters(observations, "CL", 0));
+                }
+            });
+            settings.MyDocumentsFolder = Ui.MyDocuments;
+            Assert.Single(messages);
+            Assert.Equal(new[] { "NA", "NA" }, results[6]);
         }
 
         [Fact]

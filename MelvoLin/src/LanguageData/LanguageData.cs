@@ -642,8 +642,10 @@ namespace MelvoLin.LanguageData
         }
 
         /// <summary>
-        /// Replaces the table with CSV text read as Windows-1252. Split on a plain comma does not
-        /// handle quoting, and a line with more fields than the header throws and stops the import.
+        /// Replaces the table with CSV text read as Windows-1252, or as the encoding its byte order
+        /// mark names. Fields are split on the culture's list separator, as WriteCSV writes them;
+        /// quoting is not handled, and a line with more fields than the header throws and stops
+        /// the import.
         /// The level-2 filter list is kept as it was.
         /// </summary>
         public void ReadCSV(string szFileName)
@@ -661,7 +663,7 @@ namespace MelvoLin.LanguageData
 
                 foreach (var line in lines)
                 {
-                    string[] values = line.Split(',');
+                    string[] values = line.Split(new string[] { System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator }, StringSplitOptions.None);
                     if (first)
                     {
                         foreach (string value in values)
@@ -715,8 +717,7 @@ namespace MelvoLin.LanguageData
 
         /// <summary>
         /// Separates fields with the culture's list separator, which may not be a comma. The file
-        /// is written as UTF-8 while ReadCSV splits on commas in 1252, so a round trip depends on
-        /// the locale.
+        /// is written as UTF-8 with a byte order mark, which ReadCSV recognises.
         /// </summary>
         public void WriteCSV(string szFileName)
         {

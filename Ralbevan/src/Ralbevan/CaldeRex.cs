@@ -1191,17 +1191,17 @@ namespace Ralbevan
 		{
 			string directoryName = Path.GetDirectoryName(fileName);
 			string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileName);
-			string text = fileNameWithoutExtension.Substring(fileNameWithoutExtension.Length - 2);
+			string text = fileNameWithoutExtension.Substring(fileNameWithoutExtension.Length - 3);
 			string text2 = string.Empty;
-			// A name ending in "-" plus two more characters is treated as already numbered. Its
+			// A name ending in "-" plus three more characters is treated as already numbered. Its
 			// stem is the part before the dash, so the new number replaces the old one instead of
 			// being added after it.
-			if (fileNameWithoutExtension.Substring(fileNameWithoutExtension.Length - 3, 1) == "-")
+			if (fileNameWithoutExtension.EndsWith("-" + text))
 			{
 				if (this.IsNumeric(text))
 				{
 					DirectoryInfo directoryInfo = new DirectoryInfo(directoryName);
-					text2 = fileNameWithoutExtension.Substring(0, fileNameWithoutExtension.Length - 3);
+					text2 = fileNameWithoutExtension.Substring(0, fileNameWithoutExtension.Length - 4);
 					List<string> list = new List<string>();
 					FileInfo[] files = directoryInfo.GetFiles(text2 + "-???.jpg");
 					FileInfo[] array = files;
@@ -1211,10 +1211,10 @@ namespace Ralbevan
 						string text3 = Path.GetFileNameWithoutExtension(fileInfo.Name);
 						if (text3.Length >= 3)
 						{
-							// Only the last two characters of each match are compared. They all
-							// have the same length, so the string sort below puts the highest
-							// number last.
-							text3 = text3.Substring(text3.Length - 2);
+							// The last three characters, the number, of each match are compared.
+							// They all have the same length, so the string sort below puts the
+							// highest number last.
+							text3 = text3.Substring(text3.Length - 3);
 							if (this.IsNumeric(text3))
 							{
 								list.Add(text3);
@@ -1239,7 +1239,7 @@ namespace Ralbevan
 						{
 						}
 						// The next number is one past the highest found. For example, a highest
-						// suffix of "07" gives 8, which is written as "008".
+						// suffix of "007" gives 8, which is written as "008".
 						num++;
 					}
 					// A folder path that already ends in a backslash, such as a drive root, is
@@ -1280,7 +1280,7 @@ namespace Ralbevan
 					string text4 = Path.GetFileNameWithoutExtension(fileInfo2.Name);
 					if (text4.Length >= 3)
 					{
-						text4 = text4.Substring(text4.Length - 2);
+						text4 = text4.Substring(text4.Length - 3);
 						if (this.IsNumeric(text4))
 						{
 							list2.Add(text4);
@@ -1336,11 +1336,11 @@ namespace Ralbevan
 			{
 				FileInfo fileInfo = array[i];
 				string text = Path.GetFileNameWithoutExtension(fileInfo.Name);
-				if (text.Length >= 3)
+				if (text.Length >= 5)
 				{
-					// Only the last three characters of each name are used. Equal-length strings
-					// sort the same as numbers, so the last entry is the highest.
-					text = text.Substring(text.Length - 3);
+					// The five digits of each name are used. Equal-length strings sort the same
+					// as numbers, so the last entry is the highest.
+					text = text.Substring(text.Length - 5);
 					if (this.IsNumeric(text))
 					{
 						list.Add(text);
@@ -1352,9 +1352,9 @@ namespace Ralbevan
 			{
 				FileInfo fileInfo2 = array2[j];
 				string text2 = Path.GetFileNameWithoutExtension(fileInfo2.Name);
-				if (text2.Length >= 3)
+				if (text2.Length >= 5)
 				{
-					text2 = text2.Substring(text2.Length - 3);
+					text2 = text2.Substring(text2.Length - 5);
 					if (this.IsNumeric(text2))
 					{
 						list.Add(text2);
@@ -1376,7 +1376,7 @@ namespace Ralbevan
 				catch
 				{
 				}
-				// For example, a highest suffix of "041" gives 42, which is returned as "00042".
+				// For example, a highest number of "00041" gives 42, which is returned as "00042".
 				// If the suffix fails to convert, the result is "00001".
 				num++;
 			}

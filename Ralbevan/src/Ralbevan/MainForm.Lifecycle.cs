@@ -406,8 +406,10 @@ namespace Ralbevan
                     File.Delete(dir);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                DialogResult dlgRes = MessageBox.Show(ex.Message);
+                caldeRex.AppendToExceptionFile(ex);
             }
             finally
             {

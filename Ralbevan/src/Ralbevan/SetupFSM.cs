@@ -1078,7 +1078,7 @@ namespace Ralbevan
 		/// <summary>
 		/// Looks for an existing code set in TemplateSet whose codes match scList entry by entry,
 		/// and returns its name. If none matches, it returns "Code" plus one more than the highest
-		/// trailing digit among names starting with "Code", or "Code1" when there are none.
+		/// number after "Code" among names starting with it, or "Code1" when there are none.
 		/// </summary>
 		string ensureNewCodeSetName(List<Sewer.SewerCode> scList)
 		{
@@ -1133,8 +1133,8 @@ namespace Ralbevan
 				}
 			}
 			
-			// schemaList holds only the schemas read from the last file in the loop, so the
-			// fallback name is based on that file alone.
+			// GetSchemaList reads the whole language folder whatever file the Sewer was made
+			// from, so the last file's list holds every schema.
 			if (schemaList.Count > 0) 
 			{
 				
@@ -1168,10 +1168,10 @@ namespace Ralbevan
 					{
 						if (ss.name.Length > 4) 
 						{
-							// Only the last character is taken as the number, so "Code12" counts
-							// as 2. A name like "Codex" makes Convert.ToInt16 throw, and nothing
+							// Everything after "Code" is taken as the number, so "Code12" counts
+							// as 12. A name like "Codex" makes Convert.ToInt16 throw, and nothing
 							// here catches it.
-							st = ss.name.Substring( ss.name.Length-1);
+							st = ss.name.Substring(4);
 							int i = Convert.ToInt16(st);
 							
 							if (i > max) 

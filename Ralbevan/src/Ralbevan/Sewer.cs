@@ -137,6 +137,22 @@ namespace Ralbevan
 
             ParamFileName = settingsManager.ReadSetting(XMLLangFile, "SewersParamFile", "s_SewersParamXML.xml");
 
+            SelectedSchema = new Sewer.SewerSchema();
+            SewerCodeList = new List<SewerCode>();
+            SewerCodeTemplateList = new List<SewerCodeTemplate>();
+            SewerMaterialsList = new List<SewerDefinition>();
+            SewerBandsList = new List<SewerDefinition>();
+            SewerShapes = new List<SewerDefinition>();
+            SewerFlowDirection = new List<SewerDefinition>();
+            SewerJoint = new List<SewerDefinition>();
+            SewerGrade = new List<SewerDefinition>();
+            SewerPercent = new List<SewerDefinition>();
+            SewerClock = new List<SewerDefinition>();
+            SewerUse = new List<SewerDefinition>();
+            SewerLining = new List<SewerDefinition>();
+            SewerPurpose = new List<SewerDefinition>();
+            SewerWeather = new List<SewerDefinition>();
+
             // The parameter file is copied from the program folder into the user's documents
             // folder only when it is not there yet. An existing copy is never overwritten here.
             if (!File.Exists(CaldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\" + ParamFileName))
@@ -155,28 +171,12 @@ namespace Ralbevan
 
 					CaldeRex.AppendToExceptionFile(CaldeRex.MyDocumentsFolder + "\\" + Application.ProductName + "\\" + ParamFileName, ex1);
                     // After a failed copy the constructor returns early. The option lists then
-                    // stay null and SelectedXMLParamFile is never set.
+                    // stay empty and SelectedXMLParamFile is never set.
                     return;
                 }
             }
 
             SelectedXMLSchemaFile = CaldeRex.MyDocumentsFolder + "\\"  +Application.ProductName + "\\"  + ParamFileName;
-
-            SelectedSchema = new Sewer.SewerSchema();
-            SewerCodeList = new List<SewerCode>();
-            SewerCodeTemplateList = new List<SewerCodeTemplate>();
-            SewerMaterialsList = new List<SewerDefinition>();
-            SewerBandsList = new List<SewerDefinition>();
-            SewerShapes = new List<SewerDefinition>();
-            SewerFlowDirection = new List<SewerDefinition>();
-            SewerJoint = new List<SewerDefinition>();
-            SewerGrade = new List<SewerDefinition>();
-            SewerPercent = new List<SewerDefinition>();
-            SewerClock = new List<SewerDefinition>();
-            SewerUse = new List<SewerDefinition>();
-            SewerLining = new List<SewerDefinition>();
-            SewerPurpose = new List<SewerDefinition>();
-            SewerWeather = new List<SewerDefinition>();
             
             // Find returns a default struct when nothing matches, so a null FileName below means
             // no schema matched and every list stays empty.
@@ -220,9 +220,8 @@ namespace Ralbevan
 
         }
         /// <summary>
-        /// The lists filled by the constructor are read again here. The two ReadSewerCodesXML calls
-        /// append, so each list holds its entries twice, and the combos are filled from the full
-        /// lists.
+        /// The lists filled by the constructor are read again here. Each reader clears its list
+        /// first, so the combos get every entry once.
         /// </summary>
         private void SewerForm_Load(object sender, EventArgs e)
         {
@@ -365,12 +364,12 @@ namespace Ralbevan
             return Schema;
         }
         /// <summary>
-        /// Appends to the given list without clearing it, so every call adds another copy of the
-        /// entries.
+        /// Clears the given list first, so a repeat call replaces the entries.
         /// </summary>
         private void ReadSewerCodesXML(string selectedXMLParamFile, ref List<SewerDefinition> SewerDefinitionList)
         {
             XmlDocument XMLdoc = new XmlDocument { XmlResolver = null };
+            SewerDefinitionList.Clear();
             try
             {
                 XMLdoc.Load(selectedXMLParamFile);
@@ -398,12 +397,13 @@ namespace Ralbevan
             }
         }
         /// <summary>
-        /// Appends without clearing. The form builds combo items from this list in the same order,
+        /// Clears the list first. The form builds combo items from this list in the same order,
         /// so the list and the combo must stay in step.
         /// </summary>
         private void ReadSewerCodesXML(string selectedXMLParamFile, ref List<SewerCode> SewerDefinitionList)
         {
             XmlDocument XMLdoc = new XmlDocument { XmlResolver = null };
+            SewerDefinitionList.Clear();
             try
             {
                 XMLdoc.Load(selectedXMLParamFile);
@@ -477,6 +477,7 @@ namespace Ralbevan
         private void ReadDefinitionXMLNodes(string selectedXMLParamFile, string path, ref List<SewerDefinition> SewerDefinitionList)
         {
             XmlDocument XMLdoc = new XmlDocument { XmlResolver = null };
+            SewerDefinitionList.Clear();
             try
             {
                 XMLdoc.Load(selectedXMLParamFile);
@@ -540,11 +541,12 @@ namespace Ralbevan
             return string.Empty;
         }
         /// <summary>
-        /// Appends the entries from MaterialOpts/three without clearing the list first.
+        /// Replaces the list with the entries from MaterialOpts/three.
         /// </summary>
         private void ReadDefinitionXMLList(string selectedXMLParamFile, ref List<SewerDefinition> SewerDefinitionList)
         {
             XmlDocument XMLdoc = new XmlDocument { XmlResolver = null };
+            SewerDefinitionList.Clear();
             try
             {
                 XMLdoc.Load(selectedXMLParamFile);
@@ -709,8 +711,8 @@ namespace Ralbevan
                     #endregion
                     SewerParameterInput.ObservationIDStruct tmpfound = new SewerParameterInput.ObservationIDStruct();
                     SewerParameterInput.ObservationIDStruct tmpfound2 = new SewerParameterInput.ObservationIDStruct();
-                    // Each rule gets its own try, so one bad entry shows a message and adds
-                    // nothing for that entry while the later rules still run.
+                    // Each rule gets its own try, so one bad entry shows a message and adds an
+                    // empty value for that entry while the later rules still run.
                     for (int i = 0; i < Rule2string.Length; i++)
                     {
                         try
@@ -760,6 +762,7 @@ namespace Ralbevan
                             string ErrMesg = string.Format("Error in :Code:{0} Rule:{1}", Variables[0], Rule2string[i]);
                             MessageBox.Show(ErrMesg + "\n" + ex1.Message + "\n" + ex1.StackTrace);
                             CaldeRex.AppendToExceptionFile(ErrMesg, ex1);
+                            Variables.Add(string.Empty);
                         }
                     }
                 }

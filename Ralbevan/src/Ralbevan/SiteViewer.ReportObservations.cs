@@ -13,8 +13,8 @@ namespace Ralbevan
     {
         /// <summary>
         /// Adds an observation built from obs and the rounded values of gp at position insertAt
-        /// under parent, unless an equal Site already exists. Every exception is swallowed
-        /// silently, so a failure leaves the report unsaved.
+        /// under parent, unless an equal Site already exists. An exception is shown and logged,
+        /// and that observation is not added.
         /// </summary>
         private void AddReportObservation
                 (XmlNode parent,
@@ -46,7 +46,7 @@ namespace Ralbevan
 
                 // The first existing child is cloned as a template, so its element layout is kept.
                 // The parent must already hold at least one child; otherwise this throws, the
-                // empty catch below swallows it, and nothing is added.
+                // catch below shows it, and nothing is added.
                 XmlNode    nodeNewCopy = parent.FirstChild.CloneNode(true);
 
                 // Every value in the template is blanked so no field from the cloned observation
@@ -82,7 +82,7 @@ namespace Ralbevan
                     pIndex_VideoTime =  nodeNewCopy.SelectSingleNode(HUDUtils.ReportNames.Instance().qName_VideoTime_Select);
                     pIndex_VideoTime.InnerText = observationVideoTime;
                     // The video time is parsed with the invariant culture, so "1.5" is accepted
-                    // and "1,5" throws. The throw is swallowed by the empty catch, and the
+                    // and "1,5" throws. The throw is shown by the catch below, and the
                     // observation is not added.
                     gpNew.dVideoTime = System.Convert.ToDouble(pIndex_VideoTime.InnerText, CultureInfo.InvariantCulture);
                 }
@@ -206,8 +206,10 @@ namespace Ralbevan
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
+                DialogResult result = MessageBox.Show(ex.Message);
+                caldeRex.AppendToExceptionFile(ex);
             }
 
         }

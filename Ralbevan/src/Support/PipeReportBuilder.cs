@@ -471,8 +471,8 @@ namespace Support
 				if (this.FindText("PrintSummaryTemplate") != null)
 				{
 					// The found placeholder is copied to the clipboard and then replaced with the
-					// summary text, which is pasted in its place. If the paste fails, ordinary
-					// text replacement is used instead.
+					// summary text, which is pasted in its place. If the paste fails, as it does
+					// from an empty clipboard, ordinary text replacement is used instead.
 					Clipboard.Clear();
 					this.wordApp.Selection.Copy();
 					if (this.header.ClipboardText.Length > 0)
@@ -481,7 +481,7 @@ namespace Support
 					}
 					else
 					{
-						Clipboard.SetText("");
+						Clipboard.Clear();
 					}
 					
 					try
@@ -520,11 +520,11 @@ namespace Support
 						} while (quotePosition != -1);
 						
 						// A code line is expected to be "code<TAB>description". A line without a
-						// tab makes codeParts[1] throw.
+						// tab gives empty notes.
 						string[] codeParts = codeLine.Split('\t');
 						
 						this.ReplaceBookmark("OtherInformationIndex", codeParts[0], true);
-						this.ReplaceBookmark("OtherInformationNotes", codeParts[1], true);
+						this.ReplaceBookmark("OtherInformationNotes", codeParts.Length > 1 ? codeParts[1] : "", true);
 					}
 				}
 				else
@@ -1767,14 +1767,14 @@ namespace Support
 			object unit = Word.WdUnits.wdParagraph;
 			object count = 1;
 			
-			// The bookmark is removed when nothing numeric was found, but the method keeps going
-			// with startIndex -1, so the counts below include one extra row.
+			// The bookmark is removed when nothing numeric was found, and there is nothing to draw.
 			if (startIndex == -1)
 			{
 				if (this.FindText("ObsPicture_RadTest") != null)
 				{
 					this.DeleteBookmarkRange();
 				}
+				return;
 			}
 			
 			string displayLimit = this.settings.ReadSetting("DeviceReferenceOptions", "PipeDisplayLimit", "2");

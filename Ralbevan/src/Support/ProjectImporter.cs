@@ -286,8 +286,7 @@ namespace Support
 
         /// <summary>
         /// Clears any earlier import, then creates the work subfolder. If any step throws, the
-        /// message is shown and workFolder stays unset. Every later path built from it then depends
-        /// on that.
+        /// message is shown and workFolder stays unset, and RunImport stops there.
         /// </summary>
         private void PrepareImportFolder()
         {
@@ -428,6 +427,10 @@ namespace Support
                 LoadDefectCodes(drive.RootDirectory.ToString());
             }
             PrepareImportFolder();
+            if (workFolder == null)
+            {
+                return;
+            }
             switch (importType)
             {
                 default:

@@ -769,6 +769,14 @@ namespace Support
 			}
 			
 			
+			value = ReadSetting("FlexiSettings", "FilterSetting", "False");
+			if (value.ToUpper() == "TRUE") {
+				AppSettings.FilterSetting = true;
+			} else {
+				AppSettings.FilterSetting = false;
+			}
+			
+			
 			value = ReadSetting("FlexiSettings", "TextPageFontLarge", "True");
 			if (value.ToUpper() == "TRUE") {
 				AppSettings.TextPageFontLarge = true;

@@ -617,21 +617,33 @@ namespace Support
         }
 
         /// <summary>
-        /// Only the graph is rebuilt. The event handle, worker thread and timer set up in Open stay
-        /// as they are.
+        /// Only the graph is rebuilt, and the worker is woken to wait on the new graph's event
+        /// handle. The worker thread and timer set up in Open stay as they are. A file that fails
+        /// to build leaves m_iPlayerEvent null, and the player is closed as after a failed Open.
         /// </summary>
         public void ChangeSource(Control objCtrlView, String sourceFilename)
         {
             try
             {
-                int hr = m_iPlayerControl.Stop();
+                Stop();
                 m_iPlayerControl = null;
+                m_iPlayerEvent = null;
                 BuildGraph(objCtrlView, sourceFilename);
+
+                IntPtr nEvHandle;
+                int hr = m_iPlayerEvent.GetEventHandle(out nEvHandle);
+                DsError.ThrowExceptionForHR(hr);
+                lock (this)
+                {
+                    m_evtQuit.Set();
+                    m_evtQuit.SafeWaitHandle = new SafeWaitHandle(nEvHandle, true);
+                }
             }
             catch (Exception excE)
             {
                 System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(excE.Message);
                 m_CaldeRex.AppendToExceptionFile(excE);
+                Dispose();
             }
         }
 
