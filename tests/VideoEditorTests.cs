@@ -198,7 +198,7 @@ namespace Tests
                 // A source that can't be opened closes the player, as a failed Open does.
                 using (var player = new VideoPlayer(Field<Panel>(form, "videoPanel"), video))
                 {
-                    Ui.Answer(f => { if (Ui.IsMessageBox(f)) Ui.Press(f, DialogResult.OK); return Ui.IsMessageBox(f); },
+                    Ui.Answer(f => Ui.IsMessageBox(f) && Then(f, () => Ui.Press(f, DialogResult.OK)),
                         () => player.ChangeSource(Field<Panel>(form, "videoPanel"), Path.Combine(folder, "missing.mpg")));
                     player.Play();
                     Assert.Equal(VideoPlayer.PlaybackState.Closed, player.State);
